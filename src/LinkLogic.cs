@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class LinkLogic : LogicBlock {
+	public override void Evaluate()
+	{
+		onValidEvaluation(next);
+	}
+}
