@@ -1,4 +1,3 @@
-using SLocalization;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,4 +1,3 @@
-using SLocalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

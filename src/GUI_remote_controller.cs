@@ -171,7 +171,7 @@ public class GUI_remote_controller : MonoBehaviour {
 
 	public void GUI_PlaySound(){
 		Debug.Log("_actual_sound :: " + _actual_sound);
-		RobotControllerBLE.PlaySound(_actual_sound);
+		RobotControllerBLE.PlaySound(_actual_sound, false);
 	}
 
 	public void setActualSound(){

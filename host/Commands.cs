@@ -1,0 +1,301 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Plays the player: reads one command a line and acts on the running game through the
+    /// engine's input and event system, as a finger on the screen would; runs the frames between
+    /// commands and reports the popups and tooltips that open.
+    /// </summary>
+    public class Commands
+    {
+        public const float FRAME = 0.02f;
+        const float SETTLE = 0.1f;
+
+        HashSet<GameObject> _open = new HashSet<GameObject>();
+        GameObject _pressed;
+
+        public bool quit { get; private set; }
+
+        public static void Error(string message)
+        {
+            EngineHost.Print("error: " + message);
+        }
+
+        // Runs frames for the given time, reporting what opens.
+        public void Run(float seconds)
+        {
+            for (float t = 0f; t < seconds - 1e-4f; t += FRAME)
+            {
+                EngineHost.Step(FRAME);
+                ReportOpened();
+                if (EngineHost.quitRequested)
+                    quit = true;
+            }
+        }
+
+        public void Execute(string line)
+        {
+            string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#"))
+                return;
+            try
+            {
+                switch (w[0])
+                {
+                    case "click": Click(Need(w, 2)); break;
+                    case "press": Press(Need(w, 2)); break;
+                    case "release": Release(Need(w, 2)); break;
+                    case "drag": Drag(Need(w, 4), Number(w[2]), Number(w[3])); break;
+                    case "type": Type(Need(w, 2), string.Join(" ", w.Skip(2))); break;
+                    case "key": Key(Need(w, 2)); break;
+                    case "wait": Run(Number(Need(w, 2))); return;
+                    case "show": Show(); return;
+                    case "robot": RobotCommand(w); break;
+                    case "quit": quit = true; return;
+                    default: Error("unknown command '" + w[0] + "' (click, press, release, drag, type, key, wait, show, robot, quit)"); return;
+                }
+            }
+            catch (HostError e)
+            {
+                Error(e.Message);
+                return;
+            }
+            Run(SETTLE);
+        }
+
+        class HostError : Exception
+        {
+            public HostError(string message) : base(message)
+            {
+            }
+        }
+
+        static string Need(string[] w, int count)
+        {
+            if (w.Length < count)
+                throw new HostError("'" + w[0] + "' needs " + (count - 1) + " argument(s)");
+            return w[1];
+        }
+
+        static float Number(string s)
+        {
+            if (!float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f))
+                throw new HostError("'" + s + "' is not a number");
+            return f;
+        }
+
+        // An object by name (unique among the objects on screen) or by path a/b/c.
+        public static GameObject Find(string name)
+        {
+            List<GameObject> all = EngineHost.objects.ToList();
+            List<GameObject> found;
+            if (name.Contains("/"))
+            {
+                string first = name.Substring(0, name.IndexOf('/'));
+                string rest = name.Substring(name.IndexOf('/') + 1);
+                found = all.Where(g => g.name == first).Select(g => g.transform.Find(rest)).Where(t => t != null).Select(t => t.gameObject).ToList();
+            }
+            else
+                found = all.Where(g => g.name == name).ToList();
+            if (found.Count == 0)
+                throw new HostError("no object named '" + name + "'");
+            List<GameObject> active = found.Where(g => g.activeInHierarchy).ToList();
+            if (active.Count == 0)
+                throw new HostError("'" + name + "' is not on screen");
+            if (active.Count > 1)
+                throw new HostError("'" + name + "' names " + active.Count + " objects: use a path a/b/c");
+            return active[0];
+        }
+
+        static Vector2 Center(GameObject go)
+        {
+            RectTransform rt = go.transform as RectTransform;
+            if (rt == null)
+                return go.transform.position;
+            Vector3 p = rt.position;
+            Vector3 s = rt.lossyScale;
+            Rect r = rt.rect;
+            return new Vector2(p.x + (r.x + r.width / 2f) * s.x, p.y + (r.y + r.height / 2f) * s.y);
+        }
+
+        static PointerEventData Pointer(Vector2 at)
+        {
+            return new PointerEventData(EventSystem.current) { position = at, pressPosition = at };
+        }
+
+        static void Send<T>(GameObject go, PointerEventData data, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+        {
+            GameObject target = ExecuteEvents.GetEventHandler<T>(go);
+            if (target != null)
+                ExecuteEvents.Execute(target, data, f);
+        }
+
+        void Click(string name)
+        {
+            GameObject go = Find(name);
+            Selectable s = go.GetComponent<Selectable>();
+            if (s != null && !s.interactable)
+                throw new HostError("'" + name + "' is not interactable");
+            Vector2 at = Center(go);
+            PointerEventData data = Pointer(at);
+            EngineHost.SetMouse(at, true);
+            Send(go, data, ExecuteEvents.pointerDownHandler);
+            Run(FRAME);
+            EngineHost.SetMouse(at, false);
+            Send(go, data, ExecuteEvents.pointerUpHandler);
+            Send(go, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        void Press(string name)
+        {
+            GameObject go = Find(name);
+            Vector2 at = Center(go);
+            EngineHost.SetMouse(at, true);
+            Send(go, Pointer(at), ExecuteEvents.pointerDownHandler);
+            _pressed = go;
+        }
+
+        void Release(string name)
+        {
+            GameObject go = Find(name);
+            Vector2 at = Center(go);
+            EngineHost.SetMouse(at, false);
+            PointerEventData data = Pointer(at);
+            Send(go, data, ExecuteEvents.pointerUpHandler);
+            if (_pressed == go)
+                Send(go, data, ExecuteEvents.pointerClickHandler);
+            _pressed = null;
+        }
+
+        // Presses the object (unless a press holds it already), drags it in steps to the screen
+        // point, drops it on what lies there and lets go.
+        void Drag(string name, float x, float y)
+        {
+            GameObject go = Find(name);
+            Vector2 from = Center(go);
+            Vector2 to = new Vector2(x, y);
+            PointerEventData data = Pointer(from);
+            if (_pressed != go)
+            {
+                EngineHost.SetMouse(from, true);
+                Send(go, data, ExecuteEvents.pointerDownHandler);
+                Run(FRAME);
+            }
+            _pressed = null;
+            GameObject dragged = ExecuteEvents.GetEventHandler<IBeginDragHandler>(go) ?? go;
+            data.pointerDrag = dragged;
+            ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
+            const int STEPS = 5;
+            Vector2 last = from;
+            for (int i = 1; i <= STEPS; i++)
+            {
+                Vector2 p = from + (to - from) * ((float)i / STEPS);
+                data.delta = p - last;
+                data.position = p;
+                last = p;
+                EngineHost.SetMouse(p, true);
+                if (data.pointerDrag != null)
+                    ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+                Run(FRAME);
+            }
+            List<RaycastResult> hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(data, hits);
+            foreach (RaycastResult hit in hits)
+            {
+                GameObject drop = ExecuteEvents.GetEventHandler<IDropHandler>(hit.gameObject);
+                if (drop != null)
+                {
+                    ExecuteEvents.Execute(drop, data, ExecuteEvents.dropHandler);
+                    break;
+                }
+            }
+            if (data.pointerDrag != null)
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+            EngineHost.SetMouse(to, false);
+            Send(go, data, ExecuteEvents.pointerUpHandler);
+        }
+
+        void Type(string name, string text)
+        {
+            InputField field = Find(name).GetComponent<InputField>();
+            if (field == null)
+                throw new HostError("'" + name + "' is not a text field");
+            field.Type(text);
+        }
+
+        void Key(string keys)
+        {
+            List<KeyCode> codes = new List<KeyCode>();
+            foreach (string k in keys.Split('+'))
+            {
+                if (!Enum.TryParse(k, true, out KeyCode code))
+                    throw new HostError("unknown key '" + k + "'");
+                codes.Add(code);
+            }
+            EngineHost.PressKeys(codes.ToArray());
+        }
+
+        void RobotCommand(string[] w)
+        {
+            if (w.Length == 4 && (w[1] == "ir0" || w[1] == "ir1"))
+                Robot.SetIR(w[1] == "ir0" ? 0 : 1, (int)Number(w[2]), (int)Number(w[3]));
+            else if (w.Length == 3 && w[1] == "touch" && (w[2] == "0" || w[2] == "1"))
+                Robot.SetTouch(w[2] == "1");
+            else
+                throw new HostError("robot ir0|ir1 ON OFF, or robot touch 0|1");
+        }
+
+        // The texts, buttons and images on screen.
+        void Show()
+        {
+            foreach (GameObject go in EngineHost.objects.Where(g => g.activeInHierarchy))
+            {
+                Text t = go.GetComponent<Text>();
+                if (t != null && t.enabled && t.text.Trim().Length > 0)
+                    EngineHost.Print("  text   " + go.name + ": " + t.text.Replace("\n", " / "));
+                Selectable s = go.GetComponent<Selectable>();
+                if (s is Button || go.GetComponent<Button_Move>() != null)
+                    EngineHost.Print("  button " + go.name + (s != null && !s.interactable ? " (off)" : ""));
+                else if (s is InputField f)
+                    EngineHost.Print("  field  " + go.name + ": " + f.text);
+                else if (s is Slider sl)
+                    EngineHost.Print("  slider " + go.name + ": " + sl.value);
+                else if (s is Dropdown d)
+                    EngineHost.Print("  list   " + go.name + ": " + string.Join(", ", d.options.Select(o => o.text)));
+                Image i = go.GetComponent<Image>();
+                if (s == null && i != null && i.enabled && i.sprite != null)
+                    EngineHost.Print("  image  " + go.name + ": " + i.sprite.name);
+            }
+        }
+
+        // Prints each popup or tooltip when it opens: its title and text.
+        void ReportOpened()
+        {
+            HashSet<GameObject> now = new HashSet<GameObject>();
+            foreach (GameObject go in EngineHost.objects)
+                if (go.activeInHierarchy && (go.GetComponent<SimplePopup>() != null || go.GetComponent<UITooltip>() != null))
+                    now.Add(go);
+            foreach (GameObject go in now)
+                if (!_open.Contains(go))
+                    EngineHost.Print(Describe(go));
+            _open = now;
+        }
+
+        static string Describe(GameObject go)
+        {
+            SimplePopup p = go.GetComponent<SimplePopup>();
+            if (p == null)
+                return "tooltip: " + string.Join(" ", go.GetComponentsInChildren<Button>().Select(b => b.name).Where(n => n != "no_click"));
+            string title = p._txt_title != null ? p._txt_title.text : "";
+            string body = p._txt_body != null && p._txt_body.gameObject.activeSelf ? p._txt_body.text : "";
+            return "popup: " + title + (body.Length > 0 ? " | " + body.Replace("\n", " / ") : "");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class ActivityScenes
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class DebugScenes
+    {
+        public static void Register()
+        {
+        }
+    }
+}

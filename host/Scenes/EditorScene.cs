@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class EditorScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class MainMenuScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class PlayerPrefab
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class RemoteControllerScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}

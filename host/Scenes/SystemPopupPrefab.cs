@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class SystemPopupPrefab
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Host
+{
+    public static class ViewerScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}

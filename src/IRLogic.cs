@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class IRLogic : LogicBlock
+{
+    protected int idIR;
+    protected bool seen;
+}

@@ -1,0 +1,4 @@
+public enum LinkType
+{
+    IN, OUT, BOTH
+}

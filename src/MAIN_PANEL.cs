@@ -1,0 +1,4 @@
+public enum MAIN_PANEL
+{
+    MAIN, BUILD, MAKE, LEARN, REMOTE_CONTROLLER
+}

@@ -1,0 +1,4 @@
+public enum NodeState
+{
+    START, END, OPEN, LOCKED, PATH, ANALIZED
+}

@@ -1,0 +1,4 @@
+public enum PINZA_MOVE
+{
+    OPEN, CLOSE, STOP
+}

@@ -1,0 +1,4 @@
+public enum POPUP_TYPE
+{
+    SIMPLE, SIMPLE_YES, FAQ
+}

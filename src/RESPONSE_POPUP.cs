@@ -1,0 +1,4 @@
+public enum RESPONSE_POPUP
+{
+    NONE, YES, NO, CLOSE, SELECT_A, SELECT_B
+}

@@ -1,0 +1,4 @@
+public enum RobotType
+{
+    EXPLORER, SPIDER, SUMOBOT, GUARDIAN, DROID, FREE, LAB, NONE
+}

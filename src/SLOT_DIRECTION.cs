@@ -1,0 +1,4 @@
+public enum SLOT_DIRECTION
+{
+    left, right, top, bottom
+}

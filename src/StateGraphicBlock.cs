@@ -1,0 +1,4 @@
+public enum StateGraphicBlock
+{
+    NONE = 0, PLACEHOLDER, CONFIG, PLACED
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TooltipPiece : MonoBehaviour
+{
+    public static void Close() { throw new System.NotImplementedException(); }
+}

@@ -1,0 +1,134 @@
+// Stand-in for UnityEngine.Events: UnityEvent calls its persistent listeners (a target object and
+// a method name, as an inspector would set them; copied and re-pointed by Instantiate) and the
+// listeners added at run time.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public object argument;
+        public bool hasArgument;
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [SerializeField]
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        // Host-facing: a listener set as in the inspector, with no argument (or the event's own).
+        public void AddPersistentListener(Object target, string methodName)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        // Host-facing: a listener set as in the inspector, with a fixed argument.
+        public void AddPersistentListener(Object target, string methodName, object argument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument, hasArgument = true });
+        }
+
+        public int GetPersistentEventCount()
+        {
+            return m_PersistentCalls.Count;
+        }
+
+        protected void InvokePersistent(object eventArg, bool hasEventArg)
+        {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                if (!call.target)
+                    continue;
+                MethodInfo m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                    .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length == (call.hasArgument || hasEventArg ? 1 : 0))
+                    ?? call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                    .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length <= 1);
+                if (m == null)
+                    throw new MissingMethodException(call.target.GetType().Name, call.methodName);
+                object[] args = new object[0];
+                if (m.GetParameters().Length == 1)
+                {
+                    object a = call.hasArgument ? call.argument : eventArg;
+                    Type pt = m.GetParameters()[0].ParameterType;
+                    if (a != null && pt.IsEnum && !(a.GetType().IsEnum))
+                        a = Enum.ToObject(pt, a);
+                    args = new[] { a };
+                }
+                try
+                {
+                    m.Invoke(call.target, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Engine.Report(e.InnerException);
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        private List<UnityAction> m_Calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            m_Calls.Remove(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            m_Calls.Clear();
+        }
+
+        public void Invoke()
+        {
+            InvokePersistent(null, false);
+            foreach (UnityAction call in m_Calls.ToArray())
+                call();
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        private List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            m_Calls.Remove(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            m_Calls.Clear();
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent(arg0, true);
+            foreach (UnityAction<T0> call in m_Calls.ToArray())
+                call(arg0);
+        }
+    }
+}
