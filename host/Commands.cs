@@ -141,7 +141,7 @@ namespace Host
         {
             GameObject go = Find(name);
             Selectable s = go.GetComponent<Selectable>();
-            if (s != null && !s.interactable)
+            if (s != null && !s.IsInteractable())
                 throw new HostError("'" + name + "' is not interactable");
             Vector2 at = Center(go);
             PointerEventData data = Pointer(at);
@@ -224,7 +224,18 @@ namespace Host
 
         void Type(string name, string text)
         {
-            InputField field = Find(name).GetComponent<InputField>();
+            GameObject go = Find(name);
+            Dropdown list = go.GetComponent<Dropdown>();
+            if (list != null)
+            {
+                // A drop-down list: the option of that text is chosen.
+                int i = list.options.FindIndex(o => o.text == text);
+                if (i < 0)
+                    throw new HostError("'" + name + "' has no option '" + text + "'");
+                list.value = i;
+                return;
+            }
+            InputField field = go.GetComponent<InputField>();
             if (field == null)
                 throw new HostError("'" + name + "' is not a text field");
             field.Type(text);
@@ -262,7 +273,7 @@ namespace Host
                     EngineHost.Print("  text   " + go.name + ": " + t.text.Replace("\n", " / "));
                 Selectable s = go.GetComponent<Selectable>();
                 if (s is Button || go.GetComponent<Button_Move>() != null)
-                    EngineHost.Print("  button " + go.name + (s != null && !s.interactable ? " (off)" : ""));
+                    EngineHost.Print("  button " + go.name + (s != null && !s.IsInteractable() ? " (off)" : ""));
                 else if (s is InputField f)
                     EngineHost.Print("  field  " + go.name + ": " + f.text);
                 else if (s is Slider sl)

@@ -64,8 +64,8 @@ public class GUI_countdown : MonoBehaviour
 
         if (timer_total.running && _tx_num != null)
         {
-            // Progress scaled by ten gives the shown digit, truncated toward zero.
-            _tx_num.text = "" + (int)(timer_total.progress * 10);
+            // The whole seconds left, from 10 down to 1.
+            _tx_num.text = "" + (10 - (int)(timer_total.progress * 10));
         }
     }
 

@@ -8,10 +8,11 @@ public class JarCallback : MonoBehaviour
  
     /// <summary>
     /// Asks Android's media scanner to index the saved file so it appears in the gallery; message
-    /// is not read.
+    /// is the file's path inside the gallery folder.
     /// </summary>
     void OnMediaDone(string message)
     {
+        lastFileName = message;
         AndroidJavaClass androidPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = androidPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject context = activity.Call<AndroidJavaObject>("getApplicationContext");

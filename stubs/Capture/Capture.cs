@@ -1,6 +1,7 @@
 // Stand-in for the video capture plug-in's Capture component: it records while running and, when
-// it stops, writes one video file into the game's gallery folder (nothing is rendered here, so the
-// file holds no frames: only the recording's length).
+// it stops, writes one video file into the game's gallery folder (Gallery under
+// persistentDataPath). Nothing is rendered here, so the file holds no frames: only the
+// recording's length.
 using System;
 using System.IO;
 using UnityEngine;
@@ -15,6 +16,7 @@ public class Capture : MonoBehaviour
     {
         isRunning = true;
         startTime = Time.time;
+        Debug.Log("video recording");
     }
 
     public void StopCapturing()
@@ -22,10 +24,10 @@ public class Capture : MonoBehaviour
         if (!isRunning)
             return;
         isRunning = false;
-        string folder = Path.Combine(Application.persistentDataPath, "Gallery");
+        string folder = Path.Combine(Application.persistentDataPath, ScreenshotManager.GALLERY);
         Directory.CreateDirectory(folder);
         string file = Path.Combine(folder, "Video_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".mp4");
-        File.WriteAllText(file, "length " + (Time.time - startTime).ToString("0.00") + "s\n");
+        File.WriteAllText(file, "length " + (Time.time - startTime).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "s\n");
         Debug.Log("video saved: " + file);
     }
 }
