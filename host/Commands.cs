@@ -182,8 +182,10 @@ namespace Host
             Vector2 from = Center(go);
             Vector2 to = new Vector2(x, y);
             PointerEventData data = Pointer(from);
+            bool touch = EngineHost.objects.Any(g => g.GetComponent<INPUT>() != null);
             if (_pressed != go)
             {
+                SetTouch(touch, from, TouchPhase.Began);
                 EngineHost.SetMouse(from, true);
                 Send(go, data, ExecuteEvents.pointerDownHandler);
                 Run(FRAME);
@@ -201,6 +203,7 @@ namespace Host
                 data.position = p;
                 last = p;
                 EngineHost.SetMouse(p, true);
+                SetTouch(touch, p, TouchPhase.Moved);
                 if (data.pointerDrag != null)
                     ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
                 Run(FRAME);
@@ -220,6 +223,19 @@ namespace Host
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             EngineHost.SetMouse(to, false);
             Send(go, data, ExecuteEvents.pointerUpHandler);
+            if (touch)
+            {
+                SetTouch(touch, to, TouchPhase.Ended);
+                Run(FRAME);
+                EngineHost.SetTouches();
+            }
+        }
+
+        // In a scene that reads touches through INPUT, a drag is also one finger's touch.
+        static void SetTouch(bool touch, Vector2 at, TouchPhase phase)
+        {
+            if (touch)
+                EngineHost.SetTouches(new Touch { position = at, phase = phase });
         }
 
         void Type(string name, string text)

@@ -324,14 +324,14 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
 
         // A plain box test in world space: the box is the object's position + center, its size
-        // scaled by the object's scale.
+        // scaled by the object's scale. As in Unity, a ray starting inside the box does not hit it.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
             Vector3 s = transform.lossyScale;
             Vector3 c = transform.position + new Vector3(center.x * s.x, center.y * s.y, center.z * s.z);
             Vector3 half = new Vector3(size.x * s.x, size.y * s.y, size.z * s.z) * 0.5f;
-            float tMin = 0f, tMax = maxDistance;
+            float tMin = float.NegativeInfinity, tMax = maxDistance;
             for (int i = 0; i < 3; i++)
             {
                 float o = ray.origin[i], d = ray.direction[i];
@@ -354,6 +354,8 @@ namespace UnityEngine
                 if (tMin > tMax)
                     return false;
             }
+            if (tMin < 0f)
+                return false;
             hitInfo.distance = tMin;
             hitInfo.point = ray.origin + ray.direction * tMin;
             return true;

@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TORDAZA;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+using Xunit;
+
+namespace Tests
+{
+    public class DebugTests
+    {
+        static Color SlotColor(int x, int y)
+        {
+            return GameRun.Find("slot_" + x + "_" + y).GetComponent<Image>().color;
+        }
+
+        [Fact]
+        public void TestPath_S_searches_and_D_draws_the_path()
+        {
+            using var run = new GameRun("TestPath");
+            run.Do("key S");
+            Assert.Equal(Color.green, SlotColor(0, 4));
+            Assert.Equal(Color.red, SlotColor(12, 6));
+            Assert.Equal(Color.cyan, SlotColor(1, 4));
+            run.Do("key D");
+            List<RectTransform> lines = GameRun.Find("lines").transform.Cast<Transform>().Cast<RectTransform>().ToList();
+            // 15 tiles from (12,6) back to (0,4): 14 segments of one cell step (110) and the start.
+            Assert.Equal(15, lines.Count);
+            Assert.Equal(14 * 110f, lines.Take(14).Sum(l => Mathf.Max(l.sizeDelta.x, l.sizeDelta.y)));
+            Assert.Equal(15, GameRun.Find("grid").GetComponentsInChildren<GridSlot>().Count(s => s.GetComponent<Image>().color == Color.green));
+            Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void Step_by_step_search_reaches_its_goal()
+        {
+            using var run = new GameRun("TestPath");
+            SearchParameters.singleton().SetupParameters(new Vector2(0, 4), new Vector2(12, 6), DynamicGrid.s_current);
+            for (int i = 0; i < 14; i++)
+                SearchParameters.singleton().AvanzaStepbyStep();
+            Assert.Equal(Color.red, SlotColor(12, 6));
+            Assert.Equal(Color.green, SlotColor(0, 4));
+            Assert.Equal(Color.cyan, SlotColor(12, 5));
+            Assert.Equal(Color.cyan, SlotColor(6, 4));
+            Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void RectLine_touch_drag_between_cells_draws_a_straight_line()
+        {
+            using var run = new GameRun("RectLine");
+            run.Do("drag cell_3_1 500 550", "drag cell_1_0 1000 100");
+            Transform lines = GameRun.Find("lines").transform;
+            RectTransform line = (RectTransform)Assert.Single(lines.Cast<Transform>());
+            Assert.Equal(new Vector2(900f, 6f), line.sizeDelta);
+            Assert.Equal(GameRun.Find("cell_0_1").transform.localPosition, line.localPosition);
+        }
+
+        [Fact]
+        public void Test_input_touch_drag_draws_a_line()
+        {
+            using var run = new GameRun("test_input");
+            run.Do("drag area 1200 800");
+            UILineRenderer line = GameRun.Find("lines").GetComponentInChildren<UILineRenderer>();
+            Assert.Equal(new[] { new Vector2(960f, 540f), new Vector2(1200f, 800f) }, line.Points);
+        }
+
+        [Fact]
+        public void Editors_file_helpers_round_trip()
+        {
+            using var run = new GameRun("TestPath");
+            string dir = Path.Combine(run.dataPath, "a", "b");
+            Assert.True(Editors.SaveText(Path.Combine(dir, "t.txt"), "ciao"));
+            Assert.Equal("ciao", Editors.LoadText(Path.Combine(dir, "t.txt")));
+            Assert.Equal("", Editors.LoadText(Path.Combine(dir, "new.txt"), true));
+            Assert.True(Editors.Save(Path.Combine(run.dataPath, "c", "v.bin"), new SerializableVector2(3, 4)));
+            Assert.Equal(new Vector2(3, 4), (Vector2)(SerializableVector2)Editors.Load(Path.Combine(run.dataPath, "c", "v.bin")));
+            Assert.NotEmpty(Editors.LoadBinary(Path.Combine(run.dataPath, "c", "v.bin")));
+            List<string> files = Editors.CollectFiles(null, run.dataPath, "*.txt;*.bin", true, "new");
+            Assert.Equal(new[] { "t.txt", "v.bin" }, files.Select(Path.GetFileName).OrderBy(f => f));
+            string got = null;
+            DynamicGrid.s_current.StartCoroutine(Editors.LoadFromURL(Path.Combine(dir, "t.txt"), w => got = w.text));
+            run.Do("wait 0.1");
+            Assert.Equal("ciao", got);
+            Assert.Contains("stdout:[ hi", Editors.Sys("echo", "hi"));
+            Editors.RemoveFile(files[0]);
+            Assert.Single(Editors.CollectFiles(null, run.dataPath, "*.txt;*.bin", true, "new"));
+        }
+
+        [Theory]
+        [InlineData(0.95f, true)]
+        [InlineData(0f, false)]
+        public void RaycastReverseIfFail_hits_the_near_face_from_inside(float z, bool hits)
+        {
+            using var run = new GameRun("TestPath");
+            BoxCollider box = new GameObject("box").AddComponent<BoxCollider>();
+            box.size = new Vector3(2f, 2f, 2f);
+            Assert.Equal(hits, box.RaycastReverseIfFail(new Ray(new Vector3(0f, 0f, z), Vector3.forward), out RaycastHit hit));
+            if (hits)
+                Assert.Equal(1f, hit.point.z, 4);
+        }
+
+        [Fact]
+        public void DrawLine_stretches_and_turns_the_texture_onto_the_segment()
+        {
+            Drawing.DrawLine(new Vector2(0f, 0f), new Vector2(3f, 4f), Color.red, 1f);
+            Matrix4x4 m = GUI.lastDrawnMatrix;
+            Vector3 along = m.MultiplyPoint3x4(new Vector3(1f, 0.5f, 0f)) - m.MultiplyPoint3x4(new Vector3(0f, 0.5f, 0f));
+            Assert.Equal(3f, along.x, 4);
+            Assert.Equal(4f, along.y, 4);
+            Assert.Equal(Matrix4x4.identity, GUI.matrix);
+            Assert.Equal(Color.white, GUI.color);
+        }
+    }
+}
