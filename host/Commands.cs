@@ -49,10 +49,10 @@ namespace Host
             {
                 switch (w[0])
                 {
-                    case "click": Click(Need(w, 2)); break;
-                    case "press": Press(Need(w, 2)); break;
-                    case "release": Release(Need(w, 2)); break;
-                    case "drag": Drag(Need(w, 4), Number(w[2]), Number(w[3])); break;
+                    case "click": Click(Name(w, 0)); break;
+                    case "press": Press(Name(w, 0)); break;
+                    case "release": Release(Name(w, 0)); break;
+                    case "drag": Drag(Name(w, 2), Number(w[w.Length - 2]), Number(w[w.Length - 1])); break;
                     case "type": Type(Need(w, 2), string.Join(" ", w.Skip(2))); break;
                     case "key": Key(Need(w, 2)); break;
                     case "wait": Run(Number(Need(w, 2))); return;
@@ -82,6 +82,13 @@ namespace Host
             if (w.Length < count)
                 throw new HostError("'" + w[0] + "' needs " + (count - 1) + " argument(s)");
             return w[1];
+        }
+
+        // The name is every word but the last `after` ones (names may hold spaces: "sel robot_0").
+        static string Name(string[] w, int after)
+        {
+            Need(w, after + 2);
+            return string.Join(" ", w.Skip(1).Take(w.Length - 1 - after));
         }
 
         static float Number(string s)
