@@ -49,10 +49,10 @@ namespace Host
             {
                 switch (w[0])
                 {
-                    case "click": Click(Need(w, 2)); break;
-                    case "press": Press(Need(w, 2)); break;
-                    case "release": Release(Need(w, 2)); break;
-                    case "drag": Drag(Need(w, 4), Number(w[2]), Number(w[3])); break;
+                    case "click": Click(Name(w, 0)); break;
+                    case "press": Press(Name(w, 0)); break;
+                    case "release": Release(Name(w, 0)); break;
+                    case "drag": Drag(Name(w, 2), Number(w[w.Length - 2]), Number(w[w.Length - 1])); break;
                     case "type": Type(Need(w, 2), string.Join(" ", w.Skip(2))); break;
                     case "key": Key(Need(w, 2)); break;
                     case "wait": Run(Number(Need(w, 2))); return;
@@ -82,6 +82,13 @@ namespace Host
             if (w.Length < count)
                 throw new HostError("'" + w[0] + "' needs " + (count - 1) + " argument(s)");
             return w[1];
+        }
+
+        // The name is every word but the last `after` ones (names may hold spaces: "sel robot_0").
+        static string Name(string[] w, int after)
+        {
+            Need(w, after + 2);
+            return string.Join(" ", w.Skip(1).Take(w.Length - 1 - after));
         }
 
         static float Number(string s)
@@ -182,8 +189,10 @@ namespace Host
             Vector2 from = Center(go);
             Vector2 to = new Vector2(x, y);
             PointerEventData data = Pointer(from);
+            bool touch = EngineHost.objects.Any(g => g.GetComponent<INPUT>() != null);
             if (_pressed != go)
             {
+                SetTouch(touch, from, TouchPhase.Began);
                 EngineHost.SetMouse(from, true);
                 Send(go, data, ExecuteEvents.pointerDownHandler);
                 Run(FRAME);
@@ -201,6 +210,7 @@ namespace Host
                 data.position = p;
                 last = p;
                 EngineHost.SetMouse(p, true);
+                SetTouch(touch, p, TouchPhase.Moved);
                 if (data.pointerDrag != null)
                     ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
                 Run(FRAME);
@@ -220,6 +230,19 @@ namespace Host
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             EngineHost.SetMouse(to, false);
             Send(go, data, ExecuteEvents.pointerUpHandler);
+            if (touch)
+            {
+                SetTouch(touch, to, TouchPhase.Ended);
+                Run(FRAME);
+                EngineHost.SetTouches();
+            }
+        }
+
+        // In a scene that reads touches through INPUT, a drag is also one finger's touch.
+        static void SetTouch(bool touch, Vector2 at, TouchPhase phase)
+        {
+            if (touch)
+                EngineHost.SetTouches(new Touch { position = at, phase = phase });
         }
 
         void Type(string name, string text)
