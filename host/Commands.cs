@@ -18,7 +18,7 @@ namespace Host
         public const float FRAME = 0.02f;
         const float SETTLE = 0.1f;
 
-        HashSet<GameObject> _open = new HashSet<GameObject>();
+        Dictionary<GameObject, string> _open = new Dictionary<GameObject, string>();
         GameObject _pressed;
 
         public bool quit { get; private set; }
@@ -234,6 +234,8 @@ namespace Host
             InputField field = Find(name).GetComponent<InputField>();
             if (field == null)
                 throw new HostError("'" + name + "' is not a text field");
+            if (!field.IsInteractable())
+                throw new HostError("'" + name + "' is not interactable");
             field.Type(text);
         }
 
@@ -282,16 +284,17 @@ namespace Host
             }
         }
 
-        // Prints each popup or tooltip when it opens: its title and text.
+        // Prints each popup or tooltip when it opens, and again when what it shows changes (a help
+        // page turned, a file list refreshed).
         void ReportOpened()
         {
-            HashSet<GameObject> now = new HashSet<GameObject>();
+            Dictionary<GameObject, string> now = new Dictionary<GameObject, string>();
             foreach (GameObject go in EngineHost.objects)
                 if (go.activeInHierarchy && (go.GetComponent<SimplePopup>() != null || go.GetComponent<UITooltip>() != null))
-                    now.Add(go);
-            foreach (GameObject go in now)
-                if (!_open.Contains(go))
-                    EngineHost.Print(Describe(go));
+                    now[go] = Describe(go);
+            foreach (KeyValuePair<GameObject, string> p in now)
+                if (!_open.TryGetValue(p.Key, out string was) || was != p.Value)
+                    EngineHost.Print(p.Value);
             _open = now;
         }
 
@@ -300,9 +303,35 @@ namespace Host
             SimplePopup p = go.GetComponent<SimplePopup>();
             if (p == null)
                 return "tooltip: " + string.Join(" ", go.GetComponentsInChildren<Button>().Select(b => b.name).Where(n => n != "no_click"));
-            string title = p._txt_title != null ? p._txt_title.text : "";
-            string body = p._txt_body != null && p._txt_body.gameObject.activeSelf ? p._txt_body.text : "";
-            return "popup: " + title + (body.Length > 0 ? " | " + body.Replace("\n", " / ") : "");
+            List<string> parts = new List<string> { p._txt_title != null ? p._txt_title.text : "" };
+            if (p is SelectPopup sel)
+            {
+                parts.Add("A: " + Choice(sel._sel_a));
+                parts.Add("B: " + Choice(sel._sel_b));
+            }
+            else if (p is LoadPopup lp)
+            {
+                parts[0] = lp._btn_load != null && lp._btn_load.activeSelf ? "load" : "save";
+                parts.Add(lp._if_name_file.text.Length > 0 ? lp._if_name_file.text : ((Text)lp._if_name_file.placeholder).text);
+                parts.Add("files: " + string.Join(", ", go.GetComponentsInChildren<SaveLine>().Select(l => l._text_name.text)));
+            }
+            else
+            {
+                foreach (Text t in new[] { p._txt_body, p._txt_image_body })
+                    if (t != null && t.gameObject.activeSelf && t.text.Length > 0)
+                        parts.Add(t.text.Replace("\n", " / "));
+                if (p._go_to_add != null)
+                    foreach (Image i in p._go_to_add.GetComponentsInChildren<Image>())
+                        if (i.sprite != null)
+                            parts.Add("image " + i.sprite.name);
+            }
+            return "popup: " + string.Join(" | ", parts.Where(x => x.Length > 0));
+        }
+
+        static string Choice(Transform slot)
+        {
+            SelectGeneric sg = slot != null ? slot.GetComponentInChildren<SelectGeneric>() : null;
+            return sg == null ? "" : sg._txt.text + (sg._img.sprite != null ? " (" + sg._img.sprite.name + ")" : "");
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 
@@ -25,9 +26,21 @@ namespace Tests
             Directory.CreateDirectory(dataPath);
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
             EngineHost.Reset();
+            ResetRobotLink();
             EngineHost.output = lines.Add;
             Scenes.Register();
             commands = Program.Start(scene);
+        }
+
+        // A fresh app: the robot link as at launch (its statics would carry the last run's
+        // connection and a second set of listeners).
+        static void ResetRobotLink()
+        {
+            const BindingFlags S = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            typeof(WelnotoRobotBLE).GetField("robotBT", S).SetValue(null, new WelnotoRobotBLE());
+            foreach (EventInfo e in typeof(BLE.BLEControllerEventHandler).GetEvents(S))
+                typeof(BLE.BLEControllerEventHandler).GetField(e.Name, S).SetValue(null, null);
+            BLE.BLEController.ClearWriteCommands();
         }
 
         // Runs the commands and returns what they printed.
