@@ -261,7 +261,7 @@ namespace Host
                 throw new HostError("robot ir0|ir1 ON OFF, or robot touch 0|1");
         }
 
-        // The texts, buttons and images on screen.
+        // The texts, buttons, images and animator states on screen.
         void Show()
         {
             foreach (GameObject go in EngineHost.objects.Where(g => g.activeInHierarchy))
@@ -281,6 +281,9 @@ namespace Host
                 Image i = go.GetComponent<Image>();
                 if (s == null && i != null && i.enabled && i.sprite != null)
                     EngineHost.Print("  image  " + go.name + ": " + i.sprite.name);
+                Animator a = go.GetComponent<Animator>();
+                if (a != null && a.enabled && a.currentState != null)
+                    EngineHost.Print("  state  " + go.name + ": " + a.currentState);
             }
         }
 
