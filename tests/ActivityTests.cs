@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,12 +10,9 @@ namespace Tests
 {
     public class ActivityTests
     {
-        // The TESTBLE screen on a fresh launch: the robot link's statics as a new process has them.
+        // The TESTBLE screen on a fresh launch.
         static GameRun TestScreen()
         {
-            typeof(WelnotoRobotBLE).GetField("robotBT", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(WelnotoRobotBLE), true));
-            foreach (FieldInfo f in typeof(BLE.BLEControllerEventHandler).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-                f.SetValue(null, null);
             return new GameRun("TESTBLE");
         }
 
