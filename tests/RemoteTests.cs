@@ -10,12 +10,11 @@ namespace Tests
     {
         const string STOP = "robot: motors 0=BRAKE 0% 2.50s 1=BRAKE 0% 2.50s";
 
-        // The remote control as the menu opens it: PLAYER alive, the robot and its variant chosen.
+        // The remote control as the menu opens it (the menu has made PLAYER): the robot and its
+        // variant chosen.
         static GameRun Remote(RobotType robot, string variant = "")
         {
             GameRun run = new GameRun();
-            if (PlayerRobot.s_current == null)
-                Object.Instantiate(Resources.Load("PLAYER"));
             PlayerRobot.selected_robot = robot;
             GUI_remote_controller.ROBOT = variant;
             PlayerRobot.last_active_main_panel = MAIN_PANEL.REMOTE_CONTROLLER;
