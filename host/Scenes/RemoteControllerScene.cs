@@ -142,7 +142,7 @@ namespace Host
         static void Diagonal(GUI_remote_controller rc, string name, Button_Move a, Button_Move b)
         {
             Vector2 at = ((RectTransform)a.transform).anchoredPosition + ((RectTransform)b.transform).anchoredPosition;
-            GameObject go = Host.Build.Image(name, rc._move_motor, at.x, at.y, 120f, 120f).gameObject;
+            GameObject go = Host.Build.Button(name, rc._move_motor, null, null, null, at.x, at.y, 120f, 120f).gameObject;
             button_move_plus plus = go.AddComponent<button_move_plus>();
             plus.bms = new[] { a, b };
             EventTrigger trigger = go.AddComponent<EventTrigger>();
