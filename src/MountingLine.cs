@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// The mounting line of a model: the camera pose of each step and how the camera gets there.
+/// </summary>
 public class MountingLine
 {
     public enum CameraType

@@ -218,7 +218,7 @@ public class PlayerModelTimeline : MonoBehaviour
         timeline.Restart();
         callbackSliderEnabled = false;
 
-        _currentStepIndex = timeline.steps_num;
+        _currentStepIndex = 0;
         StartAnimationCamera(startCameraToPos, startCameraToRot);
         hud.SetStep(0);
         hud.Hide();
@@ -280,7 +280,6 @@ public class PlayerModelTimeline : MonoBehaviour
 
     public void PressReplay()
     {
-        SystemPopup.CloseSimplePopUp();
         stepFadingOut.ForceEnd();
         Stop();
         TORDAZA.Sounds.PlayClip("Button");

@@ -239,7 +239,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -271,6 +271,22 @@ namespace UnityEngine.UI
                 m_Value = v;
                 m_OnValueChanged.Invoke(v);
             }
+        }
+
+        // A press or a drag sets the value at the pointer, along the slider's width.
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            OnDrag(eventData);
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (!IsInteractable())
+                return;
+            RectTransform rt = (RectTransform)transform;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, null, out Vector2 local);
+            Rect r = rt.rect;
+            value = Mathf.Lerp(minValue, maxValue, Mathf.Clamp01((local.x - r.x) / r.width));
         }
     }
 
