@@ -29,6 +29,7 @@ namespace Host
 
             GameObject canvas = Host.Build.Canvas("Canvas");
             player.raycasterHUD = canvas.GetComponent<GraphicRaycaster>();
+            Header.Build(canvas);
 
             GameObject hud = Host.Build.Inactive(Host.Build.Go("HUD", canvas, 960f, 80f, 1920f, 160f));
             HUDPlayer h = hud.AddComponent<HUDPlayer>();
