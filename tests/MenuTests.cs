@@ -22,8 +22,8 @@ namespace Tests
         [InlineData("LEARN", 3, "A", "IMPARA", "A: GUARD THE TREASURE", "activity_8 GUARDIAN")]
         [InlineData("LEARN", 2, "B", "IMPARA", "B: THERE AND BACK", "activity_6 SUMOBOT")]
         [InlineData("BUILD", 2, "B", "COSTRUISCI", "A: LINE FOLLOWER", "SUMOBOT")]
-        [InlineData("MAKE", 1, "A", "CREA", "A: RUN AWAY", "PREDA")]
-        [InlineData("REMOTE_CONTROLLER", 3, "B", "CONTROLLA", "B: DODGE THE SIDES", "SENTINEL")]
+        [InlineData("MAKE", 1, "A", "CREA", "A: PREDATOR", "PREDA")]
+        [InlineData("REMOTE_CONTROLLER", 3, "B", "CONTROLLA", "B: SENTINEL", "SENTINEL")]
         public void RobotChoice(string section, int robot, string choice, string title, string entry, string answer)
         {
             using var run = new GameRun();
