@@ -280,8 +280,11 @@ namespace Host
         {
             HashSet<GameObject> now = new HashSet<GameObject>();
             foreach (GameObject go in EngineHost.objects)
-                if (go.activeInHierarchy && (go.GetComponent<SimplePopup>() != null || go.GetComponent<UITooltip>() != null))
+                if (go.activeInHierarchy && go.GetComponent<SimplePopup>() != null)
                     now.Add(go);
+                else if (go.activeInHierarchy && go.GetComponent<UITooltip>() is UITooltip tip && tip._content != null)
+                    foreach (Transform content in tip._content.transform)
+                        now.Add(content.gameObject); // a tooltip that opens again at once shows new content
             foreach (GameObject go in now)
                 if (!_open.Contains(go))
                     EngineHost.Print(Describe(go));

@@ -1,12 +1,17 @@
 using UnityEngine;
 
+/// <summary>
+/// The join (demux): several entries, one exit.
+/// </summary>
 public class BloccoRosso : Block
 {
-    public override bool CanPlace(int x, int y) { throw new System.NotImplementedException(); }
-    public override void Place(int x, int y) { throw new System.NotImplementedException(); }
-    public override uint GetBlockType() { throw new System.NotImplementedException(); }
-    public override void UpdatePathGrid() { throw new System.NotImplementedException(); }
-    public override void SetNext(int index, Block nextBlock) { throw new System.NotImplementedException(); }
-    public override void LinkCreated(LinkSlot IN, LinkSlot OUT) { throw new System.NotImplementedException(); }
-    public override Block[] GetNext() { throw new System.NotImplementedException(); }
+    Block next;
+
+    public override bool CanPlace(int x, int y) { return BlockCells.CanPlace(this, x, y, BlockCells.LEFT, BlockCells.RIGHT); }
+    public override void Place(int x, int y) { BlockCells.Place(this, x, y, BlockCells.LEFT, BlockCells.RIGHT); }
+    public override uint GetBlockType() { return BlockCells.RED; }
+    public override void UpdatePathGrid() { BlockCells.UpdatePathGrid(this); }
+    public override void SetNext(int index, Block nextBlock) { next = nextBlock; }
+    public override void LinkCreated(LinkSlot IN, LinkSlot OUT) { SetNext(0, IN != null ? IN.parentBlock : null); }
+    public override Block[] GetNext() { return BlockCells.SingleNext(this, next); }
 }

@@ -49,7 +49,11 @@ namespace UnityEngine.Events
             {
                 if (!call.target)
                     continue;
+                // The overload whose parameter takes the argument, as the inspector binds it.
+                object given = call.hasArgument ? call.argument : eventArg;
                 MethodInfo m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                    .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length == 1 && given != null && x.GetParameters()[0].ParameterType.IsInstanceOfType(given))
+                    ?? call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                     .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length == (call.hasArgument || hasEventArg ? 1 : 0))
                     ?? call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                     .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length <= 1);
