@@ -94,6 +94,15 @@ namespace Host
         // An object by name (unique among the objects on screen) or by path a/b/c.
         public static GameObject Find(string name)
         {
+            // NAME#N: the N-th of the objects on screen with that name (the lines of the editor).
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+            {
+                List<GameObject> named = EngineHost.objects.Where(g => g.name == name.Substring(0, hash) && g.activeInHierarchy).ToList();
+                if (n < 1 || n > named.Count)
+                    throw new HostError("'" + name + "': there are " + named.Count);
+                return named[n - 1];
+            }
             List<GameObject> all = EngineHost.objects.ToList();
             List<GameObject> found;
             if (name.Contains("/"))
@@ -269,6 +278,10 @@ namespace Host
                     EngineHost.Print("  slider " + go.name + ": " + sl.value);
                 else if (s is Dropdown d)
                     EngineHost.Print("  list   " + go.name + ": " + string.Join(", ", d.options.Select(o => o.text)));
+                if (go.GetComponent<Link>() is Link link && link.IN && link.OUT)
+                    EngineHost.Print("  line   " + go.name + "#" + (go.transform.GetSiblingIndex() + 1) + ": " + link.OUT.parentBlock.name + "/" + link.OUT.name + " -> " + link.IN.parentBlock.name + "/" + link.IN.name + ", " + go.transform.childCount + " segments");
+                if (go.GetComponent<Block>() != null && go.transform.parent.GetComponent<BlockGrid>() != null)
+                    EngineHost.Print("  block  " + go.name);
                 Image i = go.GetComponent<Image>();
                 if (s == null && i != null && i.enabled && i.sprite != null)
                     EngineHost.Print("  image  " + go.name + ": " + i.sprite.name);
