@@ -117,6 +117,7 @@ namespace Host
 
             GameObject hud = Build.Canvas("hud_canvas");
             Canvas hudCanvas = hud.GetComponent<Canvas>();
+            Header.Build(hud, true);
 
             // Play and stop share a parent that the palette shows unless a tutorial runs.
             GameObject creaGo = Build.Go("crea", hud, 0f, 0f, 0f, 0f);
@@ -168,7 +169,9 @@ namespace Host
             GameObject flow = tabs._single_tabs[2]._cnt;
             for (int i = 0; i < FLOW.GetLength(0); i++)
             {
-                GameObject b = Build.Image(FLOW[i, 0], flow.transform.Find("loc_" + i).gameObject, 0f, 0f, 150f, 150f).gameObject;
+                Image image = Build.Image(FLOW[i, 0], flow.transform.Find("loc_" + i).gameObject, 0f, 0f, 150f, 150f);
+                image.sprite = Resources.Load<Sprite>("sprite/block/" + FLOW[i, 0]);
+                GameObject b = image.gameObject;
                 DraggableInstantiator d = b.AddComponent<DraggableInstantiator>();
                 d.itemToIntantiate = Resources.Load<GameObject>("graphic_block/" + FLOW[i, 1]).GetComponent<Block>();
                 d.parent = grid.transform;
@@ -390,7 +393,9 @@ namespace Host
 
         static GameObject PaletteButton(string id, string block)
         {
-            GameObject go = Build.Image(id, null, 0f, 0f, 150f, 150f).gameObject;
+            Image image = Build.Image(id, null, 0f, 0f, 150f, 150f);
+            image.sprite = Resources.Load<Sprite>("sprite/block/" + id);
+            GameObject go = image.gameObject;
             DraggableInstantiator d = go.AddComponent<DraggableInstantiator>();
             d.itemToIntantiate = Resources.Load<GameObject>("graphic_block/" + block).GetComponent<Block>();
             if (id == "SoundButton")

@@ -231,6 +231,9 @@ namespace UnityEngine
                 if (mb.m_Started && Runs(mb))
                     Call(mb, "LateUpdate");
 
+            // Destroyed objects are gone before rendering, so before the end-of-frame coroutines.
+            FlushDestroy();
+
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (Runs(mb) && mb.GetComponent<Camera>() != null)
                     Call(mb, "OnPostRender");
