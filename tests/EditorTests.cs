@@ -56,5 +56,120 @@ namespace Tests
             Assert.Null(GameObject.Find("tmp"));
             Assert.Empty(EngineHost.errors);
         }
+
+        static bool Shown(string slot)
+        {
+            return GameRun.Find(slot).GetComponent<RawImage>().enabled;
+        }
+
+        [Fact]
+        public void AnActionBlockIsConfiguredByItsTooltips()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoMotor1", 2, 3);
+            Assert.Contains("tooltip: speed_0 speed_1 speed_2", run.Do("click rotation_left"));
+            run.Do("click speed_1");
+            GBActionBlock gb = At(2, 3).GetComponent<GBActionBlock>();
+            Assert.Equal(StateGraphicBlock.PLACED, gb._actual_state);
+            Assert.Equal(new[] { "cmd_rotation_left", "cmd_speed_1" }, gb.gobjs_params1.Concat(gb.gobjs_params2).Where(g => g.activeSelf).Select(g => g.name));
+            Assert.False(gb.ph_params1.activeSelf || gb.ph_params2.activeSelf);
+
+            Assert.Contains("tooltip: speed_0 speed_1 speed_2", run.Do("click gb_motor1_2_3/cmd_speed_1"));
+            run.Do("click speed_2");
+            Assert.Equal(new[] { "cmd_rotation_left", "cmd_speed_2" }, gb.gobjs_params1.Concat(gb.gobjs_params2).Where(g => g.activeSelf).Select(g => g.name));
+            Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void GreenBlocksSideBySideStackAndRunTogether()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoTurn", 2, 3, "turn_left");
+            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
+            run.Do("click gb_start_0_3/out", "click gb_turn_2_3/in");
+            BloccoVerde turn = (BloccoVerde)At(2, 3), move = (BloccoVerde)At(3, 3);
+            Assert.True(turn.isMain);
+            Assert.False(move.isMain);
+            Assert.Same(move, turn.GetNextStackable());
+            Assert.Null(turn.GetNext()[0]);
+            Assert.False(Shown("gb_move_3_3/in"));
+
+            // What Play builds: the move runs as the turn's brother, and the stack follows no block.
+            GUI_Crea.s_current.CreateLogic();
+            LogicBlock logic = turn.GetComponent<LogicBlock>();
+            Assert.Same(move.GetComponent<LogicBlock>(), logic.brotherBlock);
+            Assert.Null(logic.nextBlock);
+            Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void LinkingAnOutToAnInDrawsALineRoutedAroundTheBlocks()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoTurn", 2, 3, "turn_left");
+            Place(run, "ActionoMove", 4, 3, "move_up", "speed_2");
+            run.Do("click gb_start_0_3/out", "click gb_move_4_3/in");
+            Assert.Same(At(4, 3), At(0, 3).GetNext()[0]);
+            Link line = Object.FindObjectOfType<Link>();
+            Assert.Equal("gb_move_4_3", line.IN.parentBlock.name);
+            // Straight on, the line would cross the turn block.
+            Assert.True(line.transform.childCount > 1);
+
+            run.Do("click gb_turn_2_3/out", "click gb_move_4_3/out");
+            run.Do("click gb_turn_2_3/in", "click gb_move_4_3/in");
+            Assert.Single(LinkManager.activeLinks);
+            Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void ALongPressThenADragMovesABlockAndItsLinks()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
+            run.Do("click gb_start_0_3/out", "click gb_move_3_3/in");
+            run.Do("press gb_move_3_3", "wait 0.6", "drag gb_move_3_3 " + Cell(5, 5));
+            Assert.Null(At(3, 3));
+            Assert.Equal("gb_move_5_5", At(5, 5).name);
+            Assert.Same(At(5, 5), Object.FindObjectOfType<Link>().IN.parentBlock);
+            Assert.Same(At(5, 5), At(0, 3).GetNext()[0]);
+            Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void DeleteModeRemovesBlocksAndLinesAndTheTrashRemovesABlock()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
+            Place(run, "ActionoTurn", 5, 3, "turn_left");
+            run.Do("click gb_start_0_3/out", "click gb_move_3_3/in", "click gb_move_3_3/out", "click gb_turn_5_3/in");
+
+            run.Do("click pencil", "click lineaParent#1");
+            Assert.Single(LinkManager.activeLinks);
+            Assert.Null(At(0, 3).GetNext()[0]);
+            run.Do("click gb_move_3_3");
+            Assert.Null(At(3, 3));
+            Assert.Empty(LinkManager.activeLinks);
+            run.Do("click rubber", "click gb_turn_5_3");
+            Assert.NotNull(At(5, 3));
+
+            run.Do("press gb_turn_5_3", "wait 0.6", "drag gb_turn_5_3 1820 380");
+            Assert.Equal(new[] { "gb_start_0_3" }, BlockGrid.instance.blockList.Select(b => b.name));
+            Assert.Null(GameObject.Find("gb_turn_5_3"));
+            Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void ResetAsksThenClearsTheGridAndPutsTheStartBack()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
+            run.Do("click gb_start_0_3/out", "click gb_move_3_3/in");
+            Assert.Contains("popup: RESET | Vuoi cancellare tutto il progetto?", run.Do("click reset"));
+            run.Do("click popup_yes");
+            Assert.Equal(new[] { "gb_start_0_3" }, BlockGrid.instance.blockList.Select(b => b.name));
+            Assert.Same(At(0, 3), Object.FindObjectOfType<BloccoStart>());
+            Assert.Empty(LinkManager.activeLinks);
+            Assert.Empty(EngineHost.errors);
+        }
     }
 }

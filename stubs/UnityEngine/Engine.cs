@@ -360,10 +360,11 @@ namespace UnityEngine
         {
             if (obj is GameObject go)
             {
-                foreach (Transform c in go.m_Transform.m_Children.ToArray())
-                    DestroyNow(c.m_GameObject);
+                // A parent's OnDestroy comes before its children's, which are still there.
                 foreach (Component c in go.m_Components.ToArray())
                     DestroyComponent(c);
+                foreach (Transform c in go.m_Transform.m_Children.ToArray())
+                    DestroyNow(c.m_GameObject);
                 if (go.m_Transform.m_Parent != null)
                     go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
                 s_Roots.Remove(go);
