@@ -431,6 +431,9 @@ public abstract class Block : DraggableItem
 
         foreach (LinkSlot s in bLinkSlots)
         {
+            if (t != LinkType.BOTH && t != s.linkType)
+                continue;
+
             if (forceNotLinked)
             {
                 s.Linked(false);

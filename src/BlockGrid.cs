@@ -175,9 +175,8 @@ public class BlockGrid : MonoBehaviour {
 	public bool IsEmpty(int x, int y) {
 		int i = GridToFlatIndex(x, y);
 
-		// An index outside the array counts as empty. A column outside the range can still wrap
-		// into the next row.
-		if (i < 0 || i >= cells.Length)
+		// A cell outside the grid counts as empty.
+		if (x < 0 || x >= num_cells_x || i < 0 || i >= cells.Length)
 			return true;
 		else 
 			return (cells[i].block == null);
@@ -201,7 +200,7 @@ public class BlockGrid : MonoBehaviour {
 	public Block GetBlock(int x, int y) {
 		int i = GridToFlatIndex(x, y);
 
-		if (i >= cells.Length || i < 0)
+		if (x < 0 || x >= num_cells_x || i >= cells.Length || i < 0)
 			return null;
 
 		return cells[i].block;

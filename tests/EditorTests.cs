@@ -171,5 +171,28 @@ namespace Tests
             Assert.Empty(LinkManager.activeLinks);
             Assert.Empty(EngineHost.errors);
         }
+
+        [Fact]
+        public void ABlockOnTheRightEdgeHasNoNeighbourInTheNextRow()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoMove", 9, 2, "move_up", "speed_2");
+            Assert.Null(At(9, 2).GetNext()[0]);
+            Assert.True(Shown("gb_move_9_2/out"));
+        }
+
+        [Fact]
+        public void AConditionWhoseExitIsTakenOverKeepsItsEntry()
+        {
+            using GameRun run = Editor();
+            run.Do("click tab_flow");
+            Place(run, "ConditionButton", 3, 3, "controller_pression");
+            run.Do("click tab_green");
+            Place(run, "ActionoMove", 4, 3, "move_up", "speed_2");
+            Assert.Same(At(4, 3), At(3, 3).GetNext()[0]);
+            Assert.False(Shown("gb_condition_3_3/out"));
+            Assert.True(Shown("gb_condition_3_3/in"));
+            Assert.Empty(EngineHost.errors);
+        }
     }
 }
