@@ -41,6 +41,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePaletteShowsTheBuildsBlocksAndTheSounds()
+        {
+            using GameRun run = Editor("SCOUT");
+            GameObject green = GameRun.Find("cnt_green");
+            Assert.Equal(new[] { "ActionoMove", "ActionoTurn" }, green.GetComponentsInChildren<DraggableInstantiator>().Select(d => d.name));
+            run.Do("click tab_pink");
+            Assert.False(green.activeInHierarchy);
+            Assert.Equal(SoundCollector.singleton().GetAllSoundSorecs().Select(s => s.name),
+                GameRun.Find("cnt_pink").GetComponentsInChildren<DraggableInstantiator>().Select(d => d._title.text));
+        }
+
+        [Fact]
         public void ABlockIsPlacedOnAFreeCellAndRefusedElsewhere()
         {
             using GameRun run = Editor();
