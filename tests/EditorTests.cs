@@ -106,8 +106,8 @@ namespace Tests
             Assert.Null(turn.GetNext()[0]);
             Assert.False(Shown("gb_move_3_3/in"));
 
-            // What Play builds: the move runs as the turn's brother, and the stack follows no block.
-            GUI_Crea.s_current.CreateLogic();
+            // Play runs the move as the turn's brother: one command turns while moving.
+            Assert.Contains(run.Do("click play", "wait 0.2"), l => l.StartsWith("robot: motors 0=BACKWARD 65% 2.50s 1=FORWARD 100%"));
             LogicBlock logic = turn.GetComponent<LogicBlock>();
             Assert.Same(move.GetComponent<LogicBlock>(), logic.brotherBlock);
             Assert.Null(logic.nextBlock);
