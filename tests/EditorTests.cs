@@ -206,5 +206,23 @@ namespace Tests
             Assert.True(Shown("gb_condition_3_3/in"));
             Assert.Empty(EngineHost.errors);
         }
+
+        [Fact]
+        public void TheDiverterFollowsTheBlocksLinkedToItsShownExits()
+        {
+            using GameRun run = Editor();
+            Place(run, "ActionoMove", 6, 2, "move_up", "speed_2");
+            Place(run, "ActionoTurn", 6, 4, "turn_left");
+            run.Do("click tab_flow");
+            Place(run, "DiverterButton", 3, 3, "controllerdiv_random");
+            run.Do("click gb_diverter_3_3/out_3", "click gb_turn_6_4/in", "click gb_diverter_3_3/out_1", "click gb_move_6_2/in");
+            Assert.Equal(new[] { At(6, 2), At(6, 4) }, At(3, 3).GetNext());
+
+            // Nothing may touch the exits.
+            Assert.Contains(run.Do("drag ConditionButton " + Cell(4, 3)), l => l.StartsWith("popup: ERRORE"));
+            run.Do("click popup_ok", "click gb_diverter_3_3/cmd_nexit", "click nexit_3");
+            Assert.Equal(new Block[3], At(3, 3).GetNext());
+            Assert.Empty(EngineHost.errors);
+        }
     }
 }
