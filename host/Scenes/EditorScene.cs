@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -111,9 +113,9 @@ namespace Host
             bg.cell_size = 100;
             bg.gridRect = sr;
             bg.startPrefab = Resources.Load<GameObject>("graphic_block/gb_start");
-            PointerHook tap = grid.AddComponent<PointerHook>();
-            tap.down.AddPersistentListener(bg, "ClickCallback");
-            tap.up.AddPersistentListener(bg, "EndClickCallback");
+            // A tap on the empty grid drops a half-made link.
+            Trigger(grid, EventTriggerType.PointerDown, bg, "ClickCallback");
+            Trigger(grid, EventTriggerType.PointerUp, bg, "EndClickCallback");
 
             GameObject hud = Build.Canvas("hud_canvas");
             Canvas hudCanvas = hud.GetComponent<Canvas>();
@@ -234,8 +236,16 @@ namespace Host
             if (logic != null)
                 go.AddComponent(logic);
             if (blocco != typeof(BloccoStart))
-                go.AddComponent<PointerHook>().click.AddPersistentListener(b, "ClickDelete");
+                Trigger(go, EventTriggerType.PointerClick, b, "ClickDelete");
             return go;
+        }
+
+        static void Trigger(GameObject go, EventTriggerType id, Object target, string method)
+        {
+            EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+            EventTrigger.Entry e = new EventTrigger.Entry { eventID = id };
+            e.callback.AddPersistentListener(target, method);
+            trigger.triggers.Add(e);
         }
 
         // A connector on the block's edge at sub-cell (sx, sy) of the 5x5 cell.
@@ -247,7 +257,7 @@ namespace Host
             slot.linkType = type;
             slot.localPosition = new Vector2(sx, sy);
             slot.compatibility = type == LinkType.IN ? BlockCells.IN_SLOT : BlockCells.OUT_SLOT;
-            go.AddComponent<PointerHook>().click.AddPersistentListener(slot, "ClickCallback");
+            Trigger(go, EventTriggerType.PointerClick, slot, "ClickCallback");
             go.SetActive(active);
             return go;
         }
