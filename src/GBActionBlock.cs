@@ -447,9 +447,8 @@ public class GBActionBlock : GraphicBlock
                 SelectedTooltip("speed_0");
             }
 
-            // Only exactly 0.5 restores the slow button. A saved value strictly between 0 and 1
-            // other than 0.5 selects no speed.
-            if (value == 0.5f)
+            // A saved value strictly between 0 and 1 restores the slow button.
+            if (value > 0f && value < 1f)
             {
                 SelectedTooltip("speed_1");
             }

@@ -215,9 +215,9 @@ public class GBDemuxBlock : GraphicBlock
     /// <param name="vars"></param>
     public override void LoadGraphicBlock(object[] vars)
     {
-        // Configuration is reset before the saved count is applied. The value at index 0 must be
-        // an int, or the cast throws.
-        this.StepConfig(0);
+        // The block is placed with the saved count, without opening its tooltip. The value at
+        // index 0 must be an int, or the cast throws.
+        this.SetState(StateGraphicBlock.PLACED);
         int n_input = (int) vars[0];
         this.SetNumberExit(n_input);
         ActivateButton(true);

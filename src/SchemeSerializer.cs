@@ -16,8 +16,10 @@ public class SchemeSerializer : MonoBehaviour {
 
 	public SerializableProject SerializeProject () {
 		SerializableProject realProject = new SerializableProject();
+		List<Block> blockList = new List<Block>(BlockGrid.instance.blockList);
+		blockList.Sort((x, y) => x.orderIdentifier.CompareTo(y.orderIdentifier));
 
-		foreach (Block b in BlockGrid.instance.blockList) {
+		foreach (Block b in blockList) {
 			SerializedBlock t = new SerializedBlock();
 			t.position = b.GetCurrentPosition();
 			t.prefabName = b.prefabName;
@@ -37,9 +39,9 @@ public class SchemeSerializer : MonoBehaviour {
 		foreach (LinkSlot ls in LinkManager.activeLinks.Keys) {
 			SerializedLink l = new SerializedLink();
 			l.slotIndex1 = ls.transform.GetSiblingIndex();
-			l.slotParent1 = BlockGrid.instance.blockList.IndexOf(ls.transform.parent.gameObject.GetComponent<Block>());
+			l.slotParent1 = blockList.IndexOf(ls.transform.parent.gameObject.GetComponent<Block>());
 			l.slotIndex2 = LinkManager.activeLinks[ls].transform.GetSiblingIndex();
-			l.slotParent2 = BlockGrid.instance.blockList.IndexOf(LinkManager.activeLinks[ls].transform.parent.gameObject.GetComponent<Block>());
+			l.slotParent2 = blockList.IndexOf(LinkManager.activeLinks[ls].transform.parent.gameObject.GetComponent<Block>());
 			l.orderIdentifier = ls.orderIdentifier;
 			realProject.links.Add(l);
 		}

@@ -6,7 +6,8 @@ namespace Host
 {
     /// <summary>
     /// The SystemPopup prefab (simple, select, load and help popups, the tutorial buttons), and
-    /// the small prefabs the popups fill themselves with: Prefabs/sel_generic, Prefabs/clean_image.
+    /// the small prefabs the popups fill themselves with: Prefabs/sel_generic, Prefabs/clean_image,
+    /// Prefabs/single_save_line.
     /// </summary>
     public static class SystemPopupPrefab
     {
@@ -15,6 +16,7 @@ namespace Host
             EngineHost.RegisterPrefab("SystemPopup", BuildSystemPopup);
             EngineHost.RegisterPrefab("Prefabs/sel_generic", BuildSelGeneric);
             EngineHost.RegisterPrefab("Prefabs/clean_image", () => Build.Image("clean_image", null).gameObject);
+            EngineHost.RegisterPrefab("Prefabs/single_save_line", BuildSaveLine);
         }
 
         const int YES = (int)RESPONSE_POPUP.YES, NO = (int)RESPONSE_POPUP.NO, CLOSE = (int)RESPONSE_POPUP.CLOSE;
@@ -97,6 +99,19 @@ namespace Host
             SelectGeneric sg = go.AddComponent<SelectGeneric>();
             sg._img = Build.Image("choice_image", go, 0f, 40f, 200f, 200f);
             sg._txt = Build.Text("choice_name", go, "", 0f, -120f);
+            return go;
+        }
+
+        // A row of the file list: its height is the row height; a tap on the row picks the
+        // file, the bin beside it deletes it.
+        static GameObject BuildSaveLine()
+        {
+            GameObject go = Build.Go("single_save_line", null, 0f, 0f, 800f, 116f);
+            SaveLine line = go.AddComponent<SaveLine>();
+            Button select = Build.Button("file_select", go, line, "SelectFile", null, -50f, 0f, 700f, 100f);
+            Build.On(select.onClick, line, "PlayButtonSound");
+            line._text_name = Build.Text("file_line_name", select.gameObject);
+            Build.On(Build.Button("file_delete", go, line, "CancelFile", null, 350f, 0f, 100f, 100f).onClick, line, "PlayButtonSound");
             return go;
         }
     }
