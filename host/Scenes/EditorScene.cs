@@ -144,6 +144,16 @@ namespace Host
             hud.AddComponent<TutorialManager>();
             new GameObject("LogicBlockManager").AddComponent<LogicBlockManager>();
             new GameObject("SchemeSerializer").AddComponent<SchemeSerializer>().gridRaycaster = gridCanvas.GetComponent<GraphicRaycaster>();
+
+            // The debug keys: tmpDebug N, K, C; GraphicBlockManager A (configures a block kept off
+            // screen); GUI_test_bis L, S, F.
+            GameObject keys = new GameObject("debug_keys");
+            keys.AddComponent<tmpDebug>().blocco = Resources.Load<GameObject>("graphic_block/gb_move");
+            GameObject sample = Object.Instantiate(Resources.Load<GameObject>("graphic_block/gb_turn"), keys.transform);
+            sample.name = "gb_debug";
+            sample.SetActive(false);
+            keys.AddComponent<GraphicBlockManager>()._actual_gb = sample.GetComponent<GraphicBlock>();
+            keys.AddComponent<GUI_test_bis>();
         }
 
         // The palette at the bottom: tabs "green" (action blocks), "pink" (sounds), "flow".
