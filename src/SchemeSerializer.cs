@@ -271,7 +271,7 @@ public class SchemeSerializer : MonoBehaviour {
 
 		}
 		s = s.Substring(0, s.Length-2);
-		s += "\n}";
+		s += "\n\t]\n}";
 
 
         string finalPath = Application.persistentDataPath + "/newTutorial.tut";

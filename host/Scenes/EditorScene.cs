@@ -141,7 +141,13 @@ namespace Host
             Palette(hud, hudCanvas, gridCanvas.GetComponent<Canvas>(), playStop, grid);
             Tooltip(hud, hudCanvas);
 
-            hud.AddComponent<TutorialManager>();
+            // The learn mode's highlight of the next block's cell, on the grid.
+            MaskedImage glow = Build.Go("glow", grid, 0f, 0f, 100f, 100f).AddComponent<MaskedImage>();
+            glow.raycastTarget = false;
+            glow.material = new Material(Shader.Find("UI/Default"));
+            TutorialGlow tg = glow.gameObject.AddComponent<TutorialGlow>();
+            tg.timerGlow.duration = 1f;
+            hud.AddComponent<TutorialManager>()._glow = tg;
             new GameObject("LogicBlockManager").AddComponent<LogicBlockManager>();
             new GameObject("SchemeSerializer").AddComponent<SchemeSerializer>().gridRaycaster = gridCanvas.GetComponent<GraphicRaycaster>();
         }
