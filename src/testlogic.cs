@@ -128,7 +128,7 @@ public class testlogic : MonoBehaviour
 		mb0.nextBlock = c0;
 
 		TurnLogic turn0 = gameObject.AddComponent<TurnLogic> ();
-		turn0.Setup (false);
+		turn0.Setup (-1f);
 
 		c0.nextBlock = turn0;
 
@@ -142,7 +142,7 @@ public class testlogic : MonoBehaviour
 		MoveLogic move0 = gameObject.AddComponent<MoveLogic> ();
 		move0.Setup (1f);
 		TurnLogic turn1 = gameObject.AddComponent<TurnLogic> ();
-		turn1.Setup (true);
+		turn1.Setup (1f);
 		move0.brotherBlock = turn1;
 
 		c1.nextBlock = move0;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 
@@ -25,6 +26,7 @@ namespace Tests
             Directory.CreateDirectory(dataPath);
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
             EngineHost.Reset();
+            FreshRobotLink();
             EngineHost.output = lines.Add;
             Scenes.Register();
             commands = Program.Start(scene);
@@ -37,6 +39,17 @@ namespace Tests
             foreach (string line in commandLines)
                 commands.Execute(line);
             return lines.Skip(from).ToList();
+        }
+
+        // A run is a fresh start of the app: the robot link's statics (the connection singleton,
+        // the plug-in's event subscribers) start over instead of keeping the last run's device.
+        static void FreshRobotLink()
+        {
+            const BindingFlags STATIC = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+            typeof(WelnotoRobotBLE).GetField("robotBT", STATIC).SetValue(null, Activator.CreateInstance(typeof(WelnotoRobotBLE), true));
+            foreach (FieldInfo f in typeof(BLE.BLEControllerEventHandler).GetFields(STATIC))
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    f.SetValue(null, null);
         }
 
         public static GameObject Find(string name)

@@ -21,6 +21,7 @@ namespace Host
             EditorScene.Register();
             ViewerScene.Register();
             DebugScenes.Register();
+            TestLogicScene.Register();
         }
     }
 }

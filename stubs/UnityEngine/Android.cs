@@ -99,7 +99,7 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(null)
+        public AndroidJavaClass(string className) : base((object)null)
         {
             m_Type = FindType(className);
         }
