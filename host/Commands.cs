@@ -18,7 +18,7 @@ namespace Host
         public const float FRAME = 0.02f;
         const float SETTLE = 0.1f;
 
-        HashSet<GameObject> _open = new HashSet<GameObject>();
+        Dictionary<GameObject, string> _open = new Dictionary<GameObject, string>();
         GameObject _pressed;
 
         public bool quit { get; private set; }
@@ -101,6 +101,15 @@ namespace Host
         // An object by name (unique among the objects on screen) or by path a/b/c.
         public static GameObject Find(string name)
         {
+            // NAME#N: the N-th of the objects on screen with that name (the lines of the editor).
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+            {
+                List<GameObject> named = EngineHost.objects.Where(g => g.name == name.Substring(0, hash) && g.activeInHierarchy).ToList();
+                if (n < 1 || n > named.Count)
+                    throw new HostError("'" + name + "': there are " + named.Count);
+                return named[n - 1];
+            }
             List<GameObject> all = EngineHost.objects.ToList();
             List<GameObject> found;
             if (name.Contains("/"))
@@ -148,7 +157,7 @@ namespace Host
         {
             GameObject go = Find(name);
             Selectable s = go.GetComponent<Selectable>();
-            if (s != null && !s.interactable)
+            if (s != null && !s.IsInteractable())
                 throw new HostError("'" + name + "' is not interactable");
             Vector2 at = Center(go);
             PointerEventData data = Pointer(at);
@@ -247,9 +256,22 @@ namespace Host
 
         void Type(string name, string text)
         {
-            InputField field = Find(name).GetComponent<InputField>();
+            GameObject go = Find(name);
+            Dropdown list = go.GetComponent<Dropdown>();
+            if (list != null)
+            {
+                // A drop-down list: the option of that text is chosen.
+                int i = list.options.FindIndex(o => o.text == text);
+                if (i < 0)
+                    throw new HostError("'" + name + "' has no option '" + text + "'");
+                list.value = i;
+                return;
+            }
+            InputField field = go.GetComponent<InputField>();
             if (field == null)
                 throw new HostError("'" + name + "' is not a text field");
+            if (!field.IsInteractable())
+                throw new HostError("'" + name + "' is not interactable");
             field.Type(text);
         }
 
@@ -275,7 +297,7 @@ namespace Host
                 throw new HostError("robot ir0|ir1 ON OFF, or robot touch 0|1");
         }
 
-        // The texts, buttons and images on screen.
+        // The texts, buttons, images and animator states on screen.
         void Show()
         {
             foreach (GameObject go in EngineHost.objects.Where(g => g.activeInHierarchy))
@@ -285,29 +307,40 @@ namespace Host
                     EngineHost.Print("  text   " + go.name + ": " + t.text.Replace("\n", " / "));
                 Selectable s = go.GetComponent<Selectable>();
                 if (s is Button || go.GetComponent<Button_Move>() != null)
-                    EngineHost.Print("  button " + go.name + (s != null && !s.interactable ? " (off)" : ""));
+                    EngineHost.Print("  button " + go.name + (s != null && !s.IsInteractable() ? " (off)" : ""));
                 else if (s is InputField f)
                     EngineHost.Print("  field  " + go.name + ": " + f.text);
                 else if (s is Slider sl)
                     EngineHost.Print("  slider " + go.name + ": " + sl.value);
                 else if (s is Dropdown d)
                     EngineHost.Print("  list   " + go.name + ": " + string.Join(", ", d.options.Select(o => o.text)));
+                if (go.GetComponent<Link>() is Link link && link.IN && link.OUT)
+                    EngineHost.Print("  line   " + go.name + "#" + (go.transform.GetSiblingIndex() + 1) + ": " + link.OUT.parentBlock.name + "/" + link.OUT.name + " -> " + link.IN.parentBlock.name + "/" + link.IN.name + ", " + go.transform.childCount + " segments");
+                if (go.GetComponent<Block>() != null && go.transform.parent.GetComponent<BlockGrid>() != null)
+                    EngineHost.Print("  block  " + go.name);
                 Image i = go.GetComponent<Image>();
                 if (s == null && i != null && i.enabled && i.sprite != null)
                     EngineHost.Print("  image  " + go.name + ": " + i.sprite.name);
+                Animator a = go.GetComponent<Animator>();
+                if (a != null && a.enabled && a.currentState != null)
+                    EngineHost.Print("  state  " + go.name + ": " + a.currentState);
             }
         }
 
-        // Prints each popup or tooltip when it opens: its title and text.
+        // Prints each popup or tooltip when it opens, and again when what it shows changes (a help
+        // page turned, a file list refreshed).
         void ReportOpened()
         {
-            HashSet<GameObject> now = new HashSet<GameObject>();
+            Dictionary<GameObject, string> now = new Dictionary<GameObject, string>();
             foreach (GameObject go in EngineHost.objects)
-                if (go.activeInHierarchy && (go.GetComponent<SimplePopup>() != null || go.GetComponent<UITooltip>() != null))
-                    now.Add(go);
-            foreach (GameObject go in now)
-                if (!_open.Contains(go))
-                    EngineHost.Print(Describe(go));
+                if (go.activeInHierarchy && go.GetComponent<SimplePopup>() != null)
+                    now[go] = Describe(go);
+                else if (go.activeInHierarchy && go.GetComponent<UITooltip>() is UITooltip tip && tip._content != null)
+                    foreach (Transform content in tip._content.transform)
+                        now[content.gameObject] = Describe(content.gameObject); // a tooltip that opens again at once shows new content
+            foreach (KeyValuePair<GameObject, string> p in now)
+                if (!_open.TryGetValue(p.Key, out string was) || was != p.Value)
+                    EngineHost.Print(p.Value);
             _open = now;
         }
 
@@ -316,9 +349,35 @@ namespace Host
             SimplePopup p = go.GetComponent<SimplePopup>();
             if (p == null)
                 return "tooltip: " + string.Join(" ", go.GetComponentsInChildren<Button>().Select(b => b.name).Where(n => n != "no_click"));
-            string title = p._txt_title != null ? p._txt_title.text : "";
-            string body = p._txt_body != null && p._txt_body.gameObject.activeSelf ? p._txt_body.text : "";
-            return "popup: " + title + (body.Length > 0 ? " | " + body.Replace("\n", " / ") : "");
+            List<string> parts = new List<string> { p._txt_title != null ? p._txt_title.text : "" };
+            if (p is SelectPopup sel)
+            {
+                parts.Add("A: " + Choice(sel._sel_a));
+                parts.Add("B: " + Choice(sel._sel_b));
+            }
+            else if (p is LoadPopup lp)
+            {
+                parts[0] = lp._btn_load != null && lp._btn_load.activeSelf ? "load" : "save";
+                parts.Add(lp._if_name_file.text.Length > 0 ? lp._if_name_file.text : ((Text)lp._if_name_file.placeholder).text);
+                parts.Add("files: " + string.Join(", ", go.GetComponentsInChildren<SaveLine>().Select(l => l._text_name.text)));
+            }
+            else
+            {
+                foreach (Text t in new[] { p._txt_body, p._txt_image_body })
+                    if (t != null && t.gameObject.activeSelf && t.text.Length > 0)
+                        parts.Add(t.text.Replace("\n", " / "));
+                if (p._go_to_add != null)
+                    foreach (Image i in p._go_to_add.GetComponentsInChildren<Image>())
+                        if (i.sprite != null)
+                            parts.Add("image " + i.sprite.name);
+            }
+            return "popup: " + string.Join(" | ", parts.Where(x => x.Length > 0));
+        }
+
+        static string Choice(Transform slot)
+        {
+            SelectGeneric sg = slot != null ? slot.GetComponentInChildren<SelectGeneric>() : null;
+            return sg == null ? "" : sg._txt.text + (sg._img.sprite != null ? " (" + sg._img.sprite.name + ")" : "");
         }
     }
 }

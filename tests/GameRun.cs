@@ -26,10 +26,21 @@ namespace Tests
             Directory.CreateDirectory(dataPath);
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
             EngineHost.Reset();
-            FreshRobotLink();
+            ResetRobotLink();
             EngineHost.output = lines.Add;
             Scenes.Register();
             commands = Program.Start(scene);
+        }
+
+        // A fresh app: the robot link as at launch (its statics would carry the last run's
+        // connection and a second set of listeners).
+        static void ResetRobotLink()
+        {
+            const BindingFlags S = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            typeof(WelnotoRobotBLE).GetField("robotBT", S).SetValue(null, new WelnotoRobotBLE());
+            foreach (EventInfo e in typeof(BLE.BLEControllerEventHandler).GetEvents(S))
+                typeof(BLE.BLEControllerEventHandler).GetField(e.Name, S).SetValue(null, null);
+            BLE.BLEController.ClearWriteCommands();
         }
 
         // Runs the commands and returns what they printed.
@@ -39,17 +50,6 @@ namespace Tests
             foreach (string line in commandLines)
                 commands.Execute(line);
             return lines.Skip(from).ToList();
-        }
-
-        // A run is a fresh start of the app: the robot link's statics (the connection singleton,
-        // the plug-in's event subscribers) start over instead of keeping the last run's device.
-        static void FreshRobotLink()
-        {
-            const BindingFlags STATIC = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-            typeof(WelnotoRobotBLE).GetField("robotBT", STATIC).SetValue(null, Activator.CreateInstance(typeof(WelnotoRobotBLE), true));
-            foreach (FieldInfo f in typeof(BLE.BLEControllerEventHandler).GetFields(STATIC))
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType))
-                    f.SetValue(null, null);
         }
 
         public static GameObject Find(string name)

@@ -231,6 +231,9 @@ namespace UnityEngine
                 if (mb.m_Started && Runs(mb))
                     Call(mb, "LateUpdate");
 
+            // Destroyed objects are gone before rendering, so before the end-of-frame coroutines.
+            FlushDestroy();
+
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (Runs(mb) && mb.GetComponent<Camera>() != null)
                     Call(mb, "OnPostRender");
@@ -357,10 +360,11 @@ namespace UnityEngine
         {
             if (obj is GameObject go)
             {
-                foreach (Transform c in go.m_Transform.m_Children.ToArray())
-                    DestroyNow(c.m_GameObject);
+                // A parent's OnDestroy comes before its children's, which are still there.
                 foreach (Component c in go.m_Components.ToArray())
                     DestroyComponent(c);
+                foreach (Transform c in go.m_Transform.m_Children.ToArray())
+                    DestroyNow(c.m_GameObject);
                 if (go.m_Transform.m_Parent != null)
                     go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
                 s_Roots.Remove(go);
