@@ -316,8 +316,8 @@ namespace Host
                     EngineHost.Print("  list   " + go.name + ": " + string.Join(", ", d.options.Select(o => o.text)));
                 if (go.GetComponent<Link>() is Link link && link.IN && link.OUT)
                     EngineHost.Print("  line   " + go.name + "#" + (go.transform.GetSiblingIndex() + 1) + ": " + link.OUT.parentBlock.name + "/" + link.OUT.name + " -> " + link.IN.parentBlock.name + "/" + link.IN.name + ", " + go.transform.childCount + " segments");
-                if (go.GetComponent<Block>() != null && go.transform.parent.GetComponent<BlockGrid>() != null)
-                    EngineHost.Print("  block  " + go.name);
+                if (go.GetComponent<Block>() is Block block && go.transform.parent.GetComponent<BlockGrid>() != null)
+                    EngineHost.Print("  block  " + go.name + (go.GetComponent<RawImage>().material == block.HighlightedMaterial ? " (running)" : ""));
                 Image i = go.GetComponent<Image>();
                 if (s == null && i != null && i.enabled && i.sprite != null)
                     EngineHost.Print("  image  " + go.name + ": " + i.sprite.name);

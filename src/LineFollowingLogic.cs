@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class LineFollowingLogic : LogicBlock {
 
-	private float intensity;
+	private float intensity = 1f;
 
     Timer timer = new Timer();
     int step = -1;
@@ -21,6 +21,7 @@ public class LineFollowingLogic : LogicBlock {
 			next.OnExitBlock ();
 		}
 
+		step = idIR = -1;
 		MoveLogic.Motors(0);
 	}
 
@@ -35,17 +36,17 @@ public class LineFollowingLogic : LogicBlock {
             white[0] = RobotControllerBLE.IntensityIR(0);
             white[1] = RobotControllerBLE.IntensityIR(1);
             step = 1;
-            MoveLogic.Motors(1);
+            MoveLogic.Motors(intensity);
         }
 
         if (step == 1) {
             if (IRLineFollowingLogic.BlackLine(white[0], 0) > 0) {
-                TurnLogic.Motors(-1);
+                TurnLogic.Motors(-intensity);
                 step = 2;
                 idIR = 0;
             }
             if (IRLineFollowingLogic.BlackLine(white[1], 1) > 0) {
-                TurnLogic.Motors(1);
+                TurnLogic.Motors(intensity);
                 step = 2;
                 idIR = 1;
             }
@@ -54,7 +55,7 @@ public class LineFollowingLogic : LogicBlock {
         if (step == 2 && IRLineFollowingLogic.BlackLine(white[idIR], idIR) == 0) {
             step = 3;
             timer.Start(0.1f, Timer.Type.NORMAL);
-            MoveLogic.Motors(1);
+            MoveLogic.Motors(intensity);
         }
 
         if (step == 3 && timer.Update()) {

@@ -37,6 +37,7 @@ public class LogicBlock : MonoBehaviour {
 
 	public virtual void CreateLogicFromBlock (Block block) {
 		Block[] nextBlocks = block.GetNext();
+		next = null;
 		if (nextBlocks.Length > 0) {
 			Block decoratorNext = (Block)nextBlocks[0];
 			if (decoratorNext != null) {
