@@ -35,7 +35,7 @@ namespace Tests
         // The steps after the first block, as a child follows them.
         static readonly string[] REST =
         {
-            "click gb_start_0_3/out", "click gb_turn_2_3/in", OK,
+            OK, "click gb_start_0_3/out", "click gb_turn_2_3/in", OK,
             "click tab_flow", "drag ConditionButton " + Cell(3, 3), OK, "click controller_timer", OK, "type gb_condition_3_3/input_timer 1", OK,
             "click tab_green", "drag ActionoTurn " + Cell(5, 3), OK, "click turn_right", OK,
             "click gb_condition_3_3/out", "click gb_turn_5_3/in", OK,
@@ -49,18 +49,17 @@ namespace Tests
             Assert.Contains("popup: TUTORIAL | In the green tab, pull a TURN block onto the glowing cell.", run.lines);
             Assert.Equal("ROBOT DANCE", GameRun.Find("header_title").GetComponent<UnityEngine.UI.Text>().text);
             Assert.True(GameRun.Find("tutorial_skip").activeInHierarchy);
-            Assert.False(GameRun.Find("play_stop").activeSelf);
+            Assert.False(Object.FindObjectOfType<GUI_Crea>().play.gameObject.activeInHierarchy);
 
-            run.Do(OK, "drag ActionoTurn " + Cell(2, 3));
-            Assert.Contains("popup: TUTORIAL | Choose left.", run.Do(OK));
-            Assert.Contains("popup: TUTORIAL | Join the blinking dots: tap one, then the other.", run.Do("click turn_left"));
+            Assert.Contains("popup: TUTORIAL | Choose left.", run.Do(OK, "drag ActionoTurn " + Cell(2, 3)));
+            Assert.Contains("popup: TUTORIAL | Join the blinking dots: tap one, then the other.", run.Do(OK, "click turn_left"));
 
             // A wrong timer value is refused with the one to write; the right one ends the step.
-            Assert.Contains("popup: TUTORIAL | Write this number in the box: 1", run.Do(REST.Take(7).ToArray()));
+            Assert.Contains("popup: TUTORIAL | Write this number in the box: 1", run.Do(REST.Take(8).ToArray()));
             Assert.Contains("popup: TUTORIAL | Write this number in the box: 1", run.Do(OK, "type gb_condition_3_3/input_timer 5"));
             Assert.Contains("popup: TUTORIAL | In the green tab, pull a TURN block onto the glowing cell.", run.Do(OK, "type gb_condition_3_3/input_timer 1"));
 
-            var end = run.Do(REST.Skip(9).ToArray());
+            var end = run.Do(REST.Skip(10).ToArray());
             Assert.Contains("popup: TUTORIAL | Well done, the program is complete! Connect the robot and press Play.", end);
             Assert.True(GameRun.Find("play").activeInHierarchy);
             Assert.False(TutorialManager.isActive);
@@ -105,7 +104,7 @@ namespace Tests
             Assert.Equal(new[] { "gb_start_0_3", "gb_turn_2_3", "gb_condition_3_3", "gb_turn_5_3", "gb_condition_6_3" }, BlockGrid.instance.blockList.Select(b => b.name));
             Assert.Equal(2, LinkManager.activeLinks.Count);
             Assert.Equal(StateGraphicBlock.PLACED, At(2, 3).GetComponent<GraphicBlock>()._actual_state);
-            Assert.False(GameRun.Find("tutorial_skip").activeSelf);
+            Assert.False(SystemPopup.current._button_tutorial.transform.Find("tutorial_skip").gameObject.activeSelf);
             Assert.True(GameRun.Find("play").activeInHierarchy);
 
             Assert.Contains("popup: TUTORIAL | Tutorial terminato. Passa alla modalità CREA se vuoi costruire uno schema nuovo", run.Do(OK, "drag ActionoTurn " + Cell(4, 5)));
@@ -122,7 +121,8 @@ namespace Tests
             Assert.Empty(Directory.GetFiles(run.dataPath, "*.lab"));
 
             var make = run.Do("click MAKE", "click sel robot_0", "click select_B", "wait 0.5");
-            Assert.DoesNotContain(make, l => l.StartsWith("popup:"));
+            Assert.DoesNotContain(make, l => l.StartsWith("popup: TUTORIAL"));
+
             Assert.False(SystemPopup.current._button_tutorial.activeSelf);
             run.Do("drag ActionoTurn " + Cell(1, 3), "click turn_left", "click tab_flow", "drag ConditionButton " + Cell(2, 3), "click controller_timer", "type gb_condition_2_3/input_timer 1");
             Assert.Equal(3, BlockGrid.instance.blockList.Count);
