@@ -197,8 +197,12 @@ public class TutorialManager : MonoBehaviour
     bool Placed(Block block, Vector2 cell)
     {
         // A block of an earlier step moved elsewhere keeps its place in the list, which the links
-        // of the program count on.
+        // of the program count on; once the program is complete blocks move freely.
         int i = _placed.IndexOf(block);
+        if (Current == null)
+        {
+            return true;
+        }
         if (i >= 0)
         {
             BlockGrid.instance.blockList.Remove(block);

@@ -108,8 +108,9 @@ namespace Tests
             Assert.True(GameRun.Find("play").activeInHierarchy);
 
             Assert.Contains("popup: TUTORIAL | Tutorial terminato. Passa alla modalità CREA se vuoi costruire uno schema nuovo", run.Do(OK, "drag ActionoTurn " + Cell(4, 5)));
-            Assert.Equal(5, BlockGrid.instance.blockList.Count);
             Assert.Contains("robot: sound 18", run.Do(OK, "click play", "wait 3"));
+            run.Do("press gb_turn_5_3", "wait 0.6", "drag gb_turn_5_3 " + Cell(5, 5));
+            Assert.Equal(5, BlockGrid.instance.blockList.Count);
             Assert.Empty(EngineHost.errors);
         }
 
