@@ -198,11 +198,11 @@ public class TutorialManager : MonoBehaviour
     {
         // A block of an earlier step moved elsewhere keeps its place in the list, which the links
         // of the program count on; once the program is complete blocks move freely.
-        int i = _placed.IndexOf(block);
         if (Current == null)
         {
             return true;
         }
+        int i = _placed.IndexOf(block);
         if (i >= 0)
         {
             BlockGrid.instance.blockList.Remove(block);
