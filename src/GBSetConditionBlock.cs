@@ -118,6 +118,8 @@ public class GBSetConditionBlock : GraphicBlock
 
     public override void LoadGraphicBlock(object[] vars)
     {
+        _first_config_step = _parameters.Count;
+        _actual_state = StateGraphicBlock.PLACED;
         object[] gb1 = (object[])vars[0];
         InstantiateConditionBlock(0, gb1);
 
