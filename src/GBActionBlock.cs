@@ -430,7 +430,7 @@ public class GBActionBlock : GraphicBlock
 
         if (this._graphic_block_type == GraphicBlockType.CLUSTER)
         {
-            float value = (float)vars[0];
+            float value = (float)vars[0] * (PlayerRobot.selected_robot_decription._direct_cluster_motor ? 1 : -1);
             if (value > 0)
                 SelectedTooltip("cluster_open");
             else if (value < 0)

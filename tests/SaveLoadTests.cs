@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -25,6 +26,74 @@ namespace Tests
         static string Saved(GameRun run, string name)
         {
             return Path.Combine(run.dataPath, "build_section", name + ".lab");
+        }
+
+        static void Place(GameRun run, string button, int x, int y, params string[] choices)
+        {
+            string tab = button.StartsWith("Actiono") ? "tab_green" : button.StartsWith("sound") ? "tab_pink" : "tab_flow";
+            if (GameRun.Find(tab).GetComponent<UnityEngine.UI.Button>().IsInteractable())
+                run.Do("click " + tab);
+            run.Do("drag " + button + " " + (150 + 100 * x) + " " + (950 - 100 * y));
+            foreach (string c in choices)
+                run.Do(c.Contains(" ") ? c : "click " + c);
+        }
+
+        static string Flat(object o)
+        {
+            return o is object[] a ? "[" + string.Join(",", a.Select(Flat)) + "]" : o + "";
+        }
+
+        // Each block with its cell, state and configuration, and each link, in a fixed order.
+        static List<string> Grid()
+        {
+            List<string> all = BlockGrid.instance.blockList.Select(b => b.GetComponent<GraphicBlock>() is GraphicBlock gb
+                ? b.name + " " + (gb._actual_state == StateGraphicBlock.PLACED) + " " + Flat(gb.GetParamsGraphicBlock()) : b.name).ToList();
+            all.AddRange(LinkManager.activeLinks.Select(p => p.Key.parentBlock.name + "/" + p.Key.name + " - " + p.Value.parentBlock.name + "/" + p.Value.name));
+            all.Sort();
+            return all;
+        }
+
+        static List<string> Run(GameRun run)
+        {
+            List<string> lines = run.Do("click play", "wait 4", "click stop");
+            return lines.Where(l => l.StartsWith("robot: ")).ToList();
+        }
+
+        [Fact]
+        public void AProjectLoadsBackWithEveryBlockItsConfigurationAndLinksAndRunsTheSame()
+        {
+            using GameRun run = Editor(new GameRun(), "LAB");
+            Place(run, "ActionoMotor1", 2, 3, "rotation_left", "speed_1");
+            Place(run, "ActionoMotor2", 3, 3, "rotation_right", "speed_2");
+            Place(run, "ActionoCluster", 4, 3, "cluster_open");
+            Place(run, "ConditionButton", 5, 3, "controller_timer", "type gb_condition_5_3/input_timer 1");
+            Place(run, "sound#2", 2, 5, "playsound_loop");
+            Place(run, "ActionoMove", 3, 5, "move_up", "speed_2");
+            Place(run, "ActionoTurn", 4, 5, "turn_left");
+            Place(run, "ANDButton", 5, 5, "controller_timer", "type gb_and_5_5/condition_1/input_timer 1", "controller_pression", "click gb_and_5_5/condition_2/cmd_active_on", "active_off");
+            Place(run, "DemuxButton", 6, 5, "nexit_4");
+            Place(run, "DiverterButton", 7, 5, "controllerdiv_counter", "type input_counter 2");
+            Place(run, "ActionoMotorLine", 2, 1, "speed_1");
+            Place(run, "ORButton", 3, 1, "controller_ir1", "controller_ir2", "click gb_or_3_1/condition_2/cmd_active_on", "active_off");
+            Place(run, "ActionoMotor3", 5, 1, "rotation_stop", "speed_0");
+            Place(run, "DiverterButton", 0, 6, "controllerdiv_random");
+            Place(run, "DiverterButton", 3, 6, "controllerdiv_ir2");
+            run.Do("press gb_motor3_5_1", "wait 0.6", "drag gb_motor3_5_1 650 150", "click popup_ok");
+            run.Do("click gb_start_0_3/out", "click gb_motor1_2_3/in", "click gb_condition_5_3/out", "click gb_sound_2_5/in",
+                "click gb_diverter_7_5/out_1", "click gb_line_2_1/in", "click gb_diverter_7_5/out_3", "click gb_demux_6_5/in_3",
+                "click gb_or_3_1/out", "click gb_motor3_5_1/in", "click gb_diverter_0_6/out_1", "click gb_diverter_3_6/in",
+                "click gb_diverter_0_6/out_3", "click gb_demux_6_5/in_1", "click gb_diverter_3_6/out_1", "click gb_demux_6_5/in_0",
+                "click gb_diverter_3_6/out_3", "click gb_demux_6_5/in_4");
+            List<string> grid = Grid(), ran = Run(run);
+            File.WriteAllLines("/tmp/slw/out.txt", run.lines); File.WriteAllLines("/tmp/slw/grid.txt", grid.Concat(ran));
+            Assert.Empty(EngineHost.errors);
+
+            run.Do("click save", "type file_name all", "click file_save", "click popup_ok", "click file_close", "click reset", "click popup_yes");
+            Assert.Single(BlockGrid.instance.blockList);
+            run.Do("click load", "click file_select", "click file_load", "wait 1");
+            Assert.Equal(grid, Grid());
+            Assert.Equal(ran, Run(run));
+            Assert.Empty(EngineHost.errors);
         }
 
         [Fact]
