@@ -85,7 +85,6 @@ namespace Tests
                 "click gb_diverter_0_6/out_3", "click gb_demux_6_5/in_1", "click gb_diverter_3_6/out_1", "click gb_demux_6_5/in_0",
                 "click gb_diverter_3_6/out_3", "click gb_demux_6_5/in_4");
             List<string> grid = Grid(), ran = Run(run);
-            File.WriteAllLines("/tmp/slw/out.txt", run.lines); File.WriteAllLines("/tmp/slw/grid.txt", grid.Concat(ran));
             Assert.Empty(EngineHost.errors);
 
             run.Do("click save", "type file_name all", "click file_save", "click popup_ok", "click file_close", "click reset", "click popup_yes");
@@ -151,7 +150,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheEditorKeepsItsProjectBetweenVisits()
+        public void TheEditorKeepsItsProjectBetweenVisitsButNotALearnOne()
         {
             using GameRun run = new GameRun();
             run.Do("click MAKE", "click sel robot_4", "wait 1", "drag ActionoMove 450 650", "click move_down", "click speed_1", "click back", "wait 0.5");
@@ -159,6 +158,15 @@ namespace Tests
             run.Do("click MAKE", "click sel robot_4", "wait 1");
             Assert.Equal(new[] { "gb_start_0_3", "gb_move_3_3" }, BlockGrid.instance.blockList.Select(b => b.name));
             Assert.Equal(-RobotControllerBLE.SPEED_LOW, (float)BlockGrid.instance.GetBlock(3, 3).GetComponent<GraphicBlock>().GetParamsGraphicBlock()[0]);
+
+            // A learn activity of the same robot, built to its end and left, saves nothing.
+            run.Do("click back", "wait 0.5");
+            byte[] saved = File.ReadAllBytes(Path.Combine(run.dataPath, "current_DROID.lab"));
+            run.Do("click LEARN", "click sel robot_4", "click select_A", "wait 1", "click popup_ok", "click tutorial_skip", "wait 2", "click popup_ok");
+            Assert.Equal(5, BlockGrid.instance.blockList.Count);
+            run.Do("click tutorial_back", "wait 0.5");
+            Assert.Equal(saved, File.ReadAllBytes(Path.Combine(run.dataPath, "current_DROID.lab")));
+            Assert.Single(Directory.GetFiles(run.dataPath, "*.lab"));
             Assert.Empty(EngineHost.errors);
         }
     }
