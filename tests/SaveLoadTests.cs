@@ -78,6 +78,7 @@ namespace Tests
             Place(run, "ActionoMotor3", 5, 1, "rotation_stop", "speed_0");
             Place(run, "DiverterButton", 0, 6, "controllerdiv_random");
             Place(run, "DiverterButton", 3, 6, "controllerdiv_ir2");
+            // A refused move puts the block last in the grid's list; the saved links must not depend on it.
             run.Do("press gb_motor3_5_1", "wait 0.6", "drag gb_motor3_5_1 650 150", "click popup_ok");
             run.Do("click gb_start_0_3/out", "click gb_motor1_2_3/in", "click gb_condition_5_3/out", "click gb_sound_2_5/in",
                 "click gb_diverter_7_5/out_1", "click gb_line_2_1/in", "click gb_diverter_7_5/out_3", "click gb_demux_6_5/in_3",
@@ -85,6 +86,7 @@ namespace Tests
                 "click gb_diverter_0_6/out_3", "click gb_demux_6_5/in_1", "click gb_diverter_3_6/out_1", "click gb_demux_6_5/in_0",
                 "click gb_diverter_3_6/out_3", "click gb_demux_6_5/in_4");
             List<string> grid = Grid(), ran = Run(run);
+            Assert.Contains("robot: sound 2 loop", ran);
             Assert.Empty(EngineHost.errors);
 
             run.Do("click save", "type file_name all", "click file_save", "click popup_ok", "click file_close", "click reset", "click popup_yes");
