@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -14,12 +13,8 @@ namespace Tests
         [Fact]
         public void TheDebugKeysWalkPlaceClearConfigureAndOpenThePopups()
         {
-            using GameRun run = new GameRun();
-            PlayerRobot.SetSelectdRobotByBuild("LAB");
-            GUI_Crea.ROBOT = "LAB";
-            PlayerRobot.last_active_status_game = STATUS_GAME.MAKE_FREE;
-            SceneManager.LoadScene("scenes/CreateFlowBlock");
-            run.Do("wait 0.5", "drag ActionoMove 450 650", "click move_up", "click speed_2", "drag ActionoTurn 550 650", "click turn_left",
+            using GameRun run = new GameRun().Editor();
+            run.Do("drag ActionoMove 450 650", "click move_up", "click speed_2", "drag ActionoTurn 550 650", "click turn_left",
                 "click gb_start_0_3/out", "click gb_move_3_3/in");
 
             Assert.Equal(new[] { "gb_move_3_3 (BloccoVerde)", "gb_turn_4_3" }, run.Do("key N").Take(2));

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,39 +10,10 @@ namespace Tests
     /// </summary>
     public class EditorTests
     {
-        // Enters the editor as the menu's MAKE does, for a build of the catalogue.
-        static GameRun Editor(string build = "LAB")
-        {
-            GameRun run = new GameRun();
-            PlayerRobot.SetSelectdRobotByBuild(build);
-            GUI_Crea.ROBOT = build;
-            PlayerRobot.last_active_status_game = STATUS_GAME.MAKE_FREE;
-            SceneManager.LoadScene("scenes/CreateFlowBlock");
-            run.Do("wait 0.5");
-            return run;
-        }
-
-        static string Cell(int x, int y)
-        {
-            return (150 + 100 * x) + " " + (950 - 100 * y);
-        }
-
-        static Block At(int x, int y)
-        {
-            return BlockGrid.instance.GetBlock(x, y);
-        }
-
-        static void Place(GameRun run, string button, int x, int y, params string[] choices)
-        {
-            run.Do("drag " + button + " " + Cell(x, y));
-            foreach (string c in choices)
-                run.Do("click " + c);
-        }
-
         [Fact]
         public void ThePaletteShowsTheBuildsBlocksAndTheSounds()
         {
-            using GameRun run = Editor("SCOUT");
+            using GameRun run = new GameRun().Editor("SCOUT");
             GameObject green = GameRun.Find("cnt_green");
             Assert.Equal(new[] { "ActionoMove", "ActionoTurn" }, green.GetComponentsInChildren<DraggableInstantiator>().Select(d => d.name));
             run.Do("click tab_pink");
@@ -55,15 +25,15 @@ namespace Tests
         [Fact]
         public void ABlockIsPlacedOnAFreeCellAndRefusedElsewhere()
         {
-            using GameRun run = Editor();
-            var placed = run.Do("drag ActionoMotor1 " + Cell(2, 3));
-            Assert.Equal("gb_motor1_2_3", At(2, 3).name);
+            using GameRun run = new GameRun().Editor();
+            var placed = run.Do("drag ActionoMotor1 " + GameRun.Cell(2, 3));
+            Assert.Equal("gb_motor1_2_3", GameRun.At(2, 3).name);
             Assert.Contains(placed, l => l.StartsWith("sound: Build_Special_0"));
             Assert.Contains("tooltip: rotation_left rotation_right rotation_stop", placed);
 
-            Assert.Contains("popup: ERRORE | Inserisci il blocco in una posizione valida.", run.Do("drag ActionoMove " + Cell(4, 7)));
+            Assert.Contains("popup: ERRORE | Inserisci il blocco in una posizione valida.", run.Do("drag ActionoMove " + GameRun.Cell(4, 7)));
             run.Do("click popup_ok");
-            Assert.Contains("popup: ERRORE | Inserisci il blocco in una posizione valida.", run.Do("drag ActionoMove " + Cell(2, 3)));
+            Assert.Contains("popup: ERRORE | Inserisci il blocco in una posizione valida.", run.Do("drag ActionoMove " + GameRun.Cell(2, 3)));
             Assert.Equal(2, BlockGrid.instance.blockList.Count);
             Assert.Null(GameObject.Find("tmp"));
             Assert.Empty(EngineHost.errors);
@@ -77,11 +47,11 @@ namespace Tests
         [Fact]
         public void AnActionBlockIsConfiguredByItsTooltips()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMotor1", 2, 3);
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMotor1", 2, 3);
             Assert.Contains("tooltip: speed_0 speed_1 speed_2", run.Do("click rotation_left"));
             run.Do("click speed_1");
-            GBActionBlock gb = At(2, 3).GetComponent<GBActionBlock>();
+            GBActionBlock gb = GameRun.At(2, 3).GetComponent<GBActionBlock>();
             Assert.Equal(StateGraphicBlock.PLACED, gb._actual_state);
             Assert.Equal(new[] { "cmd_rotation_left", "cmd_speed_1" }, gb.gobjs_params1.Concat(gb.gobjs_params2).Where(g => g.activeSelf).Select(g => g.name));
             Assert.False(gb.ph_params1.activeSelf || gb.ph_params2.activeSelf);
@@ -95,11 +65,11 @@ namespace Tests
         [Fact]
         public void GreenBlocksSideBySideStackAndRunTogether()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoTurn", 2, 3, "turn_left");
-            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoTurn", 2, 3, "turn_left");
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
             run.Do("click gb_start_0_3/out", "click gb_turn_2_3/in");
-            BloccoVerde turn = (BloccoVerde)At(2, 3), move = (BloccoVerde)At(3, 3);
+            BloccoVerde turn = (BloccoVerde)GameRun.At(2, 3), move = (BloccoVerde)GameRun.At(3, 3);
             Assert.True(turn.isMain);
             Assert.False(move.isMain);
             Assert.Same(move, turn.GetNextStackable());
@@ -117,11 +87,11 @@ namespace Tests
         [Fact]
         public void LinkingAnOutToAnInDrawsALineRoutedAroundTheBlocks()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoTurn", 2, 3, "turn_left");
-            Place(run, "ActionoMove", 4, 3, "move_up", "speed_2");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoTurn", 2, 3, "turn_left");
+            run.Place("ActionoMove", 4, 3, "move_up", "speed_2");
             run.Do("click gb_start_0_3/out", "click gb_move_4_3/in");
-            Assert.Same(At(4, 3), At(0, 3).GetNext()[0]);
+            Assert.Same(GameRun.At(4, 3), GameRun.At(0, 3).GetNext()[0]);
             Link line = Object.FindObjectOfType<Link>();
             Assert.Equal("gb_move_4_3", line.IN.parentBlock.name);
             // Straight on, the line would cross the turn block.
@@ -136,33 +106,33 @@ namespace Tests
         [Fact]
         public void ALongPressThenADragMovesABlockAndItsLinks()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
             run.Do("click gb_start_0_3/out", "click gb_move_3_3/in");
-            run.Do("press gb_move_3_3", "wait 0.6", "drag gb_move_3_3 " + Cell(5, 5));
-            Assert.Null(At(3, 3));
-            Assert.Equal("gb_move_5_5", At(5, 5).name);
-            Assert.Same(At(5, 5), Object.FindObjectOfType<Link>().IN.parentBlock);
-            Assert.Same(At(5, 5), At(0, 3).GetNext()[0]);
+            run.Do("press gb_move_3_3", "wait 0.6", "drag gb_move_3_3 " + GameRun.Cell(5, 5));
+            Assert.Null(GameRun.At(3, 3));
+            Assert.Equal("gb_move_5_5", GameRun.At(5, 5).name);
+            Assert.Same(GameRun.At(5, 5), Object.FindObjectOfType<Link>().IN.parentBlock);
+            Assert.Same(GameRun.At(5, 5), GameRun.At(0, 3).GetNext()[0]);
             Assert.Empty(EngineHost.errors);
         }
 
         [Fact]
         public void DeleteModeRemovesBlocksAndLinesAndTheTrashRemovesABlock()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
-            Place(run, "ActionoTurn", 5, 3, "turn_left");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
+            run.Place("ActionoTurn", 5, 3, "turn_left");
             run.Do("click gb_start_0_3/out", "click gb_move_3_3/in", "click gb_move_3_3/out", "click gb_turn_5_3/in");
 
             run.Do("click pencil", "click lineaParent#1");
             Assert.Single(LinkManager.activeLinks);
-            Assert.Null(At(0, 3).GetNext()[0]);
+            Assert.Null(GameRun.At(0, 3).GetNext()[0]);
             run.Do("click gb_move_3_3");
-            Assert.Null(At(3, 3));
+            Assert.Null(GameRun.At(3, 3));
             Assert.Empty(LinkManager.activeLinks);
             run.Do("click rubber", "click gb_turn_5_3");
-            Assert.NotNull(At(5, 3));
+            Assert.NotNull(GameRun.At(5, 3));
 
             run.Do("press gb_turn_5_3", "wait 0.6", "drag gb_turn_5_3 1820 380");
             Assert.Equal(new[] { "gb_start_0_3" }, BlockGrid.instance.blockList.Select(b => b.name));
@@ -173,13 +143,13 @@ namespace Tests
         [Fact]
         public void ResetAsksThenClearsTheGridAndPutsTheStartBack()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMove", 3, 3, "move_up", "speed_2");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
             run.Do("click gb_start_0_3/out", "click gb_move_3_3/in");
             Assert.Contains("popup: RESET | Vuoi cancellare tutto il progetto?", run.Do("click reset"));
             run.Do("click popup_yes");
             Assert.Equal(new[] { "gb_start_0_3" }, BlockGrid.instance.blockList.Select(b => b.name));
-            Assert.Same(At(0, 3), Object.FindObjectOfType<BloccoStart>());
+            Assert.Same(GameRun.At(0, 3), Object.FindObjectOfType<BloccoStart>());
             Assert.Empty(LinkManager.activeLinks);
             Assert.Empty(EngineHost.errors);
         }
@@ -187,21 +157,21 @@ namespace Tests
         [Fact]
         public void ABlockOnTheRightEdgeHasNoNeighbourInTheNextRow()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMove", 9, 2, "move_up", "speed_2");
-            Assert.Null(At(9, 2).GetNext()[0]);
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 9, 2, "move_up", "speed_2");
+            Assert.Null(GameRun.At(9, 2).GetNext()[0]);
             Assert.True(Shown("gb_move_9_2/out"));
         }
 
         [Fact]
         public void AConditionWhoseExitIsTakenOverKeepsItsEntry()
         {
-            using GameRun run = Editor();
+            using GameRun run = new GameRun().Editor();
             run.Do("click tab_flow");
-            Place(run, "ConditionButton", 3, 3, "controller_pression");
+            run.Place("ConditionButton", 3, 3, "controller_pression");
             run.Do("click tab_green");
-            Place(run, "ActionoMove", 4, 3, "move_up", "speed_2");
-            Assert.Same(At(4, 3), At(3, 3).GetNext()[0]);
+            run.Place("ActionoMove", 4, 3, "move_up", "speed_2");
+            Assert.Same(GameRun.At(4, 3), GameRun.At(3, 3).GetNext()[0]);
             Assert.False(Shown("gb_condition_3_3/out"));
             Assert.True(Shown("gb_condition_3_3/in"));
             Assert.Empty(EngineHost.errors);
@@ -210,18 +180,18 @@ namespace Tests
         [Fact]
         public void TheDiverterFollowsTheBlocksLinkedToItsShownExits()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMove", 6, 2, "move_up", "speed_2");
-            Place(run, "ActionoTurn", 6, 4, "turn_left");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 6, 2, "move_up", "speed_2");
+            run.Place("ActionoTurn", 6, 4, "turn_left");
             run.Do("click tab_flow");
-            Place(run, "DiverterButton", 3, 3, "controllerdiv_random");
+            run.Place("DiverterButton", 3, 3, "controllerdiv_random");
             run.Do("click gb_diverter_3_3/out_3", "click gb_turn_6_4/in", "click gb_diverter_3_3/out_1", "click gb_move_6_2/in");
-            Assert.Equal(new[] { At(6, 2), At(6, 4) }, At(3, 3).GetNext());
+            Assert.Equal(new[] { GameRun.At(6, 2), GameRun.At(6, 4) }, GameRun.At(3, 3).GetNext());
 
             // Nothing may touch the exits.
-            Assert.Contains(run.Do("drag ConditionButton " + Cell(4, 3)), l => l.StartsWith("popup: ERRORE"));
+            Assert.Contains(run.Do("drag ConditionButton " + GameRun.Cell(4, 3)), l => l.StartsWith("popup: ERRORE"));
             run.Do("click popup_ok", "click gb_diverter_3_3/cmd_nexit", "click nexit_3");
-            Assert.Equal(new Block[3], At(3, 3).GetNext());
+            Assert.Equal(new Block[3], GameRun.At(3, 3).GetNext());
             Assert.Empty(EngineHost.errors);
         }
     }

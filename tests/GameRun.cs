@@ -52,6 +52,40 @@ namespace Tests
             return lines.Skip(from).ToList();
         }
 
+        // Enters the block editor as the menu's MAKE does, for a build of the catalogue.
+        public GameRun Editor(string build = "LAB")
+        {
+            PlayerRobot.SetSelectdRobotByBuild(build);
+            GUI_Crea.ROBOT = build;
+            PlayerRobot.last_active_status_game = STATUS_GAME.MAKE_FREE;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("scenes/CreateFlowBlock");
+            Do("wait 0.5");
+            return this;
+        }
+
+        // The screen point of the editor grid's cell (x, y).
+        public static string Cell(int x, int y)
+        {
+            return (150 + 100 * x) + " " + (950 - 100 * y);
+        }
+
+        public static Block At(int x, int y)
+        {
+            return BlockGrid.instance.GetBlock(x, y);
+        }
+
+        // Pulls a block from its palette tab onto cell (x, y), then clicks each choice (or runs
+        // it, when it is a whole command).
+        public void Place(string button, int x, int y, params string[] choices)
+        {
+            string tab = button.StartsWith("Actiono") ? "tab_green" : button.StartsWith("sound") ? "tab_pink" : "tab_flow";
+            if (Find(tab).GetComponent<UnityEngine.UI.Button>().IsInteractable())
+                Do("click " + tab);
+            Do("drag " + button + " " + Cell(x, y));
+            foreach (string c in choices)
+                Do(c.Contains(" ") ? c : "click " + c);
+        }
+
         public static GameObject Find(string name)
         {
             return Commands.Find(name);

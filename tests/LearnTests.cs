@@ -15,16 +15,6 @@ namespace Tests
     {
         const string OK = "click popup_ok";
 
-        static string Cell(int x, int y)
-        {
-            return (150 + 100 * x) + " " + (950 - 100 * y);
-        }
-
-        static Block At(int x, int y)
-        {
-            return BlockGrid.instance.GetBlock(x, y);
-        }
-
         static GameRun RobotDance()
         {
             GameRun run = new GameRun();
@@ -36,10 +26,10 @@ namespace Tests
         static readonly string[] REST =
         {
             OK, "click gb_start_0_3/out", "click gb_turn_2_3/in", OK,
-            "click tab_flow", "drag ConditionButton " + Cell(3, 3), OK, "click controller_timer", OK, "type gb_condition_3_3/input_timer 1", OK,
-            "click tab_green", "drag ActionoTurn " + Cell(5, 3), OK, "click turn_right", OK,
+            "click tab_flow", "drag ConditionButton " + GameRun.Cell(3, 3), OK, "click controller_timer", OK, "type gb_condition_3_3/input_timer 1", OK,
+            "click tab_green", "drag ActionoTurn " + GameRun.Cell(5, 3), OK, "click turn_right", OK,
             "click gb_condition_3_3/out", "click gb_turn_5_3/in", OK,
-            "click tab_flow", "drag ConditionButton " + Cell(6, 3), OK, "click controller_timer", OK, "type gb_condition_6_3/input_timer 1",
+            "click tab_flow", "drag ConditionButton " + GameRun.Cell(6, 3), OK, "click controller_timer", OK, "type gb_condition_6_3/input_timer 1",
         };
 
         [Fact]
@@ -51,7 +41,7 @@ namespace Tests
             Assert.True(GameRun.Find("tutorial_skip").activeInHierarchy);
             Assert.False(Object.FindObjectOfType<GUI_Crea>().play.gameObject.activeInHierarchy);
 
-            Assert.Contains("popup: TUTORIAL | Choose left.", run.Do(OK, "drag ActionoTurn " + Cell(2, 3)));
+            Assert.Contains("popup: TUTORIAL | Choose left.", run.Do(OK, "drag ActionoTurn " + GameRun.Cell(2, 3)));
             Assert.Contains("popup: TUTORIAL | Join the blinking dots: tap one, then the other.", run.Do(OK, "click turn_left"));
 
             // A wrong timer value is refused with the one to write; the right one ends the step.
@@ -76,23 +66,23 @@ namespace Tests
         {
             using GameRun run = RobotDance();
             run.Do(OK);
-            Assert.Contains("popup: TUTORIAL | Not this block or not this cell: look at the glowing cell.", run.Do("drag ActionoMove " + Cell(2, 3)));
-            Assert.Contains("popup: TUTORIAL | Not this block or not this cell: look at the glowing cell.", run.Do(OK, "drag ActionoTurn " + Cell(4, 4)));
-            Assert.Null(At(2, 3));
-            Assert.Null(At(4, 4));
+            Assert.Contains("popup: TUTORIAL | Not this block or not this cell: look at the glowing cell.", run.Do("drag ActionoMove " + GameRun.Cell(2, 3)));
+            Assert.Contains("popup: TUTORIAL | Not this block or not this cell: look at the glowing cell.", run.Do(OK, "drag ActionoTurn " + GameRun.Cell(4, 4)));
+            Assert.Null(GameRun.At(2, 3));
+            Assert.Null(GameRun.At(4, 4));
             Assert.Null(Block.s_current_block);
 
-            run.Do(OK, "drag ActionoTurn " + Cell(2, 3), OK, "click turn_left", OK);
+            run.Do(OK, "drag ActionoTurn " + GameRun.Cell(2, 3), OK, "click turn_left", OK);
             Assert.Contains("popup: TUTORIAL | Not this link: join the two blinking dots.", run.Do("click gb_turn_2_3/out", "click gb_turn_2_3/in"));
             Assert.Empty(LinkManager.activeLinks);
             run.Do(OK, "click gb_start_0_3/out", "click gb_turn_2_3/in", OK);
-            Assert.Same(At(2, 3), At(0, 3).GetNext()[0]);
+            Assert.Same(GameRun.At(2, 3), GameRun.At(0, 3).GetNext()[0]);
 
             // A block refused between the two takes neither the link nor the start's successor.
-            run.Do("drag ActionoTurn " + Cell(1, 3), OK);
-            Assert.Null(At(1, 3));
+            run.Do("drag ActionoTurn " + GameRun.Cell(1, 3), OK);
+            Assert.Null(GameRun.At(1, 3));
             Assert.Single(LinkManager.activeLinks);
-            Assert.Same(At(2, 3), At(0, 3).GetNext()[0]);
+            Assert.Same(GameRun.At(2, 3), GameRun.At(0, 3).GetNext()[0]);
             Assert.Empty(EngineHost.errors);
         }
 
@@ -100,16 +90,16 @@ namespace Tests
         public void SkipBuildsTheRestAndThePaletteIsClosed()
         {
             using GameRun run = RobotDance();
-            run.Do(OK, "drag ActionoTurn " + Cell(2, 3), OK, "click tutorial_skip");
+            run.Do(OK, "drag ActionoTurn " + GameRun.Cell(2, 3), OK, "click tutorial_skip");
             Assert.Equal(new[] { "gb_start_0_3", "gb_turn_2_3", "gb_condition_3_3", "gb_turn_5_3", "gb_condition_6_3" }, BlockGrid.instance.blockList.Select(b => b.name));
             Assert.Equal(2, LinkManager.activeLinks.Count);
-            Assert.Equal(StateGraphicBlock.PLACED, At(2, 3).GetComponent<GraphicBlock>()._actual_state);
+            Assert.Equal(StateGraphicBlock.PLACED, GameRun.At(2, 3).GetComponent<GraphicBlock>()._actual_state);
             Assert.False(SystemPopup.current._button_tutorial.transform.Find("tutorial_skip").gameObject.activeSelf);
             Assert.True(GameRun.Find("play").activeInHierarchy);
 
-            Assert.Contains("popup: TUTORIAL | Tutorial terminato. Passa alla modalità CREA se vuoi costruire uno schema nuovo", run.Do(OK, "drag ActionoTurn " + Cell(4, 5)));
+            Assert.Contains("popup: TUTORIAL | Tutorial terminato. Passa alla modalità CREA se vuoi costruire uno schema nuovo", run.Do(OK, "drag ActionoTurn " + GameRun.Cell(4, 5)));
             Assert.Contains("robot: sound 18", run.Do(OK, "click play", "wait 3"));
-            run.Do("press gb_turn_5_3", "wait 0.6", "drag gb_turn_5_3 " + Cell(5, 5));
+            run.Do("press gb_turn_5_3", "wait 0.6", "drag gb_turn_5_3 " + GameRun.Cell(5, 5));
             Assert.Equal(5, BlockGrid.instance.blockList.Count);
             Assert.Empty(EngineHost.errors);
         }
@@ -125,7 +115,7 @@ namespace Tests
             Assert.DoesNotContain(make, l => l.StartsWith("popup: TUTORIAL"));
 
             Assert.False(SystemPopup.current._button_tutorial.activeSelf);
-            run.Do("drag ActionoTurn " + Cell(1, 3), "click turn_left", "click tab_flow", "drag ConditionButton " + Cell(2, 3), "click controller_timer", "type gb_condition_2_3/input_timer 1");
+            run.Do("drag ActionoTurn " + GameRun.Cell(1, 3), "click turn_left", "click tab_flow", "drag ConditionButton " + GameRun.Cell(2, 3), "click controller_timer", "type gb_condition_2_3/input_timer 1");
             Assert.Equal(3, BlockGrid.instance.blockList.Count);
             var ran = run.Do("click play", "wait 2");
             Assert.Contains(ran, l => l.StartsWith("robot: motors 0=BACKWARD"));
@@ -141,7 +131,7 @@ namespace Tests
             GUI_Crea.ROBOT = "SCOUT";
             PlayerRobot.last_active_status_game = STATUS_GAME.MAKE_FREE;
             SceneManager.LoadScene("scenes/CreateFlowBlock");
-            run.Do("wait 0.5", "drag ActionoMove " + Cell(2, 3), "click move_up", "click speed_2", "click gb_start_0_3/out", "click gb_move_2_3/in", "key LeftControl+T", "wait 0.2");
+            run.Do("wait 0.5", "drag ActionoMove " + GameRun.Cell(2, 3), "click move_up", "click speed_2", "click gb_start_0_3/out", "click gb_move_2_3/in", "key LeftControl+T", "wait 0.2");
 
             using JsonDocument guide = JsonDocument.Parse(File.ReadAllText(Path.Combine(run.dataPath, "newTutorial.tut")));
             Assert.Equal(new[] { "BLOCK gb_move", "LINK from gb_start to gb_move" },

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -117,31 +116,9 @@ namespace Tests
             Assert.True(Has(run.Do("wait 1.5"), "2=BACKWARD 50%"));
             Assert.Empty(EngineHost.errors);
         }
-            // The editor (LAB build): cell (x, y) is at screen (150 + 100 x, 950 - 100 y).
-        static GameRun Editor()
-        {
-            GameRun run = new GameRun();
-            PlayerRobot.SetSelectdRobotByBuild("LAB");
-            GUI_Crea.ROBOT = "LAB";
-            PlayerRobot.last_active_status_game = STATUS_GAME.MAKE_FREE;
-            SceneManager.LoadScene("scenes/CreateFlowBlock");
-            run.Do("wait 0.5");
-            return run;
-        }
-
-        static void Place(GameRun run, string button, int x, int y, params string[] choices)
-        {
-            string tab = button.StartsWith("Actiono") ? "tab_green" : button.StartsWith("sound") ? "tab_pink" : "tab_flow";
-            if (GameRun.Find(tab).GetComponent<Button>().IsInteractable())
-                run.Do("click " + tab);
-            run.Do("drag " + button + " " + (150 + 100 * x) + " " + (950 - 100 * y));
-            foreach (string c in choices)
-                run.Do(c.Contains(" ") ? c : "click " + c);
-        }
-
         static void Timer(GameRun run, int x, int y, int seconds)
         {
-            Place(run, "ConditionButton", x, y, "controller_timer", "type gb_condition_" + x + "_" + y + "/input_timer " + seconds);
+            run.Place("ConditionButton", x, y, "controller_timer", "type gb_condition_" + x + "_" + y + "/input_timer " + seconds);
         }
 
         static bool Lit(string block)
@@ -159,14 +136,14 @@ namespace Tests
         [Fact]
         public void PlayRunsTheActionBlocksOneAfterTheOtherAndStopsAtTheEnd()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMove", 1, 3, "move_up", "speed_1");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 1, 3, "move_up", "speed_1");
             Timer(run, 2, 3, 1);
-            Place(run, "ActionoTurn", 3, 3, "turn_right");
+            run.Place("ActionoTurn", 3, 3, "turn_right");
             Timer(run, 4, 3, 1);
-            Place(run, "ActionoMotor1", 5, 3, "rotation_right", "speed_1");
+            run.Place("ActionoMotor1", 5, 3, "rotation_right", "speed_1");
             Timer(run, 6, 3, 1);
-            Place(run, "ActionoCluster", 7, 3, "cluster_open");
+            run.Place("ActionoCluster", 7, 3, "cluster_open");
             Timer(run, 8, 3, 1);
             run.Do("click play", "wait 1.5");
             Assert.True(Lit("gb_turn_3_3") && !Lit("gb_move_1_3"));
@@ -187,8 +164,8 @@ namespace Tests
         [Fact]
         public void PlayWhileDisconnectedAsksForTheRobotAndRunsNothing()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMove", 1, 3, "move_up", "speed_2");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 1, 3, "move_up", "speed_2");
             run.Do("click switch_ble_on", "wait 0.5");
             List<string> o = run.Do("click play", "wait 0.5");
             Assert.Contains("popup: TUTORIAL | Connetti il Robot prima di far partire l'attività.", o);
@@ -198,8 +175,8 @@ namespace Tests
 
         static void Motors12(GameRun run)
         {
-            Place(run, "ActionoMotor1", 5, 2, "rotation_left", "speed_2");
-            Place(run, "ActionoMotor2", 5, 4, "rotation_right", "speed_2");
+            run.Place("ActionoMotor1", 5, 2, "rotation_left", "speed_2");
+            run.Place("ActionoMotor2", 5, 4, "rotation_right", "speed_2");
         }
 
         const string MOTOR1 = "0=BACKWARD 100%", MOTOR2 = "1=FORWARD 100%";
@@ -211,9 +188,9 @@ namespace Tests
         [InlineData("controllerdiv_pression", "robot touch 0", MOTOR2)]
         public void TheDiverterTakesTheYesOrNoExit(string controller, string reading, string motor)
         {
-            using GameRun run = Editor();
+            using GameRun run = new GameRun().Editor();
             Motors12(run);
-            Place(run, "DiverterButton", 1, 3, controller);
+            run.Place("DiverterButton", 1, 3, controller);
             run.Do("click gb_diverter_1_3/out_1", "click gb_motor1_5_2/in", "click gb_diverter_1_3/out_3", "click gb_motor2_5_4/in");
             run.Do(reading, "wait 1");
             List<string> o = Packets(run.Do("click play", "wait 0.3"));
@@ -226,9 +203,9 @@ namespace Tests
         [Fact]
         public void TheRandomDiverterTakesEitherExit()
         {
-            using GameRun run = Editor();
+            using GameRun run = new GameRun().Editor();
             Motors12(run);
-            Place(run, "DiverterButton", 1, 3, "controllerdiv_random");
+            run.Place("DiverterButton", 1, 3, "controllerdiv_random");
             run.Do("click gb_diverter_1_3/out_1", "click gb_motor1_5_2/in", "click gb_diverter_1_3/out_3", "click gb_motor2_5_4/in");
             for (int i = 0; i < 20; i++)
                 run.Do("click play", "click stop");
@@ -242,11 +219,11 @@ namespace Tests
         [Fact]
         public void ACounterLoopsThroughTheJoinItsCountOfTimes()
         {
-            using GameRun run = Editor();
+            using GameRun run = new GameRun().Editor();
             Motors12(run);
             Timer(run, 6, 4, 1);
-            Place(run, "DemuxButton", 2, 3, "nexit_2");
-            Place(run, "DiverterButton", 3, 3, "controllerdiv_counter", "type gb_diverter_3_3/input_counter 2");
+            run.Place("DemuxButton", 2, 3, "nexit_2");
+            run.Place("DiverterButton", 3, 3, "controllerdiv_counter", "type gb_diverter_3_3/input_counter 2");
             run.Do("click gb_start_0_3/out", "click gb_demux_2_3/in_1", "click gb_diverter_3_3/out_1", "click gb_motor1_5_2/in",
                 "click gb_diverter_3_3/out_3", "click gb_motor2_5_4/in", "click gb_condition_6_4/out", "click gb_demux_2_3/in_3");
             List<string> o = run.Do("click play", "wait 1.5");
@@ -262,9 +239,9 @@ namespace Tests
         [InlineData("ORButton", true)]
         public void AndOrWaitForBothOrEitherCondition(string button, bool either)
         {
-            using GameRun run = Editor();
-            Place(run, button, 1, 3, "controller_ir1", "controller_pression");
-            Place(run, "ActionoMotor1", 2, 3, "rotation_left", "speed_2");
+            using GameRun run = new GameRun().Editor();
+            run.Place(button, 1, 3, "controller_ir1", "controller_pression");
+            run.Place("ActionoMotor1", 2, 3, "rotation_left", "speed_2");
             run.Do("click play");
             Assert.Equal(either, Packets(run.Do("robot touch 1", "wait 1")).Any());
             Assert.Contains(MOTOR1, run.Do("robot ir1 1000 300", "wait 1").Last());
@@ -274,10 +251,10 @@ namespace Tests
         [Fact]
         public void ASoundBlockPlaysUntilTheNextStep()
         {
-            using GameRun run = Editor();
-            Place(run, "sound#2", 1, 3, "playsound_loop");
+            using GameRun run = new GameRun().Editor();
+            run.Place("sound#2", 1, 3, "playsound_loop");
             Timer(run, 2, 3, 1);
-            Place(run, "ActionoMotor1", 3, 3, "rotation_left", "speed_2");
+            run.Place("ActionoMotor1", 3, 3, "rotation_left", "speed_2");
             Assert.Contains("robot: sound 2 loop", run.Do("click play", "wait 0.8"));
             List<string> o = run.Do("wait 0.5");
             Assert.Contains("robot: sound stop", o);
@@ -289,9 +266,9 @@ namespace Tests
         [Fact]
         public void TheLineFollowerKeepsItsSpeedAndRunsAgainInALoop()
         {
-            using GameRun run = Editor();
-            Place(run, "DemuxButton", 2, 3, "nexit_2");
-            Place(run, "ActionoMotorLine", 3, 3, "speed_1");
+            using GameRun run = new GameRun().Editor();
+            run.Place("DemuxButton", 2, 3, "nexit_2");
+            run.Place("ActionoMotorLine", 3, 3, "speed_1");
             Timer(run, 4, 3, 2);
             run.Do("click gb_start_0_3/out", "click gb_demux_2_3/in_1", "click gb_condition_4_3/out", "click gb_demux_2_3/in_3");
             Assert.EndsWith("0=BACKWARD 70% 2.50s 1=FORWARD 70% 2.50s 2=BACKWARD 0% 2.50s", run.Do("click play", "wait 0.5").Last());
@@ -304,8 +281,8 @@ namespace Tests
         [Fact]
         public void ADeletedLinkIsNoLongerFollowed()
         {
-            using GameRun run = Editor();
-            Place(run, "ActionoMotor1", 3, 3, "rotation_left", "speed_2");
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMotor1", 3, 3, "rotation_left", "speed_2");
             run.Do("click gb_start_0_3/out", "click gb_motor1_3_3/in");
             Assert.Contains(MOTOR1, run.Do("click play", "wait 0.3").Last());
             run.Do("click stop", "click pencil", "click lineaParent#1", "click rubber");

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -13,29 +12,9 @@ namespace Tests
     /// </summary>
     public class SaveLoadTests
     {
-        static GameRun Editor(GameRun run, string build)
-        {
-            PlayerRobot.SetSelectdRobotByBuild(build);
-            GUI_Crea.ROBOT = build;
-            PlayerRobot.last_active_status_game = STATUS_GAME.MAKE_FREE;
-            SceneManager.LoadScene("scenes/CreateFlowBlock");
-            run.Do("wait 0.5");
-            return run;
-        }
-
         static string Saved(GameRun run, string name)
         {
             return Path.Combine(run.dataPath, "build_section", name + ".lab");
-        }
-
-        static void Place(GameRun run, string button, int x, int y, params string[] choices)
-        {
-            string tab = button.StartsWith("Actiono") ? "tab_green" : button.StartsWith("sound") ? "tab_pink" : "tab_flow";
-            if (GameRun.Find(tab).GetComponent<UnityEngine.UI.Button>().IsInteractable())
-                run.Do("click " + tab);
-            run.Do("drag " + button + " " + (150 + 100 * x) + " " + (950 - 100 * y));
-            foreach (string c in choices)
-                run.Do(c.Contains(" ") ? c : "click " + c);
         }
 
         static string Flat(object o)
@@ -62,22 +41,22 @@ namespace Tests
         [Fact]
         public void AProjectLoadsBackWithEveryBlockItsConfigurationAndLinksAndRunsTheSame()
         {
-            using GameRun run = Editor(new GameRun(), "LAB");
-            Place(run, "ActionoMotor1", 2, 3, "rotation_left", "speed_1");
-            Place(run, "ActionoMotor2", 3, 3, "rotation_right", "speed_2");
-            Place(run, "ActionoCluster", 4, 3, "cluster_open");
-            Place(run, "ConditionButton", 5, 3, "controller_timer", "type gb_condition_5_3/input_timer 1");
-            Place(run, "sound#2", 2, 5, "playsound_loop");
-            Place(run, "ActionoMove", 3, 5, "move_up", "speed_2");
-            Place(run, "ActionoTurn", 4, 5, "turn_left");
-            Place(run, "ANDButton", 5, 5, "controller_timer", "type gb_and_5_5/condition_1/input_timer 1", "controller_pression", "click gb_and_5_5/condition_2/cmd_active_on", "active_off");
-            Place(run, "DemuxButton", 6, 5, "nexit_4");
-            Place(run, "DiverterButton", 7, 5, "controllerdiv_counter", "type input_counter 2");
-            Place(run, "ActionoMotorLine", 2, 1, "speed_1");
-            Place(run, "ORButton", 3, 1, "controller_ir1", "controller_ir2", "click gb_or_3_1/condition_2/cmd_active_on", "active_off");
-            Place(run, "ActionoMotor3", 5, 1, "rotation_stop", "speed_0");
-            Place(run, "DiverterButton", 0, 6, "controllerdiv_random");
-            Place(run, "DiverterButton", 3, 6, "controllerdiv_ir2");
+            using GameRun run = new GameRun().Editor("LAB");
+            run.Place("ActionoMotor1", 2, 3, "rotation_left", "speed_1");
+            run.Place("ActionoMotor2", 3, 3, "rotation_right", "speed_2");
+            run.Place("ActionoCluster", 4, 3, "cluster_open");
+            run.Place("ConditionButton", 5, 3, "controller_timer", "type gb_condition_5_3/input_timer 1");
+            run.Place("sound#2", 2, 5, "playsound_loop");
+            run.Place("ActionoMove", 3, 5, "move_up", "speed_2");
+            run.Place("ActionoTurn", 4, 5, "turn_left");
+            run.Place("ANDButton", 5, 5, "controller_timer", "type gb_and_5_5/condition_1/input_timer 1", "controller_pression", "click gb_and_5_5/condition_2/cmd_active_on", "active_off");
+            run.Place("DemuxButton", 6, 5, "nexit_4");
+            run.Place("DiverterButton", 7, 5, "controllerdiv_counter", "type input_counter 2");
+            run.Place("ActionoMotorLine", 2, 1, "speed_1");
+            run.Place("ORButton", 3, 1, "controller_ir1", "controller_ir2", "click gb_or_3_1/condition_2/cmd_active_on", "active_off");
+            run.Place("ActionoMotor3", 5, 1, "rotation_stop", "speed_0");
+            run.Place("DiverterButton", 0, 6, "controllerdiv_random");
+            run.Place("DiverterButton", 3, 6, "controllerdiv_ir2");
             // A refused move puts the block last in the grid's list; the saved links must not depend on it.
             run.Do("press gb_motor3_5_1", "wait 0.6", "drag gb_motor3_5_1 650 150", "click popup_ok");
             run.Do("click gb_start_0_3/out", "click gb_motor1_2_3/in", "click gb_condition_5_3/out", "click gb_sound_2_5/in",
@@ -100,7 +79,7 @@ namespace Tests
         [Fact]
         public void SavingUnderAnExistingNameAsksFirst()
         {
-            using GameRun run = Editor(new GameRun(), "LAB");
+            using GameRun run = new GameRun().Editor("LAB");
             run.Do("drag ActionoMove 450 650", "click move_up", "click speed_2");
             Assert.Contains("popup: SALVA IL FILE | Il file .lab  /  è stato salvato con successo.",
                 run.Do("click save", "type file_name p1", "click file_save"));
@@ -122,7 +101,7 @@ namespace Tests
         [Fact]
         public void DeletingAFileAsksFirst()
         {
-            using GameRun run = Editor(new GameRun(), "LAB");
+            using GameRun run = new GameRun().Editor("LAB");
             run.Do("click save", "type file_name uno", "click file_save", "click popup_ok", "type file_name due", "click file_save", "click popup_ok", "click file_close");
             Assert.Contains(run.Do("click load"), l => l.StartsWith("popup: load | Seleziona il file che vuoi caricare ... | files: ") && l.Contains("uno.lab") && l.Contains("due.lab"));
             string name = GameRun.Find("file_line_name#1").GetComponent<UnityEngine.UI.Text>().text;
@@ -138,10 +117,10 @@ namespace Tests
         [Fact]
         public void AProjectOfAnotherBuildSwitchesTheEditorToIt()
         {
-            using GameRun run = Editor(new GameRun(), "EXPLORER");
+            using GameRun run = new GameRun().Editor("EXPLORER");
             run.Do("drag ActionoMotor2 450 650", "click rotation_right", "click speed_2");
             run.Do("click save", "type file_name robot", "click file_save", "click popup_ok", "click file_close");
-            Editor(run, "SCOUT");
+            run.Editor("SCOUT");
             Assert.Null(GameObject.Find("ActionoMotor2"));
             run.Do("click load", "click file_select", "click file_load", "wait 1");
             Assert.Equal("EXPLORER", GUI_Crea.ROBOT);
