@@ -89,11 +89,6 @@ namespace UnityEngine
             m_Triggers.Add(name);
         }
 
-        public void ResetTrigger(string name)
-        {
-            m_Triggers.Remove(name);
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { m_Name = m_Current };

@@ -104,16 +104,6 @@ namespace UnityEngine
             if (routine != null)
                 routine.m_Stopped = true;
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class YieldInstruction

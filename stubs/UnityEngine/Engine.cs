@@ -259,13 +259,6 @@ namespace UnityEngine
             return s_Behaviours.OfType<T>().Where(c => !c.m_Destroyed);
         }
 
-        internal static void Pause(bool paused)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (Runs(mb))
-                    Call(mb, "OnApplicationPause", paused);
-        }
-
         // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -275,13 +268,6 @@ namespace UnityEngine
             if (!co.m_Done)
                 s_Coroutines.Add(co);
             return co;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in s_Coroutines)
-                if (co.m_Owner == (object)owner)
-                    co.m_Stopped = true;
         }
 
         private static void Step(Coroutine co)

@@ -96,13 +96,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        // Runs frames of the given step until the given time has passed.
-        public static void Run(float seconds, float step = 0.02f)
-        {
-            for (float t = 0f; t < seconds - 1e-4f; t += step)
-                Step(step);
-        }
-
         // A message for an object by name, delivered on the next frame (UnitySendMessage).
         public static void SendMessage(string objectName, string method, string arg)
         {
@@ -123,11 +116,6 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches)
         {
             Input.SetTouches(touches);
-        }
-
-        public static void Pause(bool paused)
-        {
-            Engine.Pause(paused);
         }
 
         // Destroys every object and forgets the scene; registrations stay.

@@ -38,11 +38,6 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument, hasArgument = true });
         }
 
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls.Count;
-        }
-
         protected void InvokePersistent(object eventArg, bool hasEventArg)
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
@@ -90,16 +85,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
         public void Invoke()
         {
             InvokePersistent(null, false);
@@ -116,16 +101,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
         }
 
         public void Invoke(T0 arg0)

@@ -44,30 +44,14 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public void SetFloat(string name, float value)
         {
             m_Values[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return m_Values.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        }
-
         public void SetColor(string name, Color value)
         {
             m_Values[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            return m_Values.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
         }
 
         public void SetVector(string name, Vector4 value)
@@ -83,11 +67,6 @@ namespace UnityEngine
         public void DisableKeyword(string keyword)
         {
             m_Keywords.Remove(keyword);
-        }
-
-        public bool IsKeywordEnabled(string keyword)
-        {
-            return m_Keywords.Contains(keyword);
         }
     }
 
@@ -258,8 +237,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public bool blocksRaycasts = true;
-        public bool interactable = true;
-        public float alpha = 1f;
     }
 
     public struct WebCamDevice
@@ -291,10 +268,6 @@ namespace UnityEngine
         public int requestedHeight { get; set; } = 480;
         public int videoRotationAngle { get; private set; }
         public bool videoVerticallyMirrored { get; private set; }
-        public bool isPlaying
-        {
-            get { return m_Playing; }
-        }
 
         // Until it plays, a web camera reports a small placeholder size, as Unity's does.
         public override int width
@@ -373,12 +346,10 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static Rect lastDrawnRect { get; private set; }
         public static Matrix4x4 lastDrawnMatrix { get; private set; }
 
         public static void DrawTexture(Rect position, Texture image)
         {
-            lastDrawnRect = position;
             lastDrawnMatrix = matrix;
         }
     }

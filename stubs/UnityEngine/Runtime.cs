@@ -15,11 +15,6 @@ namespace UnityEngine
             EngineHost.Print(message == null ? "Null" : message.ToString());
         }
 
-        public static void LogWarning(object message)
-        {
-            Log(message);
-        }
-
         public static void LogError(object message)
         {
             EngineHost.Print("error: " + message);
@@ -197,11 +192,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(path);
                 return path;
             }
-        }
-
-        public static bool isQuitting
-        {
-            get { return quitRequested; }
         }
 
         public static void Quit()

@@ -152,16 +152,6 @@ namespace UnityEngine
             m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
         }
 
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return m_Children.ToArray().GetEnumerator();
@@ -341,11 +331,6 @@ namespace UnityEngine
             Vector3 s = rect.lossyScale;
             localPoint = new Vector2((screenPoint.x - p.x) / s.x, (screenPoint.y - p.y) / s.y);
             return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return rect.WorldRect().Contains(screenPoint);
         }
     }
 }

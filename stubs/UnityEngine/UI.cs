@@ -126,8 +126,6 @@ namespace UnityEngine.UI
             set { m_Sprite = value; }
         }
 
-        public float fillAmount = 1f;
-
         public float preferredWidth
         {
             get { return m_Sprite != null ? m_Sprite.rect.width : 0f; }
