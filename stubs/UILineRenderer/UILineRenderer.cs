@@ -5,6 +5,5 @@ namespace UnityEngine.UI.Extensions
     public class UILineRenderer : MaskableGraphic
     {
         public Vector2[] Points = new Vector2[2];
-        public float LineThickness = 2f;
     }
 }

@@ -24,11 +24,8 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public bool used { get; private set; }
-
         public void Use()
         {
-            used = true;
         }
     }
 
@@ -42,8 +39,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; }
     }
 
     public struct RaycastResult
@@ -109,7 +104,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
         public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
         public static EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
         public static EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
         public static EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
         public static EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);

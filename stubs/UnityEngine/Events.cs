@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Events: UnityEvent calls its persistent listeners (a target object and
-// a method name, as an inspector would set them; copied and re-pointed by Instantiate) and the
-// listeners added at run time.
+// a method name, as an inspector would set them; copied and re-pointed by Instantiate).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,9 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     [Serializable]
     public class PersistentCall
     {
@@ -78,36 +74,18 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        private List<UnityAction> m_Calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            m_Calls.Add(call);
-        }
-
         public void Invoke()
         {
             InvokePersistent(null, false);
-            foreach (UnityAction call in m_Calls.ToArray())
-                call();
         }
     }
 
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase
     {
-        private List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            m_Calls.Add(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0, true);
-            foreach (UnityAction<T0> call in m_Calls.ToArray())
-                call(arg0);
         }
     }
 }

@@ -30,18 +30,15 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
             mainTexture = source.mainTexture;
             m_Values = new Dictionary<string, object>(source.m_Values);
             m_Keywords = new HashSet<string>(source.m_Keywords);
         }
 
-        public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
 
         public void SetFloat(string name, float value)
@@ -242,7 +239,6 @@ namespace UnityEngine
     public struct WebCamDevice
     {
         public string name { get; internal set; }
-        public bool isFrontFacing { get; internal set; }
     }
 
     public class WebCamTexture : Texture
@@ -256,7 +252,6 @@ namespace UnityEngine
         public WebCamTexture(int requestedWidth, int requestedHeight)
         {
             this.requestedWidth = requestedWidth;
-            this.requestedHeight = requestedHeight;
         }
 
         public static WebCamDevice[] devices
@@ -265,7 +260,6 @@ namespace UnityEngine
         }
 
         public int requestedWidth { get; set; } = 640;
-        public int requestedHeight { get; set; } = 480;
         public int videoRotationAngle { get; private set; }
         public bool videoVerticallyMirrored { get; private set; }
 
@@ -293,16 +287,15 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        // A plain box test in world space: the box is the object's position + center, its size
+        // A plain box test in world space: the box is at the object's position, its size
         // scaled by the object's scale. As in Unity, a ray starting inside the box does not hit it.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
             Vector3 s = transform.lossyScale;
-            Vector3 c = transform.position + new Vector3(center.x * s.x, center.y * s.y, center.z * s.z);
+            Vector3 c = transform.position;
             Vector3 half = new Vector3(size.x * s.x, size.y * s.y, size.z * s.z) * 0.5f;
             float tMin = float.NegativeInfinity, tMax = maxDistance;
             for (int i = 0; i < 3; i++)
@@ -329,7 +322,6 @@ namespace UnityEngine
             }
             if (tMin < 0f)
                 return false;
-            hitInfo.distance = tMin;
             hitInfo.point = ray.origin + ray.direction * tMin;
             return true;
         }

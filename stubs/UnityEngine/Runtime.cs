@@ -1,7 +1,7 @@
 // Stand-in for Unity's runtime services: Debug, Time, Input (set by the host), Screen,
 // Application (platform Android; persistentDataPath from the setting PERSISTENT_DATA_PATH),
-// Resources (registered prefabs; TextAssets and placeholder sprites from the Resources folder of
-// the output), TextAsset and WWW (file:// URLs read at once).
+// Resources (registered prefabs; .json TextAssets and placeholder sprites from the Resources folder
+// of the output), TextAsset and WWW (file:// URLs read at once).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +44,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -224,8 +223,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        private static readonly string[] s_TextExtensions = { ".json", ".txt", ".bytes", ".xml", ".csv" };
-
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));
@@ -249,17 +246,10 @@ namespace UnityEngine
                 return cached;
             string file = Application.dataPath + "/Resources/" + path;
             Object asset = null;
-            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
-                foreach (string ext in s_TextExtensions)
-                    if (File.Exists(file + ext))
-                    {
-                        asset = new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
-                        break;
-                    }
+            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && File.Exists(file + ".json"))
+                asset = new TextAsset(File.ReadAllBytes(file + ".json")) { name = Path.GetFileName(path) };
             if (asset == null && systemTypeInstance.IsAssignableFrom(typeof(Sprite)) && File.Exists(file + ".png"))
                 asset = Sprite.FromPng(File.ReadAllBytes(file + ".png"), Path.GetFileName(path));
-            if (asset == null && systemTypeInstance.IsAssignableFrom(typeof(Texture2D)) && File.Exists(file + ".png"))
-                asset = Sprite.FromPng(File.ReadAllBytes(file + ".png"), Path.GetFileName(path)).texture;
             if (asset != null)
                 Engine.s_Assets[key] = asset;
             return asset;
@@ -272,7 +262,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://") ? url.Substring("file://".Length) : url;
             try
             {
@@ -285,7 +274,6 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
         public string error { get; }
 
         public bool isDone

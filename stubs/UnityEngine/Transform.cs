@@ -203,12 +203,6 @@ namespace UnityEngine
             }
         }
 
-        public Quaternion localRotation
-        {
-            get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
-        }
-
         public Quaternion rotation
         {
             get { return m_Parent != null ? m_Parent.rotation * m_LocalRotation : m_LocalRotation; }

@@ -13,11 +13,6 @@ namespace UnityEngine.UI
         private List<Vector3> m_Positions = new List<Vector3>();
         private List<int> m_Indices = new List<int>();
 
-        public int currentVertCount
-        {
-            get { return m_Positions.Count; }
-        }
-
         public void Clear()
         {
             m_Positions.Clear();
@@ -367,11 +362,9 @@ namespace UnityEngine.UI
 
         public int caretPosition { get; set; }
         public int selectionAnchorPosition { get; set; }
-        public bool isFocused { get; private set; }
 
         public void ActivateInputField()
         {
-            isFocused = true;
         }
 
         // Host-facing: the player types the text and leaves the field.
@@ -379,7 +372,6 @@ namespace UnityEngine.UI
         {
             ActivateInputField();
             text = value;
-            isFocused = false;
             m_OnEndEdit.Invoke(m_Text);
         }
     }
