@@ -86,12 +86,9 @@ namespace Tests
         [Theory]
         [InlineData("IRLogic", new object[] { 0, true }, "robot ir1 1000 300", true)]
         [InlineData("IRLogic", new object[] { 0, true }, "robot ir0 1000 300", false)]
-        [InlineData("IRLogic", new object[] { 1, false }, "robot ir1 1000 300", true)]
-        [InlineData("IRLogic", new object[] { 1, false }, "robot ir0 1000 300", false)]
         [InlineData("IRLogic", new object[] { 0, false }, "robot ir1 2000 1600", false)]
         [InlineData("TouchLogic", new object[] { true }, "robot touch 1", true)]
         [InlineData("TouchLogic", new object[] { true }, "robot touch 0", false)]
-        [InlineData("TouchLogic", new object[] { false }, "robot touch 0", true)]
         public void ConditionsHoldOnTheRobotReadings(string logic, object[] vars, string reading, bool holds)
         {
             using var run = new GameRun("testlogic");

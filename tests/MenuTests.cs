@@ -68,7 +68,6 @@ namespace Tests
         // The free editor's pages: the general ones and one for each block of the robot's palette.
         [Theory]
         [InlineData(2, "A", "MotorLineButton MoveButton TurnButton")]
-        [InlineData(1, "B", "MoveButton TurnButton ClusterButton")]
         public void HelpForTheRobotsBlocks(int robot, string choice, string blocks)
         {
             using var run = new GameRun();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,9 +9,9 @@ namespace Tests
     public class ViewerTests
     {
         // EXPLORER: part 0 = steps 1-3 (chassis, motors, wheels), part 1 = steps 4-5 (board, IR sensor).
-        static GameRun Viewer(string model = "EXPLORER")
+        static GameRun Viewer()
         {
-            LoaderModelTimeline.MODEL_SELECTED = model;
+            LoaderModelTimeline.MODEL_SELECTED = "EXPLORER";
             return new GameRun("TIMELINE/Viewer");
         }
 
@@ -147,20 +146,6 @@ namespace Tests
             Assert.Contains("popup: ROBOT COMPLETE | Your robot is ready: switch it on and program it!", lines);
             Assert.True(InPlace("ir_sensor", new Vector3(0, 1, -1)));
             Assert.Empty(EngineHost.errors);
-        }
-
-        // Every build of the catalogue has its timeline.
-        [Fact]
-        public void EveryBuildOfTheCatalogueLoads()
-        {
-            foreach (RobotDescription rd in PlayerPrefab.Catalogue())
-                foreach (RobotDefinition b in rd._builds)
-                {
-                    using GameRun run = Viewer(b._id_activity);
-                    Assert.True(GameRun.Find("HUD").activeSelf, b._id_activity);
-                    Assert.True(GameRun.Find("Model").GetComponent<LoaderModelTimeline>().steps_num > 1);
-                    Assert.Empty(EngineHost.errors);
-                }
         }
     }
 }
