@@ -44,6 +44,15 @@ public class LoaderModelTimeline : MonoBehaviour
     // La parte sullo schermo: quella dell'ultimo step mostrato, o la seguente dopo il fading out
     int _current_part;
 
+    // L'ultimo step messo al suo posto: il Play riprende dal seguente
+    int _step_in_place;
+
+    // La parte in cui riprende il Play: quella dello step dopo l'ultimo messo al suo posto
+    int playPart
+    {
+        get { return _steps[Mathf.Min(_step_in_place + 1, steps_num)].part; }
+    }
+
     public int currentPart
     {
         get { return _current_part; }
@@ -51,12 +60,12 @@ public class LoaderModelTimeline : MonoBehaviour
 
     public Vector3 currentStartCameraPosition
     {
-        get { return _parts[_current_part].cam_pos; }
+        get { return _parts[playPart].cam_pos; }
     }
 
     public Vector3 currentStartCameraRotation
     {
-        get { return _parts[_current_part].cam_rot; }
+        get { return _parts[playPart].cam_rot; }
     }
 
     public void LoadTimeline()
@@ -161,11 +170,16 @@ public class LoaderModelTimeline : MonoBehaviour
 
     /// <summary>
     /// Pieces of step i at t (1: away at their offset, 0: in place); they appear over the first f
-    /// of the way. Steps of another part than the current one are set aside (hidden).
+    /// of the way. Steps of another part than the current one are set aside (hidden); a step of a
+    /// later part shown (Play from the last step of a part) sets the current part aside at once.
     /// </summary>
     public void UpdateStepPositions(int i, float t, float f, bool visible)
     {
         TimelineStep s = _steps[i];
+        if (visible && s.part > _current_part)
+            UpdateStepFadingOut(1f);
+        if (visible && t == 0f)
+            _step_in_place = i;
         foreach (Piece pc in s.pieces)
         {
             pc.go.SetActive(visible && s.part == _current_part);
@@ -208,6 +222,7 @@ public class LoaderModelTimeline : MonoBehaviour
             foreach (Piece pc in _steps[i].pieces)
                 pc.go.SetActive(false);
         _current_part = _steps[0].part;
+        _step_in_place = 0;
     }
 
     public void Tooltip(int i)

@@ -149,6 +149,17 @@ namespace Tests
             Assert.Empty(EngineHost.errors);
         }
 
+        [Fact]
+        public void PlayFromTheLastStepOfAPartShowsAndFramesTheNextStep()
+        {
+            using GameRun run = Viewer();
+            run.Do("click btn_next", "wait 3", "click btn_next", "wait 3", "click btn_next", "wait 3", "click btn_play", "wait 1.1");
+            Assert.Equal(4f, Step());
+            Assert.True(Piece("board").gameObject.activeSelf && Piece("board").localPosition.y > 1.5f);
+            Assert.False(Piece("chassis").gameObject.activeSelf || Piece("wheel_l").gameObject.activeSelf);
+            AssertCamera(new Vector3(0, 6, -8), new Vector3(40, 0, 0));
+        }
+
         // Every build of the catalogue has its timeline.
         [Fact]
         public void EveryBuildOfTheCatalogueLoads()
