@@ -31,17 +31,13 @@ public class OrbitCamera : MonoBehaviour
 
     void Update()
     {
-        if (!Input.GetMouseButton(0))
-        {
-            _dragging = false;
-            return;
-        }
-        if (!_dragging)
+        if (Input.GetMouseButtonDown(0))
         {
             _dragging = !OverHUD(Input.mousePosition);
             _last = Input.mousePosition;
-            return;
         }
+        if (!_dragging || !Input.GetMouseButton(0))
+            return;
 
         Vector3 d = Input.mousePosition - _last;
         _last = Input.mousePosition;
