@@ -297,7 +297,7 @@ namespace Host
                 throw new HostError("robot ir0|ir1 ON OFF, or robot touch 0|1");
         }
 
-        // The texts, buttons, images and animator states on screen.
+        // The texts, buttons, images, the viewer's pieces and animator states on screen.
         void Show()
         {
             foreach (GameObject go in EngineHost.objects.Where(g => g.activeInHierarchy))
@@ -318,6 +318,8 @@ namespace Host
                     EngineHost.Print("  line   " + go.name + "#" + (go.transform.GetSiblingIndex() + 1) + ": " + link.OUT.parentBlock.name + "/" + link.OUT.name + " -> " + link.IN.parentBlock.name + "/" + link.IN.name + ", " + go.transform.childCount + " segments");
                 if (go.GetComponent<Block>() is Block block && go.transform.parent.GetComponent<BlockGrid>() != null)
                     EngineHost.Print("  block  " + go.name + (go.GetComponent<RawImage>().material == block.HighlightedMaterial ? " (running)" : ""));
+                if (go.transform.parent != null && go.transform.parent.GetComponent<LoaderModelTimeline>() != null)
+                    EngineHost.Print("  piece  " + go.name + ": " + go.transform.position);
                 Image i = go.GetComponent<Image>();
                 if (s == null && i != null && i.enabled && i.sprite != null)
                     EngineHost.Print("  image  " + go.name + ": " + i.sprite.name);
