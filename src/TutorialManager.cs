@@ -271,9 +271,10 @@ public class TutorialManager : MonoBehaviour
     {
     }
 
+    // Only a typed value is hinted: the timer's default is written while its tooltip closes.
     public static void OnValueInserted(float value)
     {
-        if (!learn || s_current._replaying || s_current._pending == null)
+        if (!learn || s_current._replaying || s_current._pending == null || UITooltip.IsOpen())
         {
             return;
         }

@@ -26,10 +26,10 @@ namespace Tests
         static readonly string[] REST =
         {
             OK, "click gb_start_0_3/out", "click gb_turn_2_3/in", OK,
-            "click tab_flow", "drag ConditionButton " + GameRun.Cell(3, 3), OK, "click controller_timer", OK, "type gb_condition_3_3/input_timer 1", OK,
+            "click tab_flow", "drag ConditionButton " + GameRun.Cell(3, 3), OK, "click controller_timer", "type gb_condition_3_3/input_timer 1", OK,
             "click tab_green", "drag ActionoTurn " + GameRun.Cell(5, 3), OK, "click turn_right", OK,
             "click gb_condition_3_3/out", "click gb_turn_5_3/in", OK,
-            "click tab_flow", "drag ConditionButton " + GameRun.Cell(6, 3), OK, "click controller_timer", OK, "type gb_condition_6_3/input_timer 1",
+            "click tab_flow", "drag ConditionButton " + GameRun.Cell(6, 3), OK, "click controller_timer", "type gb_condition_6_3/input_timer 1",
         };
 
         [Fact]
@@ -44,12 +44,13 @@ namespace Tests
             Assert.Contains("popup: TUTORIAL | Choose left.", run.Do(OK, "drag ActionoTurn " + GameRun.Cell(2, 3)));
             Assert.Contains("popup: TUTORIAL | Join the blinking dots: tap one, then the other.", run.Do(OK, "click turn_left"));
 
-            // A wrong timer value is refused with the one to write; the right one ends the step.
-            Assert.Contains("popup: TUTORIAL | Write this number in the box: 1", run.Do(REST.Take(8).ToArray()));
-            Assert.Contains("popup: TUTORIAL | Write this number in the box: 1", run.Do(OK, "type gb_condition_3_3/input_timer 5"));
+            // The timer's default gets no hint; a wrong value typed gets the one to write; the right
+            // one ends the step.
+            Assert.DoesNotContain(run.Do(REST.Take(8).ToArray()), l => l.Contains("Write this number"));
+            Assert.Contains("popup: TUTORIAL | Write this number in the box: 1", run.Do("type gb_condition_3_3/input_timer 5"));
             Assert.Contains("popup: TUTORIAL | In the green tab, pull a TURN block onto the glowing cell.", run.Do(OK, "type gb_condition_3_3/input_timer 1"));
 
-            var end = run.Do(REST.Skip(10).ToArray());
+            var end = run.Do(REST.Skip(9).ToArray());
             Assert.Contains("popup: TUTORIAL | Well done, the program is complete! Connect the robot and press Play.", end);
             Assert.True(GameRun.Find("play").activeInHierarchy);
             Assert.False(TutorialManager.isActive);
