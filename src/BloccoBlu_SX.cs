@@ -12,9 +12,11 @@ public class BloccoBlu_SX : Block
     public override uint GetBlockType() { return BlockCells.BLUE; }
     public override void UpdatePathGrid() { BlockCells.UpdatePathGrid(this); }
 
-    // The exits are read from the links when asked.
+    // Each exit's entry as drawn: an exit is followed while that link stands.
+    Dictionary<LinkSlot, LinkSlot> drawn = new Dictionary<LinkSlot, LinkSlot>();
+
     public override void SetNext(int index, Block nextBlock) { }
-    public override void LinkCreated(LinkSlot IN, LinkSlot OUT) { }
+    public override void LinkCreated(LinkSlot IN, LinkSlot OUT) { drawn[OUT] = IN; }
 
     /// <summary>
     /// One entry per shown exit, top to bottom (at least two): the linked block or null.
@@ -43,14 +45,15 @@ public class BloccoBlu_SX : Block
         return next.ToArray();
     }
 
-    static Block LinkedTo(LinkSlot slot)
+    Block LinkedTo(LinkSlot slot)
     {
+        LinkSlot IN;
+        if (!drawn.TryGetValue(slot, out IN))
+            return null;
         foreach (KeyValuePair<LinkSlot, LinkSlot> link in LinkManager.activeLinks)
         {
-            if (link.Key == slot)
-                return link.Value.parentBlock;
-            if (link.Value == slot)
-                return link.Key.parentBlock;
+            if ((link.Key == slot && link.Value == IN) || (link.Value == slot && link.Key == IN))
+                return IN.parentBlock;
         }
         return null;
     }

@@ -194,5 +194,17 @@ namespace Tests
             Assert.Equal(new Block[3], GameRun.At(3, 3).GetNext());
             Assert.Empty(EngineHost.errors);
         }
+
+        // A join stacked on the start leaves the exit's link no room for a line: it is not followed.
+        [Fact]
+        public void TheDiverterDoesNotFollowALinkLeftWithNoLine()
+        {
+            using GameRun run = new GameRun().Editor();
+            run.Place("DemuxButton", 1, 3, "nexit_2");
+            run.Place("DiverterButton", 3, 3, "controllerdiv_random");
+            run.Do("click gb_diverter_3_3/out_3", "click gb_demux_1_3/in_3");
+            Assert.Single(LinkManager.activeLinks);
+            Assert.Equal(new Block[2], GameRun.At(3, 3).GetNext());
+        }
     }
 }

@@ -55,15 +55,16 @@ namespace Tests
             run.Place("ActionoMotorLine", 2, 1, "speed_1");
             run.Place("ORButton", 3, 1, "controller_ir1", "controller_ir2", "click gb_or_3_1/condition_2/cmd_active_on", "active_off");
             run.Place("ActionoMotor3", 5, 1, "rotation_stop", "speed_0");
-            run.Place("DiverterButton", 0, 6, "controllerdiv_random");
+            run.Place("DiverterButton", 1, 6, "controllerdiv_random");
             run.Place("DiverterButton", 3, 6, "controllerdiv_ir2");
             // A refused move puts the block last in the grid's list; the saved links must not depend on it.
             run.Do("press gb_motor3_5_1", "wait 0.6", "drag gb_motor3_5_1 650 150", "click popup_ok");
+            // Every link has room for its line: the join's in_1 and in_3 have the AND on their left.
             run.Do("click gb_start_0_3/out", "click gb_motor1_2_3/in", "click gb_condition_5_3/out", "click gb_sound_2_5/in",
-                "click gb_diverter_7_5/out_1", "click gb_line_2_1/in", "click gb_diverter_7_5/out_3", "click gb_demux_6_5/in_3",
-                "click gb_or_3_1/out", "click gb_motor3_5_1/in", "click gb_diverter_0_6/out_1", "click gb_diverter_3_6/in",
-                "click gb_diverter_0_6/out_3", "click gb_demux_6_5/in_1", "click gb_diverter_3_6/out_1", "click gb_demux_6_5/in_0",
-                "click gb_diverter_3_6/out_3", "click gb_demux_6_5/in_4");
+                "click gb_diverter_7_5/out_1", "click gb_line_2_1/in", "click gb_diverter_7_5/out_3", "click gb_demux_6_5/in_4",
+                "click gb_diverter_1_6/out_1", "click gb_diverter_3_6/in",
+                "click gb_diverter_1_6/out_3", "click gb_demux_6_5/in_0", "click gb_diverter_3_6/out_1", "click gb_diverter_1_6/in",
+                "click gb_diverter_3_6/out_3", "click gb_motor3_5_1/in");
             List<string> grid = Grid(), ran = Run(run);
             Assert.Contains("robot: sound 2 loop", ran);
             Assert.Empty(EngineHost.errors);
