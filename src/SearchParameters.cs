@@ -53,12 +53,10 @@ public class SearchParameters
 		SearchPath();
 	}
 
-	/// <summary>
-	/// Open and locked lists are not cleared here, so nodes from an earlier search stay in them.
-	/// </summary>
 	public void SearchPath() 
 	{
 		_start_node = null;
+		_open_nodes = _locked_nodes = null;
 
 		_start_node = new NodePath(start_location);
 
