@@ -141,6 +141,22 @@ namespace Host
             return new Vector2(p.x + (r.x + r.width / 2f) * s.x, p.y + (r.y + r.height / 2f) * s.y);
         }
 
+        // An object that a tap at its point reaches: as in Unity's event system, the top-most
+        // raycast target there must be the object or inside it (objects off the UI are not hit-tested).
+        static GameObject Reach(string name)
+        {
+            GameObject go = Find(name);
+            if (!(go.transform is RectTransform))
+                return go;
+            List<RaycastResult> hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(Pointer(Center(go)), hits);
+            if (hits.Count == 0)
+                throw new HostError("'" + name + "' takes no tap: no raycast target there");
+            if (!hits[0].gameObject.transform.IsChildOf(go.transform))
+                throw new HostError("'" + name + "' is covered by '" + hits[0].gameObject.name + "'");
+            return go;
+        }
+
         static PointerEventData Pointer(Vector2 at)
         {
             return new PointerEventData(EventSystem.current) { position = at, pressPosition = at };
@@ -155,7 +171,7 @@ namespace Host
 
         void Click(string name)
         {
-            GameObject go = Find(name);
+            GameObject go = Reach(name);
             Selectable s = go.GetComponent<Selectable>();
             if (s != null && !s.IsInteractable())
                 throw new HostError("'" + name + "' is not interactable");
@@ -171,7 +187,7 @@ namespace Host
 
         void Press(string name)
         {
-            GameObject go = Find(name);
+            GameObject go = Reach(name);
             Vector2 at = Center(go);
             EngineHost.SetMouse(at, true);
             Send(go, Pointer(at), ExecuteEvents.pointerDownHandler);
@@ -180,7 +196,7 @@ namespace Host
 
         void Release(string name)
         {
-            GameObject go = Find(name);
+            GameObject go = Reach(name);
             Vector2 at = Center(go);
             EngineHost.SetMouse(at, false);
             PointerEventData data = Pointer(at);
@@ -194,7 +210,7 @@ namespace Host
         // point, drops it on what lies there and lets go.
         void Drag(string name, float x, float y)
         {
-            GameObject go = Find(name);
+            GameObject go = Reach(name);
             Vector2 from = Center(go);
             Vector2 to = new Vector2(x, y);
             PointerEventData data = Pointer(from);
@@ -256,7 +272,7 @@ namespace Host
 
         void Type(string name, string text)
         {
-            GameObject go = Find(name);
+            GameObject go = Reach(name);
             Dropdown list = go.GetComponent<Dropdown>();
             if (list != null)
             {

@@ -30,6 +30,7 @@ namespace Tests
             Assert.Equal("gb_motor1_2_3", GameRun.At(2, 3).name);
             Assert.Contains(placed, l => l.StartsWith("sound: Build_Special_0"));
             Assert.Contains("tooltip: rotation_left rotation_right rotation_stop", placed);
+            run.Do("click rotation_left", "click speed_1");
 
             Assert.Contains("popup: ERRORE | Inserisci il blocco in una posizione valida.", run.Do("drag ActionoMove " + GameRun.Cell(4, 7)));
             run.Do("click popup_ok");
@@ -90,15 +91,14 @@ namespace Tests
             using GameRun run = new GameRun().Editor();
             run.Place("ActionoTurn", 2, 3, "turn_left");
             run.Place("ActionoMove", 4, 3, "move_up", "speed_2");
+            run.Do("click gb_turn_2_3/out", "click gb_move_4_3/out");
+            run.Do("click gb_turn_2_3/in", "click gb_move_4_3/in");
             run.Do("click gb_start_0_3/out", "click gb_move_4_3/in");
             Assert.Same(GameRun.At(4, 3), GameRun.At(0, 3).GetNext()[0]);
             Link line = Object.FindObjectOfType<Link>();
             Assert.Equal("gb_move_4_3", line.IN.parentBlock.name);
             // Straight on, the line would cross the turn block.
             Assert.True(line.transform.childCount > 1);
-
-            run.Do("click gb_turn_2_3/out", "click gb_move_4_3/out");
-            run.Do("click gb_turn_2_3/in", "click gb_move_4_3/in");
             Assert.Single(LinkManager.activeLinks);
             Assert.Empty(EngineHost.errors);
         }

@@ -82,8 +82,9 @@ namespace Tests
         public void PopupsOneAtATime()
         {
             using var run = new GameRun();
-            Assert.Single(run.Do("click prova", "click prova"), l => l.StartsWith("popup: "));
-            Assert.Equal("popup: Prova | Prova", run.Do("click popup_ok").Last());
+            var o = run.Do("click prova", "click prova");
+            Assert.Single(o, l => l.StartsWith("popup: "));
+            Assert.Equal("error: 'prova' is covered by 'sp'", o.Last());
             run.Do("click popup_ok");
             Assert.False(SystemPopup.isOpen);
             Assert.Empty(EngineHost.errors);

@@ -49,7 +49,7 @@ namespace Tests
             run.Place("sound#2", 2, 5, "playsound_loop");
             run.Place("ActionoMove", 3, 5, "move_up", "speed_2");
             run.Place("ActionoTurn", 4, 5, "turn_left");
-            run.Place("ANDButton", 5, 5, "controller_timer", "type gb_and_5_5/condition_1/input_timer 1", "controller_pression", "click gb_and_5_5/condition_2/cmd_active_on", "active_off");
+            run.Place("ANDButton", 5, 5, "controller_timer", "controller_pression", "click gb_and_5_5/condition_2/cmd_active_on", "active_off", "type gb_and_5_5/condition_1/input_timer 1");
             run.Place("DemuxButton", 6, 5, "nexit_4");
             run.Place("DiverterButton", 7, 5, "controllerdiv_counter", "type input_counter 2");
             run.Place("ActionoMotorLine", 2, 1, "speed_1");

@@ -28,6 +28,9 @@ namespace Host
             a.AddTransition("*", "remote_controller_start", "anim_enter_sel_controller");
             a.AddTransition("anim_enter_main", "test_sound", "anim_test_sound");
             a.AddTransition("*", "back", "anim_enter_main");
+            AnimatedSlide slide = go.AddComponent<AnimatedSlide>();
+            slide.states = new[] { "anim_enter_main", "anim_enter_sel_controller", "anim_test_sound" };
+            slide.positions = new[] { new Vector2(960f, 480f), new Vector2(-960f, 480f), new Vector2(960f, 1440f) };
             GUI_main_menu menu = go.AddComponent<GUI_main_menu>();
             menu._animator_main = a;
             menu._selection_panels = new GameObject[0];

@@ -70,7 +70,7 @@ namespace Host
             a.AddTransition("open_selected", "close", "closed_selected");
             Button open = Host.Build.Button("btn_sound", sound, selector, "OpenSelector", null, -150f, 0f);
             Host.Build.On(open.onClick, rc, "PlayButtonSound");
-            rc._dp_sound = Host.Build.Go("dp_sound", sound, 0f, 0f, 200f, 60f).AddComponent<Dropdown>();
+            rc._dp_sound = Host.Build.Image("dp_sound", sound, 0f, 0f, 200f, 60f).gameObject.AddComponent<Dropdown>();
             rc._dp_sound.captionText = Host.Build.Text("label", rc._dp_sound.gameObject);
             Host.Build.On(rc._dp_sound.onValueChanged, rc, "setActualSound");
             Host.Build.Button("btn_play", sound, rc, "GUI_PlaySound", null, 150f, 0f);

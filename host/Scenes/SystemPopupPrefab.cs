@@ -66,6 +66,8 @@ namespace Host
             Build.On(s.lp._btn_load.GetComponent<Button>().onClick, s.lp, "PlayButtonSound");
             Build.On(s.lp._btn_save.GetComponent<Button>().onClick, s.lp, "PlayButtonSound");
             Build.On(Build.Button("file_close", s.lp.gameObject, s.lp, "SimpleClose", null, 1500f, 850f).onClick, s.lp, "PlayBackButton");
+            // Below the others: the answers and questions of the file popup show over it.
+            s.lp.transform.SetSiblingIndex(0);
 
             // The learn-mode buttons: leave the tutorial, or skip to its end.
             s._button_tutorial = Build.Inactive(Build.Go("tutorial_buttons", root, 960f, 1000f, 400f, 80f));

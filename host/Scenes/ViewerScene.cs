@@ -40,7 +40,7 @@ namespace Host
             Host.Build.Button("btn_next", hud, player, "PressNext", null, 20f);
             Host.Build.Button("btn_replay", hud, player, "PressReplay", null, 140f);
             Host.Build.Button("btn_restart", hud, player, "Restart", null, 260f);
-            Slider slider = Host.Build.Go("slider", hud, 0f, 50f, 1200f, 30f).AddComponent<Slider>();
+            Slider slider = Host.Build.Image("slider", hud, 0f, 50f, 1200f, 30f).gameObject.AddComponent<Slider>();
             Host.Build.On(slider.onValueChanged, player, "DragSlider");
             h._slider = slider;
             h._txt_step = Host.Build.Text("txt_step", hud, "", 700f, 50f);

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.EventSystems: the handler interfaces, the event data, ExecuteEvents
 // (calls the handler interface on the target's components) and the hit test of EventSystem and
-// GraphicRaycaster: the rectangles of active raycast targets under a screen point, top-most first.
+// GraphicRaycaster: the rectangles of active raycast targets under a screen point, top-most first
+// (none of a canvas whose GraphicRaycaster is off).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
@@ -93,6 +94,8 @@ namespace UnityEngine.EventSystems
                 if (g == null || !g.enabled || !g.raycastTarget || !(go.transform is RectTransform rt))
                     continue;
                 if (go.GetComponentsInParent<CanvasGroup>().Any(c => !c.blocksRaycasts))
+                    continue;
+                if (g.canvas != null && g.canvas.GetComponent<GraphicRaycaster>() is GraphicRaycaster r && !r.enabled)
                     continue;
                 if (rt.WorldRect().Contains(point))
                     hits.Add(new RaycastResult { gameObject = go });
