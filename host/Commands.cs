@@ -309,8 +309,10 @@ namespace Host
                 Robot.SetIR(w[1] == "ir0" ? 0 : 1, (int)Number(w[2]), (int)Number(w[3]));
             else if (w.Length == 3 && w[1] == "touch" && (w[2] == "0" || w[2] == "1"))
                 Robot.SetTouch(w[2] == "1");
+            else if (w.Length == 2 && (w[1] == "off" || w[1] == "on"))
+                Robot.SwitchOn(w[1] == "on");
             else
-                throw new HostError("robot ir0|ir1 ON OFF, or robot touch 0|1");
+                throw new HostError("robot ir0|ir1 ON OFF, robot touch 0|1, or robot off|on");
         }
 
         // The texts, buttons, images and animator states on screen.

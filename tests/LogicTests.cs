@@ -29,8 +29,7 @@ namespace Tests
             Assert.False(Running());
 
             Assert.True(Has(run.Do("click StartScheme", "wait 0.5"), "motors 0=BACKWARD 100% 2.50s 1=FORWARD 100% 2.50s"));
-            RobotControllerBLE.ToggleConnection();
-            run.Do("wait 0.5");
+            Assert.False(Has(run.Do("robot off", "wait 2"), "robot: motors"));
             Assert.False(Running());
             Assert.Empty(EngineHost.errors);
         }

@@ -59,6 +59,14 @@ namespace com.teldevio.ble
                 Send("OnBleDidCompletePeripheralScan", "Success");
             }
 
+            // A robot switched off is out of reach: the link is lost.
+            if (connected == Robot.ADDRESS && !Robot.switchedOn)
+            {
+                connected = null;
+                notifying = null;
+                Send("OnBleDidDisconnect", Robot.ADDRESS + "~Success");
+            }
+
             if (notifying != null && Time.time >= nextNotify)
             {
                 nextNotify += NOTIFY_PERIOD;
@@ -92,7 +100,7 @@ namespace com.teldevio.ble
 
         public string _GetListOfDevices()
         {
-            var found = scanned ? DEVICES : DEVICES.Take(0);
+            var found = DEVICES.Where(d => scanned && (Robot.switchedOn || d.address != Robot.ADDRESS));
             return JsonSerializer.Serialize(new { data = found.Select(d => new { d.name, d.rssi, d.address }) });
         }
 
@@ -107,7 +115,7 @@ namespace com.teldevio.ble
 
         public bool _ConnectPeripheral(string address)
         {
-            bool found = scanned && DEVICES.Any(d => d.address == address);
+            bool found = scanned && DEVICES.Any(d => d.address == address) && (Robot.switchedOn || address != Robot.ADDRESS);
             if (!found || (connected != null && connected != address))
             {
                 Send("OnBleDidConnect", address + "~Failed");

@@ -37,6 +37,9 @@ public static class Robot
     private static int[] irOff;
     private static bool touch;
 
+    // Switched off (`robot off`): out of reach, its link drops and it answers no scan.
+    public static bool switchedOn { get; private set; }
+
     static Robot()
     {
         Reset();
@@ -48,6 +51,7 @@ public static class Robot
         irOn = new int[] { DEFAULT_ON, DEFAULT_ON };
         irOff = new int[] { DEFAULT_OFF, DEFAULT_OFF };
         touch = false;
+        switchedOn = true;
     }
 
     public static void SetIR(int sensor, int on, int off)
@@ -59,6 +63,11 @@ public static class Robot
     public static void SetTouch(bool pressed)
     {
         touch = pressed;
+    }
+
+    public static void SwitchOn(bool on)
+    {
+        switchedOn = on;
     }
 
     // 9 bytes: ON of sensor 0 and 1, OFF of sensor 0 and 1 (two bytes each, low byte first), touch.
