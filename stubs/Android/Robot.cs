@@ -6,11 +6,14 @@
 //   robot ir0|ir1 ON OFF  what infrared sensor 0 or 1 reads with its light on and off (0..65535),
 //                         numbered as WelnotoRobotBLE.IRValueON/OFF number them; RobotControllerBLE
 //                         swaps them (its CheckVisibilityIR(0) reads sensor 1). The game sees
-//                         something when ON - OFF > 90 (180 for one sensor in activity 10), and
-//                         reads -1 (dazzled) when OFF > 1500 or ON > 2800. It averages the last
-//                         8 packets, so a change takes up to 0.8 s to show. A fresh robot reads
-//                         ON 350, OFF 300 on both: nothing seen.
+//                         something when ON - OFF > 90 (180 for its sensor 1 in learn mode's
+//                         activity_10; the preset Activity10 keeps 90), and reads -1 (dazzled)
+//                         when OFF > 1500 or ON > 2800. It averages the last 8 packets, so a
+//                         change takes up to 0.8 s to show. A fresh robot reads ON 350, OFF 300
+//                         on both: nothing seen.
 //   robot touch 0|1       the touch sensor released or pressed (a fresh robot: released).
+//   robot off|on          the robot switched off (out of reach: the plug-in reports the link
+//                         lost and scans miss it) or on again (a fresh robot: on).
 using System;
 using System.Globalization;
 using System.Text;
