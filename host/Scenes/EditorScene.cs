@@ -393,9 +393,7 @@ namespace Host
             gb._other_bkg = other.gameObject;
             Cmd(go, "controllerdiv", 0, 50f);
             gb._gobjs_controller = Cmds(go, TOOLTIPS[8], 0, 50f);
-            Image yes = Build.Image("exit_yes", go, 90f, 50f, 40f, 40f), no = Build.Image("exit_no", go, 90f, -50f, 40f, 40f);
-            yes.raycastTarget = no.raycastTarget = false;
-            gb._exits_img = new[] { yes.gameObject, no.gameObject };
+            gb._exits_img = new[] { Build.Image("exit_yes", go, 60f, 50f, 40f, 40f).gameObject, Build.Image("exit_no", go, 60f, -50f, 40f, 40f).gameObject };
             gb._select_counter = Input(go, "input_counter", gb, 0f, -50f);
             gb._cmd_exit = Cmd(go, "nexit", 1, -50f, false);
             gb._txt_exit = Build.Text("txt_exit", gb._cmd_exit, "");
