@@ -44,21 +44,12 @@ namespace Tests
             Assert.Equal(Color.green, SlotColor(0, 4));
             Assert.Equal(Color.cyan, SlotColor(12, 5));
             Assert.Equal(Color.cyan, SlotColor(6, 4));
-            Assert.Empty(EngineHost.errors);
-        }
-
-        // A second search starts from its own start alone, not from the nodes of the one before.
-        [Fact]
-        public void A_second_step_by_step_search_reaches_its_goal()
-        {
-            using var run = new GameRun("TestPath");
-            SearchParameters.singleton().SetupParameters(new Vector2(0, 4), new Vector2(12, 6), DynamicGrid.s_current);
-            for (int i = 0; i < 14; i++)
-                SearchParameters.singleton().AvanzaStepbyStep();
+            // A second search starts from its own start alone, not from the nodes of the one before.
             SearchParameters.singleton().SetupParameters(new Vector2(2, 0), new Vector2(2, 6), DynamicGrid.s_current);
             for (int i = 0; i < 6; i++)
                 SearchParameters.singleton().AvanzaStepbyStep();
             Assert.Equal(Color.red, SlotColor(2, 6));
+            Assert.Empty(EngineHost.errors);
         }
 
         [Fact]
