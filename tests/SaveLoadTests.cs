@@ -106,6 +106,8 @@ namespace Tests
             run.Do("click save", "type file_name uno", "click file_save", "click popup_ok", "type file_name due", "click file_save", "click popup_ok", "click file_close");
             Assert.Contains(run.Do("click load"), l => l.StartsWith("popup: load | Seleziona il file che vuoi caricare ... | files: ") && l.Contains("uno.lab") && l.Contains("due.lab"));
             string name = GameRun.Find("file_line_name#1").GetComponent<UnityEngine.UI.Text>().text;
+            // Each of the two rows lies in the list, clear of the name field.
+            Assert.Contains(run.Do("click file_select#1"), l => l.StartsWith("popup: load | " + Path.GetFileNameWithoutExtension(name) + " | "));
             Assert.Contains(run.Do("click file_delete#1"), l => l.StartsWith("popup: SALVE IL FILE | Sei sicuro di voler cancellare il file"));
             run.Do("click popup_no");
             Assert.Equal(2, Directory.GetFiles(Path.GetDirectoryName(Saved(run, "uno"))).Length);

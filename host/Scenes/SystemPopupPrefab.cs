@@ -53,10 +53,13 @@ namespace Host
             s.lp = Simple<LoadPopup>(root, "lp", "file");
             s.lp.gameObject.SetActive(true);
             s.lp._buttons = new List<Button>();
-            GameObject list = Build.Go("file_list", s.lp.gameObject, 960f, 600f, 800f, 400f);
+            // Placed by its top; LoadPopup moves the content down by its height, so the content's
+            // pivot is at its bottom and the rows run down from the list's top.
+            GameObject list = Build.Go("file_list", s.lp.gameObject, 960f, 800f, 800f, 400f);
+            ((RectTransform)list.transform).pivot = new Vector2(0.5f, 1f);
             list.AddComponent<ScrollRect>();
             s.lp._cnt = Build.Go("file_list_content", list, 0f, 0f, 800f, 0f);
-            ((RectTransform)s.lp._cnt.transform).pivot = new Vector2(0.5f, 1f);
+            ((RectTransform)s.lp._cnt.transform).pivot = new Vector2(0.5f, 0f);
             GameObject field = Build.Image("file_name", s.lp.gameObject, 960f, 330f, 600f, 60f).gameObject;
             s.lp._if_name_file = field.AddComponent<InputField>();
             s.lp._if_name_file.textComponent = Build.Text("file_name_text", field);

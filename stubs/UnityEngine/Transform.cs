@@ -1,7 +1,8 @@
 // Stand-in for Unity's Transform and RectTransform: the hierarchy (parent, children, sibling
 // order, Find by path) and plain rotation-free geometry: world position = parent position + parent
 // scale x local position; a RectTransform's anchoredPosition is its local xy and its rect comes
-// from sizeDelta and pivot (screen space = world space, as for an overlay canvas).
+// from sizeDelta and pivot; its offsets run from its anchors' corners in the parent's rect
+// (screen space = world space, as for an overlay canvas).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -276,7 +277,7 @@ namespace UnityEngine
 
         public Vector2 offsetMin
         {
-            get { return anchoredPosition - new Vector2(m_SizeDelta.x * m_Pivot.x, m_SizeDelta.y * m_Pivot.y); }
+            get { return anchoredPosition - new Vector2(m_SizeDelta.x * m_Pivot.x, m_SizeDelta.y * m_Pivot.y) - Corner(m_AnchorMin); }
             set
             {
                 Vector2 max = offsetMax;
@@ -286,7 +287,7 @@ namespace UnityEngine
 
         public Vector2 offsetMax
         {
-            get { return anchoredPosition + new Vector2(m_SizeDelta.x * (1f - m_Pivot.x), m_SizeDelta.y * (1f - m_Pivot.y)); }
+            get { return anchoredPosition + new Vector2(m_SizeDelta.x * (1f - m_Pivot.x), m_SizeDelta.y * (1f - m_Pivot.y)) - Corner(m_AnchorMax); }
             set
             {
                 Vector2 min = offsetMin;
@@ -296,8 +297,20 @@ namespace UnityEngine
 
         private void SetOffsets(Vector2 min, Vector2 max)
         {
+            min += Corner(m_AnchorMin);
+            max += Corner(m_AnchorMax);
             m_SizeDelta = max - min;
             anchoredPosition = min + new Vector2(m_SizeDelta.x * m_Pivot.x, m_SizeDelta.y * m_Pivot.y);
+        }
+
+        // The anchor's point in the parent's rect, measured from the parent's pivot.
+        private Vector2 Corner(Vector2 anchor)
+        {
+            RectTransform p = parent as RectTransform;
+            if (p == null)
+                return Vector2.zero;
+            Rect r = p.rect;
+            return new Vector2(r.x + anchor.x * r.width, r.y + anchor.y * r.height);
         }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
