@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -66,6 +67,15 @@ namespace Host
                 e.AddPersistentListener(target, method);
             else
                 e.AddPersistentListener(target, method, arg);
+        }
+
+        // An entry of the object's EventTrigger, set as in the inspector.
+        public static void Trigger(GameObject go, EventTriggerType id, Object target, string method)
+        {
+            EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+            EventTrigger.Entry e = new EventTrigger.Entry { eventID = id };
+            On(e.callback, target, method);
+            trigger.triggers.Add(e);
         }
 
         // An animator with its states (the first is the default); transitions are added on it.

@@ -324,7 +324,7 @@ namespace Host
                 if (t != null && t.enabled && t.text.Trim().Length > 0)
                     EngineHost.Print("  text   " + go.name + ": " + t.text.Replace("\n", " / "));
                 Selectable s = go.GetComponent<Selectable>();
-                if (s is Button || go.GetComponent<Button_Move>() != null)
+                if (s is Button)
                     EngineHost.Print("  button " + go.name + (s != null && !s.IsInteractable() ? " (off)" : ""));
                 else if (s is InputField f)
                     EngineHost.Print("  field  " + go.name + ": " + f.text);

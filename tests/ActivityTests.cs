@@ -10,16 +10,10 @@ namespace Tests
 {
     public class ActivityTests
     {
-        // The TESTBLE screen on a fresh launch.
-        static GameRun TestScreen()
-        {
-            return new GameRun("TESTBLE");
-        }
-
         // Opens activity n from the TESTBLE screen (after the setup commands) and starts it.
         static GameRun Start(int n, params string[] setup)
         {
-            GameRun run = TestScreen();
+            GameRun run = new GameRun("TESTBLE");
             run.Do(setup);
             run.Do("click activity_" + n, "wait 1", "click StartActivity");
             return run;
@@ -49,7 +43,7 @@ namespace Tests
         [InlineData(10, 1.6f)]
         public void StartShowsTheFlowAndStopLeavesForTheMenu(int n, float scale)
         {
-            using GameRun run = TestScreen();
+            using GameRun run = new GameRun("TESTBLE");
             run.Do("click activity_" + n, "wait 0.5");
             Assert.Equal("ATTIVITA", EngineHost.activeScene);
             Image flow = GameRun.Find("flow").GetComponent<Image>();
@@ -144,7 +138,7 @@ namespace Tests
         [Fact]
         public void TestScreenDrivesPlaysAndReads()
         {
-            using GameRun run = TestScreen();
+            using GameRun run = new GameRun("TESTBLE");
             Assert.Equal(new[] { "motors 0=BACKWARD 100% 1=FORWARD 100% 2=FORWARD 100%" }, Steps(run.Do("click MotorsAvantiTutta")));
             Assert.Equal(new[] { "motors 0=FORWARD 100% 1=BACKWARD 100% 2=FORWARD 100%" }, Steps(run.Do("click MotorsIndietroTutta")));
             Assert.Equal(new[] { "motors 0=BACKWARD 100% 1=BACKWARD 100% 2=FORWARD 100%" }, Steps(run.Do("click MotorsDestraTutta")));

@@ -17,7 +17,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TestPath_S_searches_and_D_draws_the_path()
+        public void TestPathSearchesOnSAndDrawsThePathOnD()
         {
             using var run = new GameRun("TestPath");
             run.Do("key S");
@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Step_by_step_search_reaches_its_goal()
+        public void AStepByStepSearchReachesItsGoal()
         {
             using var run = new GameRun("TestPath");
             SearchParameters.singleton().SetupParameters(new Vector2(0, 4), new Vector2(12, 6), DynamicGrid.s_current);
@@ -53,7 +53,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RectLine_touch_drag_between_cells_draws_a_straight_line()
+        public void RectLineTouchDragBetweenCellsDrawsAStraightLine()
         {
             using var run = new GameRun("RectLine");
             run.Do("drag cell_3_1 500 550", "drag cell_1_0 1000 100");
@@ -64,7 +64,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Test_input_touch_drag_draws_a_line()
+        public void TestInputTouchDragDrawsALine()
         {
             using var run = new GameRun("test_input");
             run.Do("drag area 1200 800");
@@ -73,7 +73,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Editors_file_helpers_round_trip()
+        public void TheEditorsFileHelpersRoundTrip()
         {
             using var run = new GameRun("TestPath");
             string dir = Path.Combine(run.dataPath, "a", "b");
@@ -97,7 +97,7 @@ namespace Tests
         [Theory]
         [InlineData(0.95f, true)]
         [InlineData(0f, false)]
-        public void RaycastReverseIfFail_hits_the_near_face_from_inside(float z, bool hits)
+        public void RaycastReverseIfFailHitsTheNearFaceFromInside(float z, bool hits)
         {
             using var run = new GameRun("TestPath");
             BoxCollider box = new GameObject("box").AddComponent<BoxCollider>();
@@ -108,7 +108,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DrawLine_stretches_and_turns_the_texture_onto_the_segment()
+        public void DrawLineStretchesAndTurnsTheTextureOntoTheSegment()
         {
             Drawing.DrawLine(new Vector2(0f, 0f), new Vector2(3f, 4f), Color.red, 1f);
             Matrix4x4 m = GUI.lastDrawnMatrix;

@@ -14,12 +14,13 @@ namespace Tests
         public void TheDebugKeysWalkPlaceClearConfigureAndOpenThePopups()
         {
             using GameRun run = new GameRun().Editor();
-            run.Do("drag ActionoMove 450 650", "click move_up", "click speed_2", "drag ActionoTurn 550 650", "click turn_left",
-                "click gb_start_0_3/out", "click gb_move_3_3/in");
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
+            run.Place("ActionoTurn", 4, 3, "turn_left");
+            run.Do("click gb_start_0_3/out", "click gb_move_3_3/in");
 
             Assert.Equal(new[] { "gb_move_3_3 (BloccoVerde)", "gb_turn_4_3" }, run.Do("key N").Take(2));
             run.Do("key K");
-            Assert.Equal("gb_move_5_2", BlockGrid.instance.GetBlock(5, 2).name);
+            Assert.Equal("gb_move_5_2", GameRun.At(5, 2).name);
             run.Do("key C");
             Assert.Empty(BlockGrid.instance.blockList);
 

@@ -167,9 +167,7 @@ namespace Tests
         public void AConditionWhoseExitIsTakenOverKeepsItsEntry()
         {
             using GameRun run = new GameRun().Editor();
-            run.Do("click tab_flow");
             run.Place("ConditionButton", 3, 3, "controller_pression");
-            run.Do("click tab_green");
             run.Place("ActionoMove", 4, 3, "move_up", "speed_2");
             Assert.Same(GameRun.At(4, 3), GameRun.At(3, 3).GetNext()[0]);
             Assert.False(Shown("gb_condition_3_3/out"));
@@ -183,7 +181,6 @@ namespace Tests
             using GameRun run = new GameRun().Editor();
             run.Place("ActionoMove", 6, 2, "move_up", "speed_2");
             run.Place("ActionoTurn", 6, 4, "turn_left");
-            run.Do("click tab_flow");
             run.Place("DiverterButton", 3, 3, "controllerdiv_random");
             run.Do("click gb_diverter_3_3/out_3", "click gb_turn_6_4/in", "click gb_diverter_3_3/out_1", "click gb_move_6_2/in");
             Assert.Equal(new[] { GameRun.At(6, 2), GameRun.At(6, 4) }, GameRun.At(3, 3).GetNext());

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -127,12 +126,8 @@ namespace Tests
         [Fact]
         public void CtrlTWritesTheGuideAsJson()
         {
-            using GameRun run = new GameRun();
-            PlayerRobot.SetSelectdRobotByBuild("SCOUT");
-            GUI_Crea.ROBOT = "SCOUT";
-            PlayerRobot.last_active_status_game = STATUS_GAME.MAKE_FREE;
-            SceneManager.LoadScene("scenes/CreateFlowBlock");
-            run.Do("wait 0.5", "drag ActionoMove " + GameRun.Cell(2, 3), "click move_up", "click speed_2", "click gb_start_0_3/out", "click gb_move_2_3/in", "key LeftControl+T", "wait 0.2");
+            using GameRun run = new GameRun().Editor("SCOUT");
+            run.Do("drag ActionoMove " + GameRun.Cell(2, 3), "click move_up", "click speed_2", "click gb_start_0_3/out", "click gb_move_2_3/in", "key LeftControl+T", "wait 0.2");
 
             using JsonDocument guide = JsonDocument.Parse(File.ReadAllText(Path.Combine(run.dataPath, "newTutorial.tut")));
             Assert.Equal(new[] { "BLOCK gb_move", "LINK from gb_start to gb_move" },

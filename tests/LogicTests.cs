@@ -112,6 +112,7 @@ namespace Tests
             Assert.True(Has(run.Do("wait 1.5"), "2=BACKWARD 50%"));
             Assert.Empty(EngineHost.errors);
         }
+
         static void Timer(GameRun run, int x, int y, int seconds)
         {
             run.Place("ConditionButton", x, y, "controller_timer", "type gb_condition_" + x + "_" + y + "/input_timer " + seconds);

@@ -66,12 +66,12 @@ namespace Tests
         }
 
         // The free editor's pages: the general ones and one for each block of the robot's palette.
-        [Theory]
-        [InlineData(2, "A", "MotorLineButton MoveButton TurnButton")]
-        public void HelpForTheRobotsBlocks(int robot, string choice, string blocks)
+        [Fact]
+        public void HelpForTheRobotsBlocks()
         {
             using var run = new GameRun();
-            run.Do("click MAKE", "click sel robot_" + robot, "click select_" + choice);
+            run.Do("click MAKE", "click sel robot_2", "click select_A");
+            string blocks = "MotorLineButton MoveButton TurnButton";
             Assert.Equal(blocks, string.Join(" ", PlayerRobot.GetBlocksByID(GUI_Crea.ROBOT)));
             string[] ids = FaqManager.ShowFaq().Select(p => (string)p["id"]).Where(id => id.Length > 1).ToArray();
             Assert.Equal(blocks.Split(' ').OrderBy(x => x), ids.OrderBy(x => x));

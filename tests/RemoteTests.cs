@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void HeldDirectionDrivesUntilReleased_DiagonalTurns()
+        public void HeldDirectionDrivesUntilReleasedAndDiagonalsTurn()
         {
             using var run = Remote(RobotType.EXPLORER);
             string[] held = Motors(run.Do("press up", "wait 1"));

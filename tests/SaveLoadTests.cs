@@ -81,7 +81,7 @@ namespace Tests
         public void SavingUnderAnExistingNameAsksFirst()
         {
             using GameRun run = new GameRun().Editor("LAB");
-            run.Do("drag ActionoMove 450 650", "click move_up", "click speed_2");
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
             Assert.Contains("popup: SALVA IL FILE | Il file .lab  /  è stato salvato con successo.",
                 run.Do("click save", "type file_name p1", "click file_save"));
             Assert.Contains("popup: save | Inserisci il nome del file ... | files: p1.lab", run.Do("click popup_ok"));
@@ -89,7 +89,8 @@ namespace Tests
             Assert.Single(Directory.GetFiles(Path.GetDirectoryName(Saved(run, "p1"))));
 
             byte[] first = File.ReadAllBytes(Saved(run, "p1"));
-            run.Do("click file_close", "drag ActionoTurn 650 650", "click turn_left");
+            run.Do("click file_close");
+            run.Place("ActionoTurn", 5, 3, "turn_left");
             Assert.Contains("popup: SALVE IL FILE | Esiste già il file p1.lab.  /  sei sicuro di volerlo sovrascrivere?",
                 run.Do("click save", "type file_name p1", "click file_save"));
             run.Do("click popup_no");
@@ -121,7 +122,7 @@ namespace Tests
         public void AProjectOfAnotherBuildSwitchesTheEditorToIt()
         {
             using GameRun run = new GameRun().Editor("EXPLORER");
-            run.Do("drag ActionoMotor2 450 650", "click rotation_right", "click speed_2");
+            run.Place("ActionoMotor2", 3, 3, "rotation_right", "speed_2");
             run.Do("click save", "type file_name robot", "click file_save", "click popup_ok", "click file_close");
             run.Editor("SCOUT");
             Assert.Null(GameObject.Find("ActionoMotor2"));
@@ -129,7 +130,7 @@ namespace Tests
             Assert.Equal("EXPLORER", GUI_Crea.ROBOT);
             Assert.Equal("CREA - EXPLORER", GameRun.Find("header_title").GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotNull(GameRun.Find("ActionoMotor2"));
-            Assert.Equal("gb_motor2_3_3", BlockGrid.instance.GetBlock(3, 3).name);
+            Assert.Equal("gb_motor2_3_3", GameRun.At(3, 3).name);
             Assert.Empty(EngineHost.errors);
         }
 
@@ -141,7 +142,7 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(run.dataPath, "current_DROID.lab")));
             run.Do("click MAKE", "click sel robot_4", "wait 1");
             Assert.Equal(new[] { "gb_start_0_3", "gb_move_3_3" }, BlockGrid.instance.blockList.Select(b => b.name));
-            Assert.Equal(-RobotControllerBLE.SPEED_LOW, (float)BlockGrid.instance.GetBlock(3, 3).GetComponent<GraphicBlock>().GetParamsGraphicBlock()[0]);
+            Assert.Equal(-RobotControllerBLE.SPEED_LOW, (float)GameRun.At(3, 3).GetComponent<GraphicBlock>().GetParamsGraphicBlock()[0]);
 
             // A learn activity of the same robot, built to its end and left, saves nothing.
             run.Do("click back", "wait 0.5");

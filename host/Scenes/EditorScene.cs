@@ -114,8 +114,8 @@ namespace Host
             bg.gridRect = sr;
             bg.startPrefab = Resources.Load<GameObject>("graphic_block/gb_start");
             // A tap on the empty grid drops a half-made link.
-            Trigger(grid, EventTriggerType.PointerDown, bg, "ClickCallback");
-            Trigger(grid, EventTriggerType.PointerUp, bg, "EndClickCallback");
+            Build.Trigger(grid, EventTriggerType.PointerDown, bg, "ClickCallback");
+            Build.Trigger(grid, EventTriggerType.PointerUp, bg, "EndClickCallback");
 
             GameObject hud = Build.Canvas("hud_canvas");
             Canvas hudCanvas = hud.GetComponent<Canvas>();
@@ -252,16 +252,8 @@ namespace Host
             if (logic != null)
                 go.AddComponent(logic);
             if (blocco != typeof(BloccoStart))
-                Trigger(go, EventTriggerType.PointerClick, b, "ClickDelete");
+                Build.Trigger(go, EventTriggerType.PointerClick, b, "ClickDelete");
             return go;
-        }
-
-        static void Trigger(GameObject go, EventTriggerType id, Object target, string method)
-        {
-            EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
-            EventTrigger.Entry e = new EventTrigger.Entry { eventID = id };
-            e.callback.AddPersistentListener(target, method);
-            trigger.triggers.Add(e);
         }
 
         // A connector on the block's edge at sub-cell (sx, sy) of the 5x5 cell.
@@ -273,7 +265,7 @@ namespace Host
             slot.linkType = type;
             slot.localPosition = new Vector2(sx, sy);
             slot.compatibility = type == LinkType.IN ? BlockCells.IN_SLOT : BlockCells.OUT_SLOT;
-            Trigger(go, EventTriggerType.PointerClick, slot, "ClickCallback");
+            Build.Trigger(go, EventTriggerType.PointerClick, slot, "ClickCallback");
             go.SetActive(active);
             return go;
         }

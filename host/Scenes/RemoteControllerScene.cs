@@ -145,16 +145,8 @@ namespace Host
             GameObject go = Host.Build.Button(name, rc._move_motor, null, null, null, at.x, at.y, 120f, 120f).gameObject;
             button_move_plus plus = go.AddComponent<button_move_plus>();
             plus.bms = new[] { a, b };
-            EventTrigger trigger = go.AddComponent<EventTrigger>();
-            Trigger(trigger, EventTriggerType.PointerDown, plus, "ClickButtonPlus");
-            Trigger(trigger, EventTriggerType.PointerUp, plus, "UpButtonPlus");
-        }
-
-        static void Trigger(EventTrigger trigger, EventTriggerType id, Object target, string method)
-        {
-            EventTrigger.Entry e = new EventTrigger.Entry { eventID = id };
-            Host.Build.On(e.callback, target, method);
-            trigger.triggers.Add(e);
+            Host.Build.Trigger(go, EventTriggerType.PointerDown, plus, "ClickButtonPlus");
+            Host.Build.Trigger(go, EventTriggerType.PointerUp, plus, "UpButtonPlus");
         }
 
         // A sensor panel with its "light", on while the sensor reads something.

@@ -6,13 +6,8 @@ namespace Host
     /// </summary>
     public static class Scenes
     {
-        static bool registered;
-
         public static void Register()
         {
-            if (registered)
-                return;
-            registered = true;
             MainMenuScene.Register();
             PlayerPrefab.Register();
             SystemPopupPrefab.Register();

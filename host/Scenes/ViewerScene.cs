@@ -52,7 +52,7 @@ namespace Host
             tp._panel.GetComponent<Image>().raycastTarget = false;
             tp._txt = Host.Build.Text("txt_piece", tp._panel);
 
-            // L'overlay copre lo schermo finché il caricamento non arriva a 1
+            // The overlay covers the screen until loading reaches 1
             GameObject loading = Host.Build.Go("Loading", canvas, 960f, 540f, 1920f, 1080f);
             loading.AddComponent<Image>();
             GUI_Loading gl = loading.AddComponent<GUI_Loading>();

@@ -14,10 +14,6 @@ namespace com.teldevio.ble
         private const string HANDLER = "BLEControllerEventHandler";
         private const float NOTIFY_PERIOD = 0.1f;
 
-        private const string GENERIC_ACCESS = "00001800-0000-1000-8000-00805f9b34fb";
-        private const string DEVICE_NAME = "00002a00-0000-1000-8000-00805f9b34fb";
-        private const string APPEARANCE = "00002a01-0000-1000-8000-00805f9b34fb";
-
         // What a scan finds: the robot, and nearer devices that are not robots.
         private static readonly (string name, int rssi, string address)[] DEVICES =
         {
@@ -70,10 +66,6 @@ namespace com.teldevio.ble
             if (notifying != null && Time.time >= nextNotify)
             {
                 nextNotify += NOTIFY_PERIOD;
-                if (nextNotify <= Time.time)
-                {
-                    nextNotify = Time.time + NOTIFY_PERIOD;
-                }
                 Send("OnBleDidReceiveData", connected + "~" + notifying + "~" + Convert.ToBase64String(Robot.SensorPacket()));
             }
         }
@@ -102,15 +94,6 @@ namespace com.teldevio.ble
         {
             var found = DEVICES.Where(d => scanned && (Robot.switchedOn || d.address != Robot.ADDRESS));
             return JsonSerializer.Serialize(new { data = found.Select(d => new { d.name, d.rssi, d.address }) });
-        }
-
-        public bool _ConnectPeripheralAtIndex(int index)
-        {
-            if (!scanned || index < 0 || index >= DEVICES.Length)
-            {
-                return false;
-            }
-            return _ConnectPeripheral(DEVICES[index].address);
         }
 
         public bool _ConnectPeripheral(string address)
@@ -147,16 +130,12 @@ namespace com.teldevio.ble
 
         public string _GetListServices(string address)
         {
-            if (!_IsDeviceConnected(address))
+            if (!_IsDeviceConnected(address) || address != Robot.ADDRESS)
             {
                 return "{\"services\":[]}";
             }
 
-            var services = new[] { new { uuid = GENERIC_ACCESS, characteristics = new[] { DEVICE_NAME, APPEARANCE } } }.ToList();
-            if (address == Robot.ADDRESS)
-            {
-                services.Add(new { uuid = Robot.SERVICE, characteristics = new[] { Robot.CH_MOTORS, Robot.CH_AUDIO, Robot.CH_SENSORS } });
-            }
+            var services = new[] { new { uuid = Robot.SERVICE, characteristics = new[] { Robot.CH_MOTORS, Robot.CH_AUDIO, Robot.CH_SENSORS } } };
             return JsonSerializer.Serialize(new { services });
         }
 

@@ -3,6 +3,7 @@
 // persistentDataPath). Nothing is rendered here, so the file holds no frames: only the
 // recording's length.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -27,7 +28,7 @@ public class Capture : MonoBehaviour
         string folder = Path.Combine(Application.persistentDataPath, ScreenshotManager.GALLERY);
         Directory.CreateDirectory(folder);
         string file = Path.Combine(folder, "Video_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".mp4");
-        File.WriteAllText(file, "length " + (Time.time - startTime).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "s\n");
+        File.WriteAllText(file, "length " + (Time.time - startTime).ToString("0.00", CultureInfo.InvariantCulture) + "s\n");
         Debug.Log("video saved: " + file);
     }
 }

@@ -18,15 +18,9 @@ namespace SimpleJSON
 
     public abstract class JSONNode
     {
-        static readonly JsonDocumentOptions s_options = new JsonDocumentOptions
-        {
-            AllowTrailingCommas = true,
-            CommentHandling = JsonCommentHandling.Skip
-        };
-
         public static JSONNode Parse(string aJSON)
         {
-            using (JsonDocument doc = JsonDocument.Parse(aJSON, s_options))
+            using (JsonDocument doc = JsonDocument.Parse(aJSON))
             {
                 return FromElement(doc.RootElement);
             }
@@ -105,11 +99,7 @@ namespace SimpleJSON
             get
             {
                 bool b;
-                if (bool.TryParse(Text, out b))
-                {
-                    return b;
-                }
-                return AsInt != 0;
+                return bool.TryParse(Text, out b) && b;
             }
         }
 
@@ -156,11 +146,6 @@ namespace SimpleJSON
                 JSONNode n;
                 return items.TryGetValue(aKey, out n) ? n : new JSONNull();
             }
-        }
-
-        public override int Count
-        {
-            get { return items.Count; }
         }
     }
 

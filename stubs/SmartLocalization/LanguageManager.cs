@@ -27,10 +27,6 @@ namespace SmartLocalization
         LanguageManager()
         {
             TextAsset table = Resources.Load<TextAsset>("Language/en");
-            if (table == null)
-            {
-                return;
-            }
             using (JsonDocument doc = JsonDocument.Parse(table.text))
             {
                 foreach (JsonProperty p in doc.RootElement.EnumerateObject())
@@ -44,7 +40,7 @@ namespace SmartLocalization
         public string GetTextValue(string key)
         {
             string text;
-            return key != null && texts.TryGetValue(key, out text) ? text : null;
+            return texts.TryGetValue(key, out text) ? text : null;
         }
     }
 }
