@@ -159,7 +159,7 @@ namespace Host
 
         static PointerEventData Pointer(Vector2 at)
         {
-            return new PointerEventData(EventSystem.current) { position = at, pressPosition = at };
+            return new PointerEventData(EventSystem.current) { position = at };
         }
 
         static void Send<T>(GameObject go, PointerEventData data, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler

@@ -88,7 +88,6 @@ namespace Host
             GameObject viewport = Build.Go("viewport", scroll, 0f, 0f, 1000f, 1000f);
             GameObject content = Build.Go("grid_content", viewport, 0f, 0f, 1000f, 1000f);
             ScrollRect sr = scroll.AddComponent<ScrollRect>();
-            sr.viewport = (RectTransform)viewport.transform;
             sr.content = (RectTransform)content.transform;
             PinchZoom zoom = scroll.AddComponent<PinchZoom>();
             zoom.canvas = gridCanvas.GetComponent<Canvas>();

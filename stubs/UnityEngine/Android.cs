@@ -19,12 +19,6 @@ namespace UnityEngine
             m_Type = obj?.GetType();
         }
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            m_Type = FindType(className);
-            m_Object = Activator.CreateInstance(m_Type, Unwrap(args));
-        }
-
         internal static Type FindType(string className)
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
@@ -87,9 +81,7 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName)
         {
-            FieldInfo f = m_Type.GetField(fieldName, BindingFlags.Public | BindingFlags.Static);
-            object v = f != null ? f.GetValue(null) : m_Type.GetProperty(fieldName, BindingFlags.Public | BindingFlags.Static).GetValue(null);
-            return Convert<T>(v);
+            return Convert<T>(m_Type.GetField(fieldName, BindingFlags.Public | BindingFlags.Static).GetValue(null));
         }
 
         public void Dispose()

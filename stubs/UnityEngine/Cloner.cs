@@ -21,13 +21,11 @@ namespace UnityEngine
             if (Object.IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcRoot == null)
-                return original.ShallowCopy();
 
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            bool asset = Engine.buildingAsset;
+            bool asset = Engine.s_BuildingAsset;
             Vector3 worldPos = srcRoot.transform.position;
-            Engine.buildingAsset = true;
+            Engine.s_BuildingAsset = true;
             GameObject root;
             try
             {
@@ -38,11 +36,11 @@ namespace UnityEngine
             }
             finally
             {
-                Engine.buildingAsset = asset;
+                Engine.s_BuildingAsset = asset;
             }
             root.name = srcRoot.name + "(Clone)";
             if (!asset)
-                SetLive(root);
+                Transform.SetAsset(root, false);
             if (parent != null)
                 root.transform.SetParent(parent, false);
             else
@@ -56,19 +54,11 @@ namespace UnityEngine
             return (Object)map[original];
         }
 
-        private static void SetLive(GameObject go)
-        {
-            go.m_IsAsset = false;
-            foreach (Transform c in go.m_Transform.m_Children)
-                SetLive(c.m_GameObject);
-        }
-
         private static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
             GameObject dst = new GameObject(src.name);
             dst.m_ActiveSelf = src.m_ActiveSelf;
             dst.tag = src.tag;
-            dst.layer = src.layer;
             map[src] = dst;
             if (src.m_Transform is RectTransform)
                 dst.m_Transform.ReplaceWith(new RectTransform());

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour (life cycle by name, run by Engine),
 // and the coroutine types.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -32,19 +31,9 @@ namespace UnityEngine
             set { m_GameObject.tag = value; }
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: the loaded objects, the life-cycle messages called by name
-// (Awake, Start, Update, LateUpdate, OnDestroy, OnPostRender, OnApplicationPause), coroutines,
+// (Awake, Start, Update, LateUpdate, OnDestroy, OnPostRender), coroutines,
 // destroy at the end of the frame, and scene loading through the builders the host registered.
 using System;
 using System.Collections;
@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     internal static class Engine
     {
-        internal static bool buildingAsset;
+        internal static bool s_BuildingAsset;
         private static int s_Deferring;
         private static List<Component> s_Deferred = new List<Component>();
 
@@ -185,21 +185,20 @@ namespace UnityEngine
         }
 
         // Calls a message by name, as Unity does; an exception is reported and the game goes on.
-        internal static object Call(MonoBehaviour mb, string name, object arg = null)
+        internal static void Call(MonoBehaviour mb, string name, object arg = null)
         {
             MethodInfo m = FindMethod(mb.GetType(), name);
             if (m == null)
-                return null;
+                return;
             object[] args = m.GetParameters().Length == 1 ? new object[] { arg } : new object[0];
             try
             {
-                return m.Invoke(mb, args);
+                m.Invoke(mb, args);
             }
             catch (TargetInvocationException e)
             {
                 Report(e.InnerException);
             }
-            return null;
         }
 
         internal static void Report(Exception e)
@@ -252,11 +251,6 @@ namespace UnityEngine
         private static bool Runs(MonoBehaviour mb)
         {
             return !mb.m_Destroyed && mb.m_Awoken && mb.enabled && mb.m_GameObject.activeInHierarchy;
-        }
-
-        internal static IEnumerable<T> Live<T>() where T : Component
-        {
-            return s_Behaviours.OfType<T>().Where(c => !c.m_Destroyed);
         }
 
         // ---- coroutines ----

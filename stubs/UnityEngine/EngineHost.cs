@@ -61,8 +61,8 @@ namespace UnityEngine
                 return asset as GameObject;
             if (!Engine.s_PrefabBuilders.TryGetValue(path, out Func<GameObject> build))
                 return null;
-            bool was = Engine.buildingAsset;
-            Engine.buildingAsset = true;
+            bool was = Engine.s_BuildingAsset;
+            Engine.s_BuildingAsset = true;
             try
             {
                 GameObject go = build();
@@ -71,7 +71,7 @@ namespace UnityEngine
             }
             finally
             {
-                Engine.buildingAsset = was;
+                Engine.s_BuildingAsset = was;
             }
         }
 

@@ -38,7 +38,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public GameObject pointerDrag { get; set; }
     }
 
@@ -68,7 +67,6 @@ namespace UnityEngine.EventSystems
                 }
                 return s_Current;
             }
-            set { s_Current = value; }
         }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)

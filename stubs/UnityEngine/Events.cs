@@ -42,18 +42,16 @@ namespace UnityEngine.Events
                     continue;
                 // The overload whose parameter takes the argument, as the inspector binds it.
                 object given = call.hasArgument ? call.argument : eventArg;
-                MethodInfo m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                    .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length == 1 && given != null && x.GetParameters()[0].ParameterType.IsInstanceOfType(given))
-                    ?? call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                    .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length == (call.hasArgument || hasEventArg ? 1 : 0))
-                    ?? call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                    .FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length <= 1);
+                MethodInfo[] methods = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public);
+                MethodInfo m = methods.FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length == 1 && given != null && x.GetParameters()[0].ParameterType.IsInstanceOfType(given))
+                    ?? methods.FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length == (call.hasArgument || hasEventArg ? 1 : 0))
+                    ?? methods.FirstOrDefault(x => x.Name == call.methodName && x.GetParameters().Length <= 1);
                 if (m == null)
                     throw new MissingMethodException(call.target.GetType().Name, call.methodName);
                 object[] args = new object[0];
                 if (m.GetParameters().Length == 1)
                 {
-                    object a = call.hasArgument ? call.argument : eventArg;
+                    object a = given;
                     Type pt = m.GetParameters()[0].ParameterType;
                     if (a != null && pt.IsEnum && !(a.GetType().IsEnum))
                         a = Enum.ToObject(pt, a);

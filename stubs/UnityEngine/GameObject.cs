@@ -21,16 +21,13 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            m_IsAsset = Engine.buildingAsset;
+            m_IsAsset = Engine.s_BuildingAsset;
             bool rect = Array.Exists(components, t => t == typeof(RectTransform));
             m_Transform = rect ? new RectTransform() : new Transform();
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             if (!m_IsAsset)
                 Engine.AddRoot(this);
-            foreach (Type t in components)
-                if (t != typeof(RectTransform) && t != typeof(Transform))
-                    AddComponent(t);
         }
 
         public Transform transform
@@ -38,18 +35,11 @@ namespace UnityEngine
             get { return m_Transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public string tag
         {
             get { return m_Tag; }
             set { m_Tag = value; }
         }
-
-        public int layer { get; set; }
 
         public bool activeSelf
         {

@@ -19,7 +19,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Vector2 position { get { return new Vector2(x, y); } }
         public Vector2 size { get { return new Vector2(width, height); } }
 
         public float xMin { get { return Mathf.Min(x, x + width); } }
@@ -35,26 +34,26 @@ namespace UnityEngine
 
     public struct Ray
     {
-        private Vector3 _origin;
-        private Vector3 _direction;
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
 
         public Ray(Vector3 origin, Vector3 direction)
         {
-            _origin = origin;
-            _direction = direction.normalized;
+            m_Origin = origin;
+            m_Direction = direction.normalized;
         }
 
         public Vector3 origin
         {
-            get { return _origin; }
-            set { _origin = value; }
+            get { return m_Origin; }
+            set { m_Origin = value; }
         }
 
         // Kept normalized, as in Unity.
         public Vector3 direction
         {
-            get { return _direction; }
-            set { _direction = value.normalized; }
+            get { return m_Direction; }
+            set { m_Direction = value.normalized; }
         }
     }
 

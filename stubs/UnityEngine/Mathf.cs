@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Infinity = float.PositiveInfinity;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
@@ -53,12 +52,12 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random generator = new System.Random();
+        private static readonly System.Random s_Generator = new System.Random();
 
         // The maximum is excluded; an empty range gives the minimum.
         public static int Range(int minInclusive, int maxExclusive)
         {
-            return maxExclusive > minInclusive ? generator.Next(minInclusive, maxExclusive) : minInclusive;
+            return maxExclusive > minInclusive ? s_Generator.Next(minInclusive, maxExclusive) : minInclusive;
         }
     }
 
@@ -78,29 +77,29 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        private List<Keyframe> _keys = new List<Keyframe>();
+        private List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            _keys.AddRange(keys);
-            _keys.Sort((k1, k2) => k1.time.CompareTo(k2.time));
+            m_Keys.AddRange(keys);
+            m_Keys.Sort((k1, k2) => k1.time.CompareTo(k2.time));
         }
 
         // Linear between keys; before the first and after the last key the end values hold.
         public float Evaluate(float time)
         {
-            if (_keys.Count == 0)
+            if (m_Keys.Count == 0)
                 return 0f;
-            if (time <= _keys[0].time)
-                return _keys[0].value;
-            for (int i = 1; i < _keys.Count; i++)
+            if (time <= m_Keys[0].time)
+                return m_Keys[0].value;
+            for (int i = 1; i < m_Keys.Count; i++)
             {
-                Keyframe a = _keys[i - 1];
-                Keyframe b = _keys[i];
+                Keyframe a = m_Keys[i - 1];
+                Keyframe b = m_Keys[i];
                 if (time <= b.time)
                     return Lerp(a, b, time);
             }
-            return _keys[_keys.Count - 1].value;
+            return m_Keys[m_Keys.Count - 1].value;
         }
 
         private static float Lerp(Keyframe a, Keyframe b, float time)

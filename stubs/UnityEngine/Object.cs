@@ -16,11 +16,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        internal Object ShallowCopy()
-        {
-            return (Object)MemberwiseClone();
-        }
-
         internal static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_Destroyed;
@@ -64,11 +59,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             return Cloner.Instantiate(original, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent);
         }
 
         public static T Instantiate<T>(T original) where T : Object

@@ -1,8 +1,7 @@
-// Stand-in for Unity's rendering types. Nothing is drawn here: shaders and materials only keep
-// their values, textures are blank pixel buffers, a camera only calls OnPostRender on its object's
+// Stand-in for Unity's rendering types. Nothing is drawn here: shaders and materials take their
+// values and keep none, textures are blank pixel buffers, a camera only calls OnPostRender on its object's
 // scripts (Engine does it each frame), the web camera lists one device that plays blank frames.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
@@ -10,8 +9,6 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        private static Dictionary<string, float> s_Globals = new Dictionary<string, float>();
-
         public static Shader Find(string name)
         {
             return new Shader { name = name };
@@ -19,51 +16,35 @@ namespace UnityEngine
 
         public static void SetGlobalFloat(string name, float value)
         {
-            s_Globals[name] = value;
         }
     }
 
     public class Material : Object
     {
-        private Dictionary<string, object> m_Values = new Dictionary<string, object>();
-        private HashSet<string> m_Keywords = new HashSet<string>();
-
         public Material(Shader shader)
         {
-        }
-
-        public Material(Material source)
-        {
-            mainTexture = source.mainTexture;
-            m_Values = new Dictionary<string, object>(source.m_Values);
-            m_Keywords = new HashSet<string>(source.m_Keywords);
         }
 
         public Texture mainTexture { get; set; }
 
         public void SetFloat(string name, float value)
         {
-            m_Values[name] = value;
         }
 
         public void SetColor(string name, Color value)
         {
-            m_Values[name] = value;
         }
 
         public void SetVector(string name, Vector4 value)
         {
-            m_Values[name] = value;
         }
 
         public void EnableKeyword(string keyword)
         {
-            m_Keywords.Add(keyword);
         }
 
         public void DisableKeyword(string keyword)
         {
-            m_Keywords.Remove(keyword);
         }
     }
 
@@ -102,13 +83,6 @@ namespace UnityEngine
         // read are blank.
         public void ReadPixels(Rect source, int destX, int destY)
         {
-            for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++)
-                {
-                    int dx = destX + x, dy = destY + y;
-                    if (dx >= 0 && dy >= 0 && dx < width && dy < height)
-                        m_Pixels[dy * width + dx] = new Color32(0, 0, 0, 255);
-                }
         }
 
         public void Apply()
@@ -176,17 +150,10 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         // A sprite from a placeholder .png: only its size is read.
@@ -194,7 +161,7 @@ namespace UnityEngine
         {
             int w = png.Length >= 24 ? (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19] : 1;
             int h = png.Length >= 24 ? (png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23] : 1;
-            return new Sprite { name = name, texture = new Texture2D(w, h) { name = name }, rect = new Rect(0, 0, w, h) };
+            return new Sprite { name = name, rect = new Rect(0, 0, w, h) };
         }
     }
 

@@ -157,8 +157,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
         public static int sleepTimeout { get; set; }
     }
 
@@ -202,22 +202,15 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private string m_Text;
-        private byte[] m_Bytes;
 
         internal TextAsset(byte[] bytes)
         {
-            m_Bytes = bytes;
             m_Text = System.Text.Encoding.UTF8.GetString(bytes);
         }
 
         public string text
         {
             get { return m_Text; }
-        }
-
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
         }
     }
 
@@ -256,7 +249,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         private byte[] m_Bytes;
 
@@ -294,10 +287,6 @@ namespace UnityEngine
         public string text
         {
             get { return System.Text.Encoding.UTF8.GetString(m_Bytes); }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -91,7 +91,7 @@ namespace UnityEngine
                 Engine.Activated(m_GameObject);
         }
 
-        private static void SetAsset(GameObject go, bool asset)
+        internal static void SetAsset(GameObject go, bool asset)
         {
             go.m_IsAsset = asset;
             foreach (Transform c in go.m_Transform.m_Children)

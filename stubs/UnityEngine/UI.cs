@@ -10,25 +10,16 @@ namespace UnityEngine.UI
 {
     public class VertexHelper
     {
-        private List<Vector3> m_Positions = new List<Vector3>();
-        private List<int> m_Indices = new List<int>();
-
         public void Clear()
         {
-            m_Positions.Clear();
-            m_Indices.Clear();
         }
 
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0, Vector2 uv1, Vector3 normal, Vector4 tangent)
         {
-            m_Positions.Add(position);
         }
 
         public void AddTriangle(int idx0, int idx1, int idx2)
         {
-            m_Indices.Add(idx0);
-            m_Indices.Add(idx1);
-            m_Indices.Add(idx2);
         }
     }
 
@@ -126,11 +117,6 @@ namespace UnityEngine.UI
             get { return m_Sprite != null ? m_Sprite.rect.width : 0f; }
         }
 
-        public override Texture mainTexture
-        {
-            get { return m_Sprite != null ? m_Sprite.texture : null; }
-        }
-
         public override void SetNativeSize()
         {
             if (m_Sprite != null)
@@ -173,7 +159,7 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private string m_Text = "";
-        public int fontSize = 14;
+        private const int FontSize = 14;
 
         public virtual string text
         {
@@ -184,7 +170,7 @@ namespace UnityEngine.UI
         // No font here: a character is taken as half the font size wide.
         public float preferredWidth
         {
-            get { return m_Text.Length * fontSize * 0.5f; }
+            get { return m_Text.Length * FontSize * 0.5f; }
         }
     }
 
@@ -250,7 +236,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public float value
@@ -286,7 +271,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
 
@@ -319,30 +303,16 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField]
         private string m_Text = "";
         public Graphic placeholder;
         public Text textComponent;
         [SerializeField]
         private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField]
-        private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public SubmitEvent onEndEdit
         {
             get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public string text
@@ -356,7 +326,6 @@ namespace UnityEngine.UI
                 m_Text = v;
                 if (textComponent != null)
                     textComponent.text = v;
-                m_OnValueChanged.Invoke(v);
             }
         }
 
@@ -382,16 +351,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
-
-            public OptionData()
-            {
-            }
-
-            public OptionData(string text)
-            {
-                this.text = text;
-            }
         }
 
         [Serializable]
@@ -410,13 +369,11 @@ namespace UnityEngine.UI
         public List<OptionData> options
         {
             get { return m_Options; }
-            set { m_Options = value; }
         }
 
         public DropdownEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public int value
