@@ -134,8 +134,8 @@ public class LoadPopup : SimplePopup
     {
         _file_info_selected = _info_save_files[n_line];
         string n = _file_info_selected.Name;
-        // Keeps the text before the first dot, so "a.b.lab" becomes "a".
-        n = n.Split('.')[0];
+        // Drops only the extension, so "a.b.lab" becomes "a.b".
+        n = Path.GetFileNameWithoutExtension(n);
         _if_name_file.text = n;
     }
 

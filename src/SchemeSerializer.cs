@@ -212,7 +212,7 @@ public class SchemeSerializer : MonoBehaviour {
 	public static string UrlFile (string fname) {
 		string url = fname;
 
-		if (fname.Contains ("jar") == false) {
+		if (fname.StartsWith ("jar:") == false) {
 			url = "file://" + fname.Replace("\\", "/");
 		}
 
@@ -226,6 +226,7 @@ public class SchemeSerializer : MonoBehaviour {
 			return false;
 
 		BinaryFormatter bf = new BinaryFormatter();
+		bf.Binder = new ProjectBinder();
 
 
 		Stream strm = new MemoryStream(fl.bytes);
@@ -272,7 +273,7 @@ public class SchemeSerializer : MonoBehaviour {
 
 
 		}
-		s = s.Substring(0, s.Length-2);
+		s = s.TrimEnd(',', '\n');
 		s += "\n\t]\n}";
 
 
@@ -316,6 +317,23 @@ public class SchemeSerializer : MonoBehaviour {
 		if (Input.GetKeyUp (KeyCode.T) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl))) {
 			prj = SerializeProject();
 			CreateTutorialGuide();
+		}
+	}
+
+	// A loaded file names the types to make: only those a saved project holds are made.
+	sealed class ProjectBinder : System.Runtime.Serialization.SerializationBinder {
+		static readonly System.Type[] SAVED = {
+			typeof(SerializableProject), typeof(SerializedBlock), typeof(SerializedLink),
+			typeof(List<SerializedBlock>), typeof(List<SerializedLink>),
+			typeof(TORDAZA.SerializableVector2), typeof(TORDAZA.SerializableVector3), typeof(GB_ConditionType)
+		};
+
+		public override System.Type BindToType (string assemblyName, string typeName) {
+			foreach (System.Type t in SAVED) {
+				if (t.FullName == typeName)
+					return t;
+			}
+			throw new System.Runtime.Serialization.SerializationException("Not a project type: " + typeName);
 		}
 	}
 }

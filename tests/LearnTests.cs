@@ -127,6 +127,10 @@ namespace Tests
         public void CtrlTWritesTheGuideAsJson()
         {
             using GameRun run = new GameRun().Editor("SCOUT");
+            run.Do("key LeftControl+T", "wait 0.2");
+            using (JsonDocument empty = JsonDocument.Parse(File.ReadAllText(Path.Combine(run.dataPath, "newTutorial.tut"))))
+                Assert.Empty(empty.RootElement.GetProperty("steps").EnumerateArray());
+
             run.Do("drag ActionoMove " + GameRun.Cell(2, 3), "click move_up", "click speed_2", "click gb_start_0_3/out", "click gb_move_2_3/in", "key LeftControl+T", "wait 0.2");
 
             using JsonDocument guide = JsonDocument.Parse(File.ReadAllText(Path.Combine(run.dataPath, "newTutorial.tut")));

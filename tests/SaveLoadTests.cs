@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using TORDAZA;
 using UnityEngine;
 using Xunit;
 
@@ -98,6 +100,33 @@ namespace Tests
             run.Do("click file_save", "click popup_yes", "click popup_ok");
             Assert.NotEqual(first, File.ReadAllBytes(Saved(run, "p1")));
             Assert.Empty(EngineHost.errors);
+        }
+
+        [Fact]
+        public void AFileWhoseNameHoldsADotLoadsItself()
+        {
+            using GameRun run = new GameRun().Editor("LAB");
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
+            run.Do("click save", "type file_name v1", "click file_save", "click popup_ok", "click file_close");
+            run.Place("ActionoTurn", 4, 3, "turn_left");
+            run.Do("click save", "type file_name v1.2", "click file_save", "click popup_ok", "click file_close", "click reset", "click popup_yes", "click load");
+            int row = Enumerable.Range(1, 2).First(i => GameRun.Find("file_line_name#" + i).GetComponent<UnityEngine.UI.Text>().text == "v1.2.lab");
+            Assert.Contains(run.Do("click file_select#" + row), l => l.StartsWith("popup: load | v1.2 | "));
+            run.Do("click file_load", "wait 1");
+            Assert.Equal(new[] { "gb_start_0_3", "gb_move_3_3", "gb_turn_4_3" }, BlockGrid.instance.blockList.Select(b => b.name));
+            Assert.Empty(EngineHost.errors);
+        }
+
+        // A file whose project holds a type that a saved project never holds is refused whole.
+        [Fact]
+        public void AFileHoldingOtherTypesIsNotLoaded()
+        {
+            using GameRun run = new GameRun().Editor("LAB");
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
+            Editors.Save(Saved(run, "other"), new SerializableProject { data = new object[] { "LAB", new System.Version(1, 0) } });
+            run.Do("click load", "click file_select", "click file_load", "wait 1");
+            Assert.Equal(new[] { "gb_start_0_3", "gb_move_3_3" }, BlockGrid.instance.blockList.Select(b => b.name));
+            Assert.IsType<SerializationException>(Assert.Single(EngineHost.errors));
         }
 
         [Fact]
