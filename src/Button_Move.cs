@@ -77,7 +77,8 @@ public class Button_Move: MonoBehaviour,IPointerUpHandler, IPointerExitHandler, 
     }
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (but != null && but.interactable == false)
+        // A press begun before the robot's link dropped still ends here.
+        if (but != null && but.interactable == false && click == false)
         {
             return;
         }
@@ -93,7 +94,7 @@ public class Button_Move: MonoBehaviour,IPointerUpHandler, IPointerExitHandler, 
     }
     public void OnPointerExit(PointerEventData eventData)
     {
-        if (but != null && but.interactable == false)
+        if (but != null && but.interactable == false && click == false)
         {
             return;
         }

@@ -48,6 +48,17 @@ namespace Tests
             Assert.Empty(EngineHost.errors);
         }
 
+        // A hold let go while the link is down ends there: the robot is not driven when it returns.
+        [Fact]
+        public void AHoldReleasedWhileTheLinkIsDownEnds()
+        {
+            using var run = Remote(RobotType.EXPLORER);
+            run.Do("press up", "robot off", "wait 0.5", "release up", "robot on", "wait 1");
+            Assert.Empty(Motors(run.Do("wait 2")));
+            Assert.StartsWith("robot: motors 0=BACKWARD 100% 2.50s 1=FORWARD 65% 2.50s", Motors(run.Do("press up_right")).Last());
+            Assert.Empty(EngineHost.errors);
+        }
+
         [Theory]
         [InlineData(RobotType.EXPLORER, "", "move_motors sensor_ir0")]
         [InlineData(RobotType.SPIDER, "PREDA", "move_motors sensor_ir0")]

@@ -151,17 +151,15 @@ namespace BLE
 
         public static void WriteCommand(string peripheralID, string chUuid, byte[] data)
         {
-            // When the queue is empty, the data is sent at once rather than added to the queue.
+            // When the queue is empty, the data is sent at once; either way it joins the queue,
+            // whose head is the write in flight until its ACK.
             if (commands.Count == 0)
             {
                 SendData(peripheralID, chUuid, data, data.Length);
             }
-            else
-            {
-                uuidCommands.Add(chUuid);
-                commands.Add(data);
-                peripheralCommands.Add(peripheralID);
-            }
+            uuidCommands.Add(chUuid);
+            commands.Add(data);
+            peripheralCommands.Add(peripheralID);
         }
 
 

@@ -29,6 +29,7 @@ namespace com.teldevio.ble
         private string connected;
         private string notifying;
         private float nextNotify;
+        private bool writing;
 
         static BleFramework()
         {
@@ -47,6 +48,13 @@ namespace com.teldevio.ble
 
         private void Frame()
         {
+            // A write takes one frame: then the robot acknowledges it.
+            if (writing)
+            {
+                writing = false;
+                Send("OnBleDidReceiveACKWrite", "Success");
+            }
+
             // A scan takes one frame.
             if (scanning)
             {
@@ -154,9 +162,10 @@ namespace com.teldevio.ble
 
         public bool _SendData(string address, string uuid, byte[] data)
         {
-            if (_IsDeviceConnected(address) && address == Robot.ADDRESS && Robot.Write(uuid, data))
+            // The link takes one write at a time: one sent before the last is acknowledged fails.
+            if (!writing && _IsDeviceConnected(address) && address == Robot.ADDRESS && Robot.Write(uuid, data))
             {
-                Send("OnBleDidReceiveACKWrite", "Success");
+                writing = true;
                 return true;
             }
 
