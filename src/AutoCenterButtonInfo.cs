@@ -14,7 +14,7 @@ public class AutoCenterButtonInfo : MonoBehaviour
     void Start()
     {
         float dimx = img.preferredWidth + 20 + text.preferredWidth;
-        Vector2 p_sizeTxt = text.rectTransform.sizeDelta;
+        Vector2 p_sizeTxt = new Vector2(text.preferredWidth, text.rectTransform.sizeDelta.y);
         if(dimx > limit.sizeDelta.x)
         {
             p_sizeTxt.x = limit.sizeDelta.x - 20 - img.preferredWidth;
@@ -24,9 +24,9 @@ public class AutoCenterButtonInfo : MonoBehaviour
         float x = -dimx/2;
         img.rectTransform.anchoredPosition = new Vector2(x + img.preferredWidth / 2,0);
         x += img.preferredWidth + 20;
-        text.rectTransform.anchoredPosition = new Vector2(x + text.preferredWidth / 2, 0);
+        text.rectTransform.anchoredPosition = new Vector2(x + p_sizeTxt.x / 2, 0);
 
-        text.rectTransform.sizeDelta = new Vector2(text.preferredWidth, p_sizeTxt.y);
+        text.rectTransform.sizeDelta = p_sizeTxt;
     }
 
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using TORDAZA;
 using UnityEngine;
 using UnityEngine.UI;
@@ -90,6 +91,10 @@ namespace Tests
             run.Do("wait 0.1");
             Assert.Equal("ciao", got);
             Assert.Contains("stdout:[ hi", Editors.Sys("echo", "hi"));
+            // An output larger than the pipe holds is read while the command runs.
+            Task<string> big = Task.Run(() => Editors.Sys("seq", "100000"));
+            Assert.True(big.Wait(20000), "seq never ended");
+            Assert.EndsWith("99999\n100000\n]\n", big.Result);
             Editors.RemoveFile(files[0]);
             Assert.Single(Editors.CollectFiles(null, run.dataPath, "*.txt;*.bin", true, "new"));
         }
@@ -105,6 +110,21 @@ namespace Tests
             Assert.Equal(hits, box.RaycastReverseIfFail(new Ray(new Vector3(0f, 0f, z), Vector3.forward), out RaycastHit hit));
             if (hits)
                 Assert.Equal(1f, hit.point.z, 4);
+        }
+
+        // No icon, a label 280 wide, a limit 200 wide: the label is narrowed to 180 and ends at 100.
+        [Fact]
+        public void AutoCenterNarrowsALabelWiderThanTheLimit()
+        {
+            using var run = new GameRun("TestPath");
+            GameObject go = Host.Build.Go("info", null, 0f, 0f, 200f, 60f);
+            AutoCenterButtonInfo info = go.AddComponent<AutoCenterButtonInfo>();
+            info.limit = (RectTransform)go.transform;
+            info.img = Host.Build.Image("icon", go);
+            info.text = Host.Build.Text("label", go, new string('a', 40));
+            run.Do("wait 0.02");
+            Assert.Equal(new Vector2(10f, 0f), info.text.rectTransform.anchoredPosition);
+            Assert.Equal(new Vector2(180f, 40f), info.text.rectTransform.sizeDelta);
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace TORDAZA{
 		
 		public static string UrlFile(string fname){
 			string path = fname;
-			if (!fname.Contains("jar"))
+			if (!fname.StartsWith("jar:"))
 				path = "file://" + fname.CleanPath();
 			return path;
 		}
@@ -128,6 +128,7 @@ namespace TORDAZA{
 				bf.Serialize(fp, obj);
 			}catch(SerializationException e) {
 				Debug.LogError("Can't serialize object in file " + fname + " with error: " + e.Message);
+				fp.Close();
 				return false;
 			}
 			fp.Close();			
@@ -187,10 +188,12 @@ namespace TORDAZA{
 			p.StartInfo.FileName = cmd;
 			p.StartInfo.Arguments = ps;
 			p.Start();
-			p.WaitForExit();
-			string s = p.StandardError.ReadToEnd();
-			if(!string.IsNullOrEmpty(s))s = s.Trim().GetStringFromUnicode();
+			// Both pipes are drained while the command runs: a full one would stop it for good.
+			System.Threading.Tasks.Task<string> err = p.StandardError.ReadToEndAsync();
 			string res = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			string s = err.Result;
+			if(!string.IsNullOrEmpty(s))s = s.Trim().GetStringFromUnicode();
 			if(!string.IsNullOrEmpty(res) && string.IsNullOrEmpty(s))res = res.Trim().GetStringFromUnicode();
 			p.Close();
 			return "stderr:[ " + s + "\n]\nstdout:[ " + res + "\n]\n";
