@@ -63,7 +63,7 @@ public class FaqManager : MonoBehaviour
             k = k + "#" + PlayerRobot.last_active_main_panel.ToString().ToLower();
         }
         Debug.Log("GetActualPopUps "+k);
-        JSONArray arr_k = (JSONArray)root_faqs[k];
+        JSONArray arr_k = root_faqs[k] as JSONArray;
         // Only the free-make screen filters its pages by the robot's blocks.
         if(k == "make_free")
         {

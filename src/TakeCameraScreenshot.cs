@@ -93,14 +93,14 @@ public class TakeCameraScreenshot : MonoBehaviour
         RenderTexture.active = null;
 		
         // Save screnshot as JPG file in images folder in project
-		ScreenshotManager.SaveImage(croppedCapture, "Robomaker_"+ DateTime.Now.ToString("yyyyMMdd_hhmmss"), "MyImages", "jpg"); 
+		ScreenshotManager.SaveImage(croppedCapture, "Robomaker_"+ DateTime.Now.ToString("yyyyMMdd_HHmmss"), "MyImages", "jpg"); 
     }
 
 	/// <summary>
 	/// Saves whatever the last capture holds; croppedCapture must already be set.
 	/// </summary>
 	public void SaveImage( ) {
-		ScreenshotManager.SaveImage( croppedCapture, "Robomaker_"+ DateTime.Now.ToString("yyyyMMdd_hhmmss"), "MyImages", "jpg"); 
+		ScreenshotManager.SaveImage( croppedCapture, "Robomaker_"+ DateTime.Now.ToString("yyyyMMdd_HHmmss"), "MyImages", "jpg"); 
 	}
 
 

@@ -95,7 +95,7 @@ public class UITooltip : MonoBehaviour {
         // above and uses the down pointer instead.
         if (tooltip_height < _tooltip_size.y * factor)
         {
-            tooltip_height = tooltip_pos.y + _go_size.y * go_pivot.y * factor + _tooltip_size.y * factor + _down.transform.GetComponent<RectTransform>().sizeDelta.y * factor;
+            tooltip_height = tooltip_pos.y + _go_size.y * (1f - go_pivot.y) * factor + _tooltip_size.y * factor + _down.transform.GetComponent<RectTransform>().sizeDelta.y * factor;
             up = false;
             new_pointer = _down.transform;
             new_y = _down_y;

@@ -57,7 +57,7 @@ public class INPUT : MonoBehaviour
 		
 		offsetTouchPosition = Vector2.zero;
 		
-		// Slots are allocated once; more than 8 touches in a frame would overflow the array.
+		// Slots are allocated once; touches past the 8th in a frame are left out.
 		for( int i = 0;  i < MAX_NUM_TOUCHES; i++ )
 		{
 			touches[i] = new TOUCH();
@@ -74,7 +74,7 @@ public class INPUT : MonoBehaviour
 			t.phase = TouchPhase.Canceled;
 		}
 						
-		touchCount = Input.touchCount;
+		touchCount = Mathf.Min(Input.touchCount, MAX_NUM_TOUCHES);
 		for (int i = 0; i < touchCount; i++) 
 		{
 			Touch t = Input.GetTouch(i);
