@@ -97,8 +97,6 @@ public abstract class Block : DraggableItem
 
         BlockGrid.instance.UpdateGrid();
 
-        LinkManager.RecreateLinks();
-
         // The cell at x-1 is the one above. Yellow and red above lose their OUT links and green
         // here loses its IN, so the stacked link replaces any drawn link.
         if (!BlockGrid.instance.IsEmpty(current_pos_x - 1, current_pos_y))
@@ -134,6 +132,8 @@ public abstract class Block : DraggableItem
 
             SetNext(0, blockUnder);
         }
+
+        LinkManager.RecreateLinks();
 
         UpdateLinksSlots();
     }
@@ -210,6 +210,21 @@ public abstract class Block : DraggableItem
 
     public override void EndDrag(PointerEventData eventData)
     {
+        // A drag that BeginDrag refused leaves the other drag alone: this block goes back to its
+        // cell, a palette spawn goes.
+        if (s_current_block != this)
+        {
+            if (gameObject.name == "tmp")
+            {
+                Destroy(gameObject);
+            }
+            else
+            {
+                transform.localPosition = BlockGrid.instance.CellCenterPosition(current_pos_x, current_pos_y);
+            }
+            return;
+        }
+
         PinchZoom.ZoomEnabled(true);
 
         transform.SetParent(lastValidParent);
@@ -531,7 +546,11 @@ public abstract class Block : DraggableItem
             cloned = null;
         }
 
-        BlockGrid.instance.ResetCell(current_pos_x, current_pos_y);
+        // Unplaced blocks (-1,-1) have no cell to reset.
+        if (current_pos_x != -1 && current_pos_y != -1)
+        {
+            BlockGrid.instance.ResetCell(current_pos_x, current_pos_y);
+        }
 
         Destroy(gameObject);
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -117,6 +118,30 @@ namespace Tests
             Assert.Empty(EngineHost.errors);
         }
 
+        // While one finger drags a block, a second finger's drag moves no other block, from the
+        // palette or from the grid.
+        [Fact]
+        public void WhileOneBlockIsDraggedASecondDragIsRefused()
+        {
+            using GameRun run = new GameRun().Editor();
+            run.Place("ActionoMove", 3, 3, "move_up", "speed_2");
+            run.Place("ActionoTurn", 5, 3, "turn_left");
+            run.Do("press gb_move_3_3", "wait 0.6");
+            GameObject move = GameRun.Find("gb_move_3_3");
+            PointerEventData first = new PointerEventData(EventSystem.current) { position = new Vector2(450f, 650f), pointerDrag = move };
+            ExecuteEvents.Execute(move, first, ExecuteEvents.beginDragHandler);
+            run.Do("drag ActionoTurn " + GameRun.Cell(7, 3), "press gb_turn_5_3", "wait 0.6", "drag gb_turn_5_3 " + GameRun.Cell(7, 5));
+            Assert.Null(GameRun.At(7, 3));
+            Assert.Null(GameObject.Find("tmp"));
+            Assert.Equal(BlockGrid.instance.CellCenterPosition(5, 3), (Vector2)GameRun.At(5, 3).transform.localPosition);
+
+            first.position = new Vector2(450f, 450f);
+            ExecuteEvents.Execute(move, first, ExecuteEvents.endDragHandler);
+            run.Do("wait 0.1");
+            Assert.Equal(new[] { "gb_start_0_3", "gb_turn_5_3", "gb_move_3_5" }, BlockGrid.instance.blockList.Select(b => b.name));
+            Assert.Empty(EngineHost.errors);
+        }
+
         [Fact]
         public void DeleteModeRemovesBlocksAndLinesAndTheTrashRemovesABlock()
         {
@@ -137,6 +162,9 @@ namespace Tests
             run.Do("press gb_turn_5_3", "wait 0.6", "drag gb_turn_5_3 1820 380");
             Assert.Equal(new[] { "gb_start_0_3" }, BlockGrid.instance.blockList.Select(b => b.name));
             Assert.Null(GameObject.Find("gb_turn_5_3"));
+            // A block pulled from the palette straight onto the trash goes as well.
+            Assert.DoesNotContain(run.Do("drag ActionoTurn 1820 380"), l => l.StartsWith("popup: "));
+            Assert.Equal(new[] { "gb_start_0_3" }, BlockGrid.instance.blockList.Select(b => b.name));
             Assert.Empty(EngineHost.errors);
         }
 
