@@ -11,7 +11,7 @@ public class BlockRef : MonoBehaviour
 		GameObject go = Instantiate(Resources.Load("Block_A", typeof(GameObject))) as GameObject;
 		p_parent.parent.position = transform.position;
 		go.transform.SetParent(p_parent);
-		go.transform.position = Vector3.zero;
+		go.transform.localPosition = Vector3.zero;
 		go.transform.localScale = Vector3.one;
 	}
 }

@@ -33,6 +33,18 @@ namespace Tests
             Assert.Empty(EngineHost.errors);
         }
 
+        // block_ref moves the selector onto itself and puts a new Block_A in it, where the selector is.
+        [Fact]
+        public void TestPathBlockRefPutsANewBlockInTheSelector()
+        {
+            using var run = new GameRun("TestPath");
+            run.Do("click block_ref");
+            Transform selected = GameRun.Find("selected").transform;
+            Assert.Equal(GameRun.Find("block_ref").transform.position, selected.position);
+            Assert.Equal(selected.position, Assert.Single(selected.Cast<Transform>()).position);
+            Assert.Empty(EngineHost.errors);
+        }
+
         [Fact]
         public void AStepByStepSearchReachesItsGoal()
         {
