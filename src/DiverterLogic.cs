@@ -47,7 +47,8 @@ public class DiverterLogic: LogicBlock {
 		blockLogics[0] = LogicBlockInChildren()[0];
 
 		for (int i = 0; i < nextBlocks.Length; i++) {
-			blockLogics[i + 1] = ((Block)nextBlocks[i]).GetComponent<LogicBlock>();
+			if (nextBlocks[i] != null)
+				blockLogics[i + 1] = ((Block)nextBlocks[i]).GetComponent<LogicBlock>();
 		}
 
 		Setup(blockLogics);

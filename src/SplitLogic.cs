@@ -21,7 +21,8 @@ public class SplitLogic : LogicBlock {
 
 
 		for (int i = 0; i < nextBlocks.Length; i++) {
-			blockLogics[i] = ((Block)nextBlocks[i]).GetComponent<LogicBlock>();
+			if (nextBlocks[i] != null)
+				blockLogics[i] = ((Block)nextBlocks[i]).GetComponent<LogicBlock>();
 		}
 
 		Setup(blockLogics);

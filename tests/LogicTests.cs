@@ -212,6 +212,32 @@ namespace Tests
             Assert.Contains(o, l => l.Contains(MOTOR2));
         }
 
+        // An exit left without a link ends the program when it is taken.
+        [Theory]
+        [InlineData("controllerdiv_ir1")]
+        [InlineData("controllerdiv_random")]
+        public void AnExitWithoutALinkEndsTheProgram(string controller)
+        {
+            using GameRun run = new GameRun().Editor();
+            Motors12(run);
+            run.Place("DiverterButton", 1, 3, controller);
+            run.Do("click gb_diverter_1_3/out_1", "click gb_motor1_5_2/in");
+            List<bool> ran = new List<bool>();
+            for (int i = 0; i < 20; i++)
+            {
+                if (i == 10)
+                    run.Do("robot ir1 1000 300", "wait 1");
+                ran.Add(Packets(run.Do("click play", "wait 0.3")).Any());
+                if (ran[i])
+                    run.Do("click stop");
+                else
+                    Assert.NotNull(GameRun.Find("play"));
+            }
+            Assert.Contains(true, ran);
+            Assert.Contains(false, ran);
+            Assert.Empty(EngineHost.errors);
+        }
+
         // start -> join -> counter 2: "no" (motor 2, 1 s, back to the join) twice, then "yes".
         [Fact]
         public void ACounterLoopsThroughTheJoinItsCountOfTimes()
