@@ -10,8 +10,10 @@ public class ANDLogic : LogicBlock {
 	public override void Evaluate()
 	{
 		evaluation = 0;
-		variables[0].Evaluate();
-		variables[1].Evaluate();
+		if (variables[0] != null)
+			variables[0].Evaluate();
+		if (variables[1] != null)
+			variables[1].Evaluate();
 
 		if (evaluation == 2)
 			onValidEvaluation(next);
@@ -23,19 +25,22 @@ public class ANDLogic : LogicBlock {
 
 	public override void OnExitBlock() {
 		for(int i = 0; i < 2; i++){
-			variables[i].OnExitBlock();
+			if (variables[i] != null)
+				variables[i].OnExitBlock();
 		}
 	}
 
 	public override void StartSimulation() {
 		for(int i = 0; i < 2; i++){
-			variables[i].StartSimulation();
+			if (variables[i] != null)
+				variables[i].StartSimulation();
 		}
 	}
 
 	public override void StopSimulation() {
 		for(int i = 0; i < 2; i++){
-			variables[i].StopSimulation();
+			if (variables[i] != null)
+				variables[i].StopSimulation();
 		}
 	}
 
@@ -47,7 +52,7 @@ public class ANDLogic : LogicBlock {
 
 	public override void Setup (object[] vars) {
 		for (int i = 0; i < 2; i++) {
-			LogicBlock candidate = vars[i] as LogicBlock;
+			LogicBlock candidate = i < vars.Length ? vars[i] as LogicBlock : null;
 			if (candidate == null) {
 				continue;
 			}
