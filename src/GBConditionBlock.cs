@@ -315,8 +315,8 @@ public class GBConditionBlock : GraphicBlock
         //Get type of controller and conver it to word
         GB_ConditionType LOGIC_TYPE = (GB_ConditionType)System.Enum.Parse(typeof(GB_ConditionType), str_value.ToUpper());
 
-        // If is an same type, do not add a new component
-        if (LOGIC_TYPE == this._selcted_condition)
+        // If is an same type that still has its logic, do not add a new component
+        if (LOGIC_TYPE == this._selcted_condition && this._logic_block_active != null)
             return;
 
         // else, get the component associated and remove it

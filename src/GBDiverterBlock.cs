@@ -159,7 +159,7 @@ public class GBDiverterBlock : GraphicBlock
             {
                 // Counter uses two exits with their images hidden, so links stay but the exit
                 // sprites are replaced by the counter images.
-                ActivateExit(2, false);
+                ActivateExit(2, true);
                 SetSecondParameter(GB_ParameterType.INPUT_TEXT);
                 ShowInputField();
                 ExitCounter(true);

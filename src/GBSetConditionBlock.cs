@@ -29,6 +29,13 @@ public class GBSetConditionBlock : GraphicBlock
                 Destroy(t.gameObject);
             }
         }
+
+        // The conditions hang from this block, not from the anchors.
+        foreach (GBConditionBlock gb_condition_block in _gb_condition_blocks)
+        {
+            Destroy(gb_condition_block.gameObject);
+        }
+        _gb_condition_blocks.Clear();
     }
 
     public override void ChangeState(StateGraphicBlock sab)
