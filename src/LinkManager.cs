@@ -124,7 +124,10 @@ public class LinkManager {
             }
 
             var path = PathFinder.singleton().DrawPath();
-            if (path.Count == 1) return; // must be at least 2
+            if (path.Count == 1) { // must be at least 2
+                if (!recreating) activeLinks.Remove(startSlot);
+                return;
+            }
             LinesBuilder.instance.DrawPath(path, IN, OUT);
             OUT.parentBlock.LinkCreated(IN, OUT);
             IN.Linked(true);

@@ -192,16 +192,20 @@ namespace Tests
             Assert.Empty(EngineHost.errors);
         }
 
-        // A join stacked on the start leaves the exit's link no room for a line: it is not followed.
+        // A join stacked on the start leaves the exit's link no room for a line: it is not kept, and
+        // the exit links elsewhere.
         [Fact]
         public void TheDiverterDoesNotFollowALinkLeftWithNoLine()
         {
             using GameRun run = new GameRun().Editor();
             run.Place("DemuxButton", 1, 3, "nexit_2");
             run.Place("DiverterButton", 3, 3, "controllerdiv_random");
+            run.Place("ActionoMove", 6, 3, "move_up", "speed_2");
             run.Do("click gb_diverter_3_3/out_3", "click gb_demux_1_3/in_3");
-            Assert.Single(LinkManager.activeLinks);
+            Assert.Empty(LinkManager.activeLinks);
             Assert.Equal(new Block[2], GameRun.At(3, 3).GetNext());
+            run.Do("click gb_diverter_3_3/out_3", "click gb_move_6_3/in");
+            Assert.Equal(new[] { null, GameRun.At(6, 3) }, GameRun.At(3, 3).GetNext());
         }
     }
 }
