@@ -154,7 +154,7 @@ public class LinesBuilder : MonoBehaviour {
             quad.material = horizontalLineMat;
             quad.direction = path[0].x < path[1].x ? 0 : 1;
         }
-        MarkCell(pos);
+        MarkCell(path[0]);
 
         for (int i = 0; i < (path.Count - 1); i++) {
             var angle = false;

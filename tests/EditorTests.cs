@@ -184,6 +184,8 @@ namespace Tests
             run.Place("DiverterButton", 3, 3, "controllerdiv_random");
             run.Do("click gb_diverter_3_3/out_3", "click gb_turn_6_4/in", "click gb_diverter_3_3/out_1", "click gb_move_6_2/in");
             Assert.Equal(new[] { GameRun.At(6, 2), GameRun.At(6, 4) }, GameRun.At(3, 3).GetNext());
+            // A line's first tile, the exit's, is closed to the lines drawn after it.
+            Assert.False(PathFinder.singleton().GetTile(new Vector2(19, 18))._walkable);
 
             // Nothing may touch the exits.
             Assert.Contains(run.Do("drag ConditionButton " + GameRun.Cell(4, 3)), l => l.StartsWith("popup: ERRORE"));
