@@ -119,9 +119,8 @@ public class NodePath
 
 	public void DrawParentPath(NodeState ns) 
 	{
-		// Walks back until the START node, which must be somewhere up the chain or this runs off a
-		// null parent.
-		for (NodePath np = _parent_node; np._state != NodeState.START; np = np._parent_node)
+		// Walks back until the START node, or past the root, which has no parent.
+		for (NodePath np = _parent_node; np != null && np._state != NodeState.START; np = np._parent_node)
 			np.SetState(ns);
 	}
 
@@ -184,7 +183,7 @@ public class NodePath
 				}
 			}
 			SearchParameters.singleton().DebugLastPath(_active_child);
-			_active_child._slot.setColorDebug(new Color(198, 238, 218), string.Empty);
+			_active_child._slot.setColorDebug(new Color(198 / 255f, 238 / 255f, 218 / 255f), string.Empty);
 		}
 	}
 
@@ -215,7 +214,7 @@ public class NodePath
 	public void DebugColoring() 
 	{
 		// Used for any state not listed below, including OPEN.
-		Color c = new Color(255, 255, 255, 100);
+		Color c = new Color(1, 1, 1, 100 / 255f);
 
 		switch (_state)
 		{

@@ -72,14 +72,15 @@ public class PathFinder {
 		SetLimitWalkable();
 		bool success = false;
 
-		// Returns here without ResetLimitWalkable, so limit tiles stay walkable.
 		if (!_grid[(int)_start_tile.x,(int)_start_tile.y]._walkable) {
 			Debug.Log ("The Start tile is not walkable");
+			ResetLimitWalkable();
 			return success;
 		}
 
 		if (!_grid[(int)_end_tile.x,(int)_end_tile.y]._walkable) {
 			Debug.Log ("The End tile is not walkable");
+			ResetLimitWalkable();
 			return success;
 		}
 

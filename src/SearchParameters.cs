@@ -127,11 +127,17 @@ public class SearchParameters
 	}
 
 	/// <summary>
-	/// Picks the cheapest open node as the next branch and reopens the rest; the open list must not
-	/// be empty.
+	/// Picks the cheapest open node as the next branch and reopens the rest; with no open node left
+	/// the search ends.
 	/// </summary>
 	public void setFirstOpenNode() 
 	{
+		if (_open_nodes == null || _open_nodes.Count == 0)
+		{
+			_last_path = null;
+			return;
+		}
+
 		_open_nodes = (from p in _open_nodes orderby p.F ascending select p).ToList();
 
 		_last_path = _open_nodes[0];

@@ -49,6 +49,12 @@ namespace Tests
             for (int i = 0; i < 6; i++)
                 SearchParameters.singleton().AvanzaStepbyStep();
             Assert.Equal(Color.red, SlotColor(2, 6));
+            // A start with no open neighbour ends its search at once; no step goes on from the last one.
+            GameRun.Find("slot_1_0").GetComponent<GridSlot>().is_walkable = false;
+            GameRun.Find("slot_0_1").GetComponent<GridSlot>().is_walkable = false;
+            SearchParameters.singleton().SetupParameters(new Vector2(0, 0), new Vector2(12, 6), DynamicGrid.s_current);
+            SearchParameters.singleton().AvanzaStepbyStep();
+            Assert.Equal(Color.red, SlotColor(2, 6));
             Assert.Empty(EngineHost.errors);
         }
 
