@@ -178,8 +178,8 @@ public class GUI_main_menu : MonoBehaviour {
 			_free_robot.SetActive(true);
 		}
 
-		// Every section uses the same "remote_controller" trigger.
-		string extra = "remote_controller";
+		// Each section has its own trigger: its name in lower case.
+		string extra = mp.ToString().ToLower();
 		if(start)extra += "_start";
 		_animator_main.SetTrigger(extra);
 

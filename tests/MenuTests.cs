@@ -43,7 +43,7 @@ namespace Tests
             run.Do("click LEARN", "click sel robot_0", "click select_close");
             Assert.False(SystemPopup.s_current.selp.gameObject.activeSelf);
             Assert.Equal(RobotType.EXPLORER, PlayerRobot.selected_robot);
-            Assert.Equal("anim_enter_sel_controller", GUI_main_menu.s_current._animator_main.currentState);
+            Assert.Equal("anim_enter_learn", GUI_main_menu.s_current._animator_main.currentState);
             run.Do("click back");
             Assert.Equal("anim_enter_main", GUI_main_menu.s_current._animator_main.currentState);
             Assert.Equal(MAIN_PANEL.MAIN, PlayerRobot.last_active_main_panel);

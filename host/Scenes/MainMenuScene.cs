@@ -20,17 +20,23 @@ namespace Host
             GUI_Main_Base header = Header.Build(canvas).GetComponent<GUI_Main_Base>();
 
             GameObject go = Host.Build.Go("GUI_main_menu", canvas, 960f, 480f, 1920f, 960f);
-            // Every section slides the robot picker in with the same trigger; back slides it out.
+            // Each section's trigger slides the robot picker in (learn and build have their own
+            // states); back slides it out.
             Animator a = Host.Build.Animator(go);
             a.AddState("anim_enter_main", "PlaySlide").AddState("anim_enter_sel_controller", "PlaySlide")
-                .AddState("anim_enter_learn").AddState("anim_enter_build").AddState("anim_test_sound", "PlaySlide");
-            a.AddTransition("*", "remote_controller", "anim_enter_sel_controller");
-            a.AddTransition("*", "remote_controller_start", "anim_enter_sel_controller");
+                .AddState("anim_enter_learn", "PlaySlide").AddState("anim_enter_build", "PlaySlide").AddState("anim_test_sound", "PlaySlide");
+            foreach (string start in new[] { "", "_start" })
+            {
+                a.AddTransition("*", "remote_controller" + start, "anim_enter_sel_controller");
+                a.AddTransition("*", "make" + start, "anim_enter_sel_controller");
+                a.AddTransition("*", "learn" + start, "anim_enter_learn");
+                a.AddTransition("*", "build" + start, "anim_enter_build");
+            }
             a.AddTransition("anim_enter_main", "test_sound", "anim_test_sound");
             a.AddTransition("*", "back", "anim_enter_main");
             AnimatedSlide slide = go.AddComponent<AnimatedSlide>();
-            slide.states = new[] { "anim_enter_main", "anim_enter_sel_controller", "anim_test_sound" };
-            slide.positions = new[] { new Vector2(960f, 480f), new Vector2(-960f, 480f), new Vector2(960f, 1440f) };
+            slide.states = new[] { "anim_enter_main", "anim_enter_sel_controller", "anim_enter_learn", "anim_enter_build", "anim_test_sound" };
+            slide.positions = new[] { new Vector2(960f, 480f), new Vector2(-960f, 480f), new Vector2(-960f, 480f), new Vector2(-960f, 480f), new Vector2(960f, 1440f) };
             GUI_main_menu menu = go.AddComponent<GUI_main_menu>();
             menu._animator_main = a;
             menu._selection_panels = new GameObject[0];
