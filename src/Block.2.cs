@@ -363,6 +363,12 @@ public abstract class Block : DraggableItem
                 BlockGrid.instance.blockList.Add(this);
 
                 BlockGrid.instance.UpdateGrid();
+
+                // BeginDrag took this block from the block above; it is back under it.
+                if (!BlockGrid.instance.IsEmpty(current_pos_x - 1, current_pos_y))
+                {
+                    BlockGrid.instance.GetBlock(current_pos_x - 1, current_pos_y).SetNext(0, this);
+                }
             }
         }
 

@@ -311,10 +311,10 @@ public class LinesBuilder : MonoBehaviour {
                 // Straight step: the current quad grows by one sub-cell along its axis.
                 dim[fixedSlot] += BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE;
                 lastParent.GetComponent<RectTransform>().sizeDelta = dim;
-                // Cells are only blocked from the third straight step onward; MarkCell resets the
-                // counter, so cells near the start of a run stay walkable.
+                // Cells are blocked from the third straight step onward; the counter restarts only
+                // at the start and at each turn, so the two cells after them stay walkable.
                 if (++count >= 3) {
-                    MarkCell(path[i]);
+                    PathFinder.singleton().SetWalkable(path[i], false);
                 }
 
                 // A run going left or up grows towards negative coordinates, so the quad is moved

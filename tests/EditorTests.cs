@@ -101,6 +101,8 @@ namespace Tests
             // Straight on, the line would cross the turn block.
             Assert.True(line.transform.childCount > 1);
             Assert.Single(LinkManager.activeLinks);
+            // Above the blocks the line's run is closed to later lines from its third tile on.
+            Assert.Equal(new[] { true, true, false, false, false }, Enumerable.Range(6, 5).Select(x => PathFinder.singleton().GetTile(new Vector2(x, 14))._walkable));
             Assert.Empty(EngineHost.errors);
         }
 
