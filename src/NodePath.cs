@@ -153,7 +153,7 @@ public class NodePath
 			// preferred.
 			_childs_node = (from p in _childs_node orderby p.F ascending select p).ToList();
 			
-			int t = _childs_node[0].H;
+			int lowestH = _childs_node[0].H;
 
 			int selInd = 0;
 			
@@ -162,7 +162,7 @@ public class NodePath
 				NodePath np = _childs_node[i];
 				np._parent_node = this;
 				
-				if (np.H == t && np._dir_move == this._dir_move)
+				if (np.H == lowestH && np._dir_move == this._dir_move)
 				{
 					selInd = i;
 					break;

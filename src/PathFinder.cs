@@ -261,9 +261,7 @@ public class PathFinder {
     }
 
 	public void SetAllWalkable(bool walkable){
-		PathTile pt;
-		foreach (PathTile ptarray in _grid) {
-			pt = ptarray;
+		foreach (PathTile pt in _grid) {
 			pt._walkable = walkable;
 		}
 	}

@@ -57,11 +57,11 @@ public class PinchZoom : MonoBehaviour
 			Vector2 bLast = (b.position - b.deltaPosition);
 			
 			// find the magnitude of the vector (the distance) between the touches in EACH case.
-			float bunkOld = (aLast - bLast).magnitude;
-			float bunkNow = (a.position - b.position).magnitude;
+			float distanceOld = (aLast - bLast).magnitude;
+			float distanceNow = (a.position - b.position).magnitude;
 			
 			// Positive when the fingers move closer, which shrinks the scale.
-			float diff = bunkOld - bunkNow;
+			float diff = distanceOld - distanceNow;
 			canvas.scaleFactor -= diff * zoomSpeed * Screen.width/1024; // 1024 is reference resolution so far.
 		}
 		

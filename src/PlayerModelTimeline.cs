@@ -169,18 +169,18 @@ public class PlayerModelTimeline : MonoBehaviour
 
     void UpdateCameraMovement()
     {
-        var s = cameraActive.transform;
+        var cameraTransform = cameraActive.transform;
         
-        lightScene.transform.eulerAngles = s.eulerAngles;
+        lightScene.transform.eulerAngles = cameraTransform.eulerAngles;
 
         if (!cameraMove.running)
             return;
 
         cameraMove.Update(-1f);
 
-        s.position = Vector3.Lerp(s.position, cameraToPos, cameraMove.progress);
+        cameraTransform.position = Vector3.Lerp(cameraTransform.position, cameraToPos, cameraMove.progress);
         var fixf = FixVector3RotationCamera(cameraToRot, cameraActive.transform.localEulerAngles);
-        s.localEulerAngles = Vector3.Lerp(fixf, cameraToRot, cameraMove.progress);
+        cameraTransform.localEulerAngles = Vector3.Lerp(fixf, cameraToRot, cameraMove.progress);
 
         if (cameraMove.ended && !orbit.enabled)
         {
@@ -393,7 +393,7 @@ public class PlayerModelTimeline : MonoBehaviour
 
 
         for (int i=0; i <= timeline.steps_num; i++)
-            timeline.UpdateStepPositions(i, i < indexStep ? 0f : 1f, 0.2f, i < indexStep ? true : false);
+            timeline.UpdateStepPositions(i, i < indexStep ? 0f : 1f, 0.2f, i < indexStep);
 
         hud.SetStep(_currentStepIndex);
 

@@ -235,7 +235,7 @@ public class PlayerRobot : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		s_current = this;
 		DontDestroyOnLoad(gameObject);

@@ -272,15 +272,15 @@ public class RobotControllerBLE : MonoBehaviour {
     }
 
     /// <summary>
-    /// The default d acts as effectively unlimited run time until changed; power 0 brakes for 0.1
+    /// The default duration acts as effectively unlimited run time until changed; power 0 brakes for 0.1
     /// s. This needs an Awake'd instance.
     /// </summary>
-    public static void BlockMotorCommand(int idMotor, float power = 1f, bool updateCommand = true, float d = 8.888888E+06f)
+    public static void BlockMotorCommand(int idMotor, float power = 1f, bool updateCommand = true, float duration = 8888888f)
     {
         float poewrFix = Mathf.Clamp01(Mathf.Abs(power));
 
         instance.command[idMotor].what = poewrFix == 0f ? WelnotoRobotBLE.MOTOR_BRAKE : power > 0f ? WelnotoRobotBLE.MOTOR_FORWARD : WelnotoRobotBLE.MOTOR_BACKWARD;
-        instance.command[idMotor].duration = poewrFix == 0 ? 0.1f : d;
+        instance.command[idMotor].duration = poewrFix == 0 ? 0.1f : duration;
         instance.command[idMotor].intensity = poewrFix;
 
         instance.updateCommand = updateCommand;

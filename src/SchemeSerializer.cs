@@ -89,7 +89,7 @@ public class SchemeSerializer : MonoBehaviour {
         if (prj.links.Count > 0) {
             maxOrderingL = prj.links[prj.links.Count - 1].orderIdentifier;
         }
-        BlockGrid.globalIndex = (int)Mathf.Max(maxOrderingB, maxOrderingL) + 1;
+        BlockGrid.globalIndex = Mathf.Max(maxOrderingB, maxOrderingL) + 1;
 
 
         if (gridRaycaster != null) {
@@ -291,7 +291,7 @@ public class SchemeSerializer : MonoBehaviour {
         if (prj.links.Count > 0)
             maxOrderingL = prj.links[prj.links.Count-1].orderIdentifier;
 
-        BlockGrid.globalIndex = (int)Mathf.Max(maxOrderingB, maxOrderingL) + 1;
+        BlockGrid.globalIndex = Mathf.Max(maxOrderingB, maxOrderingL) + 1;
 
     }
 
@@ -303,8 +303,7 @@ public class SchemeSerializer : MonoBehaviour {
             return null;
 
 
-        JSONNode result = JSON.Parse(fl.text);
-        return result;
+        return JSON.Parse(fl.text);
 
     }
 
