@@ -48,7 +48,7 @@ public class DiverterLogic: LogicBlock {
 
 		for (int i = 0; i < nextBlocks.Length; i++) {
 			if (nextBlocks[i] != null)
-				blockLogics[i + 1] = ((Block)nextBlocks[i]).GetComponent<LogicBlock>();
+				blockLogics[i + 1] = nextBlocks[i].GetComponent<LogicBlock>();
 		}
 
 		Setup(blockLogics);

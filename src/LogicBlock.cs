@@ -39,7 +39,7 @@ public class LogicBlock : MonoBehaviour {
 		Block[] nextBlocks = block.GetNext();
 		next = null;
 		if (nextBlocks.Length > 0) {
-			Block decoratorNext = (Block)nextBlocks[0];
+			Block decoratorNext = nextBlocks[0];
 			if (decoratorNext != null) {
 				next = nextBlocks[0].GetComponent<LogicBlock>();
 			}

@@ -212,8 +212,7 @@ public class SimplePopup : MonoBehaviour
     public void ClosePopup(int n_response)
     {
         // The int comes from the button set-up and must be a RESPONSE_POPUP value.
-        RESPONSE_POPUP rp = (RESPONSE_POPUP)n_response;
-        this._last_rp = rp;
+        this._last_rp = (RESPONSE_POPUP)n_response;
 
         this._anim.SetTrigger("close");
     }

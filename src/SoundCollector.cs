@@ -21,11 +21,11 @@ public class SoundCollector
     /// </summary>
     
     //singleton instance
-    private static SoundCollector s_path = new SoundCollector();
+    private static SoundCollector s_instance = new SoundCollector();
 
     public static SoundCollector singleton()
     {
-        return s_path;
+        return s_instance;
     }
     //end singleton
 
@@ -53,14 +53,14 @@ public class SoundCollector
         string str = LoadResourceTextfile("sound_collector");
         
         JSONNode node_file = JSONNode.Parse(str);
-        JSONArray ar_levels = node_file["sounds"].AsArray;
+        JSONArray ar_sounds = node_file["sounds"].AsArray;
 
-        for (int i = 0; i < ar_levels.Count; ++i)
+        for (int i = 0; i < ar_sounds.Count; ++i)
         {
 
             SoundSource sr = new SoundSource();
 
-            JSONNode _node = ar_levels[i];
+            JSONNode _node = ar_sounds[i];
 
             sr.id = _node["id"].AsInt;
             // Names are translated at load time, so a later language change is not reflected.

@@ -22,7 +22,7 @@ public class SplitLogic : LogicBlock {
 
 		for (int i = 0; i < nextBlocks.Length; i++) {
 			if (nextBlocks[i] != null)
-				blockLogics[i] = ((Block)nextBlocks[i]).GetComponent<LogicBlock>();
+				blockLogics[i] = nextBlocks[i].GetComponent<LogicBlock>();
 		}
 
 		Setup(blockLogics);

@@ -85,7 +85,7 @@ public class SystemPopup : MonoBehaviour
     {
         get {
             if (s_current == null) return false;
-            return (int)s_current._current_popup >= 0;
+            return s_current._current_popup >= 0;
         }
     }
 
@@ -153,8 +153,8 @@ public class SystemPopup : MonoBehaviour
     {
         // Changes the sprite on the loaded prefab asset itself before instantiating, so the copy
         // inherits the sprite and native size.
-        GameObject pop_up_2 = Resources.Load("Prefabs/clean_image") as GameObject;
-        Image p_prefab_image = pop_up_2.GetComponent<Image>();
+        GameObject image_go = Resources.Load("Prefabs/clean_image") as GameObject;
+        Image p_prefab_image = image_go.GetComponent<Image>();
         Sprite sprite = Resources.Load<Sprite>( name_sprite );
         if (p_prefab_image != null)
         {
@@ -162,8 +162,8 @@ public class SystemPopup : MonoBehaviour
             p_prefab_image.SetNativeSize();
         }
 
-        pop_up_2 = Instantiate(pop_up_2) as GameObject;
-        SystemPopup.OpenImagePopUp(title, body, pop_up_2, callback);
+        image_go = Instantiate(image_go) as GameObject;
+        SystemPopup.OpenImagePopUp(title, body, image_go, callback);
     }
 
     public static void OpenFaqPopUp()
@@ -176,7 +176,7 @@ public class SystemPopup : MonoBehaviour
     public static void CloseSimplePopUp()
     {
         // Closes only when a popup is showing; with an empty queue this does nothing.
-        if ((int)s_current._current_popup >= 0)
+        if (s_current._current_popup >= 0)
         {
 			s_current.sp.ClosedPopUp();
         }

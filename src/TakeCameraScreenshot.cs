@@ -32,7 +32,7 @@ public class TakeCameraScreenshot : MonoBehaviour
             croppedCapture.ReadPixels(new Rect(x, y, croppedCapture.width-1, croppedCapture.height-1), 0, 0);
             croppedCapture.Apply();
             takeScreenshot = false;
-            callback((Texture2D) croppedCapture);
+            callback(croppedCapture);
         }
         else if (takeScreenshotWithGUI)
         {
@@ -51,7 +51,7 @@ public class TakeCameraScreenshot : MonoBehaviour
         croppedCapture.ReadPixels(new Rect(x, y, croppedCapture.width-1, croppedCapture.height-1), 0, 0);
         croppedCapture.Apply();
         takeScreenshotWithGUI = false;
-        callback((Texture2D) croppedCapture);
+        callback(croppedCapture);
     }
 
     /// <summary>

@@ -50,8 +50,8 @@ public class TestPath : MonoBehaviour
 					gs.setColorDebug(Color.cyan, p._g.ToString());
 			}
 
-			List<Vector2> nopen = PathFinder.singleton().open_list;
-			foreach (Vector2 tl in nopen)
+			List<Vector2> open = PathFinder.singleton().open_list;
+			foreach (Vector2 tl in open)
 			{
 				PathTile p = PathFinder.singleton().GetTile(tl);
 				
@@ -75,9 +75,9 @@ public class TestPath : MonoBehaviour
 
 		if (Input.GetKeyDown(KeyCode.D))
 		{
-			List<Vector2> nopen = PathFinder.singleton().DrawPath();
+			List<Vector2> path = PathFinder.singleton().DrawPath();
 			
-			foreach (Vector2 tl in nopen)
+			foreach (Vector2 tl in path)
 			{
 				GridSlot gs = DynamicGrid.SearchSlot(tl);
 				
@@ -85,7 +85,7 @@ public class TestPath : MonoBehaviour
 					gs.setColorDebug(Color.green, string.Empty);
 			}
 
-			DrawPaths.DrawThePath(nopen);
+			DrawPaths.DrawThePath(path);
 
 		}
 	}

@@ -33,7 +33,7 @@ public class TutorialGlow : MonoBehaviour {
         // moves back by 10.
         var p = new Vector2((r.pivot.x - 0.5f) * w, (r.pivot.y - 0.5f) * h);
         
-        r.anchoredPosition = positionGlow + new Vector2(p.x, p.y);
+        r.anchoredPosition = positionGlow + p;
         r.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, sizeGlow.x  + w);
         r.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, sizeGlow.y + h);
     }

@@ -86,16 +86,16 @@ public class UITooltip : MonoBehaviour {
         tooltip_pos.x = tooltip_pos.x - _go_size.x * go_pivot.x * factor + _go_size.x * 0.5f * factor;
 
         // Y
-        float tooltip_height = tooltip_pos.y - _go_size.y * go_pivot.y * factor - _up.transform.GetComponent<RectTransform>().sizeDelta.y * factor;
+        float tooltip_y = tooltip_pos.y - _go_size.y * go_pivot.y * factor - _up.transform.GetComponent<RectTransform>().sizeDelta.y * factor;
 
         bool up = true;
         float new_y = _up_y;
         Transform new_pointer = null;
         // There isn't enough room under the target for the tooltip plus pointer, so it is placed
         // above and uses the down pointer instead.
-        if (tooltip_height < _tooltip_size.y * factor)
+        if (tooltip_y < _tooltip_size.y * factor)
         {
-            tooltip_height = tooltip_pos.y + _go_size.y * (1f - go_pivot.y) * factor + _tooltip_size.y * factor + _down.transform.GetComponent<RectTransform>().sizeDelta.y * factor;
+            tooltip_y = tooltip_pos.y + _go_size.y * (1f - go_pivot.y) * factor + _tooltip_size.y * factor + _down.transform.GetComponent<RectTransform>().sizeDelta.y * factor;
             up = false;
             new_pointer = _down.transform;
             new_y = _down_y;
@@ -104,7 +104,7 @@ public class UITooltip : MonoBehaviour {
             new_pointer = _up.transform;
         }
 
-        tooltip_pos.y = tooltip_height;
+        tooltip_pos.y = tooltip_y;
         // The x is taken before clamping so the pointer still aims at the target when the box is
         // pushed back on screen.
         float pointe_pos_x = tooltip_pos.x;

@@ -332,7 +332,7 @@ public class WelnotoRobotBLE {
     // informa del estado del sensor táctil
     public bool TouchPressed()
     {
-        return lastRecievedMessageSensors[8] == 0 ? false : true;
+        return lastRecievedMessageSensors[8] != 0;
     }
 
     // convierte el mensaje de los sensores en un string
@@ -375,10 +375,10 @@ public class WelnotoRobotBLE {
 
         byte sampleFixed = (byte)sample;
 
-        byte l = (byte) 0;
+        byte l = 0;
         if (loop)
         {
-            l = (byte)128;
+            l = 128;
         }
 
         if (sample >= 0)
@@ -418,7 +418,7 @@ public class WelnotoRobotBLE {
 
         {
 
-            hex += string.Empty + string.Format("{0:X2}", data[i]);
+            hex += string.Format("{0:X2}", data[i]);
 
         }
 

@@ -8,10 +8,10 @@ public class debugMotors : MonoBehaviour
     void Start()
     {
         s_current = this;
-        // All three displays start with command 2 and zero force.
-        int[] t = { 2, 2, 2 };
-        float[] v = new float[3];
-        SetValues(t,v);
+        // All three displays start braked with zero force.
+        int[] commands = { WelnotoRobotBLE.MOTOR_BRAKE, WelnotoRobotBLE.MOTOR_BRAKE, WelnotoRobotBLE.MOTOR_BRAKE };
+        float[] forces = new float[3];
+        SetValues(commands,forces);
     }
     public static void SetValues(int[] p_commands, float[] p_forces)
     {

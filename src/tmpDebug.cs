@@ -24,10 +24,10 @@ public class tmpDebug : MonoBehaviour {
             // Each press of N moves one step along the first next-block link.
             current = current.GetNext()[0];
             if(current is IStackable) {
-                var i = (current as IStackable).GetNextStackable();
-                while (i != null) {
-                    Debug.Log((i as MonoBehaviour).name);
-                    i = i.GetNextStackable();
+                var stackable = (current as IStackable).GetNextStackable();
+                while (stackable != null) {
+                    Debug.Log((stackable as MonoBehaviour).name);
+                    stackable = stackable.GetNextStackable();
                 }
             }
         }
