@@ -260,9 +260,8 @@ public class Activity : MonoBehaviour
 	/// </summary>
 	protected void Pinza(float intensity, float duration = 2.5f)
 	{
-		float tempInt = Mathf.Abs (intensity);
 		command [2].what = intensity > 0 ? WelnotoRobotBLE.MOTOR_FORWARD : WelnotoRobotBLE.MOTOR_BACKWARD;
-		command [2].intensity = tempInt;
+		command [2].intensity = Mathf.Abs (intensity);
 		command [2].duration = duration;
 		updateCommand = true;
 	}

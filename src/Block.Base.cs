@@ -248,7 +248,7 @@ public abstract class Block : DraggableItem
 
         // The RectTransform is checked after reparenting, and the result must be true for
         // placement to go ahead.
-        bool outHUD = GUI_TabManager.ValidatePosition(transform.transform.GetComponent<RectTransform>());
+        bool outHUD = GUI_TabManager.ValidatePosition(transform.GetComponent<RectTransform>());
 
         if (cloned != null)
         {
@@ -314,7 +314,7 @@ public abstract class Block : DraggableItem
 
             LinkManager.RecreateLinks();
 
-            GraphicBlock graphicBlock = transform.transform.GetComponent<GraphicBlock>();
+            GraphicBlock graphicBlock = transform.GetComponent<GraphicBlock>();
             if (graphicBlock != null)
             {
                 graphicBlock.SetState(StateGraphicBlock.CONFIG);
@@ -323,7 +323,7 @@ public abstract class Block : DraggableItem
             //order management
             if (GetComponent<BloccoRosso>() != null || GetComponent<BloccoBlu_SX>() != null)
             {
-                transform.SetSiblingIndex(transform.parent.transform.childCount - 1);
+                transform.SetSiblingIndex(transform.parent.childCount - 1);
             }
             else //place on the second plane
             {

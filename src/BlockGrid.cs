@@ -237,13 +237,13 @@ public class BlockGrid : MonoBehaviour {
 	}
 
     public static bool CheckBorder(int x, int y){
-		bool locked = true;
+		bool allowed = true;
 
-        // Only the bottom three rows are unlocked: with 10 rows, y 7 to 9.
+        // The bottom three rows refuse blocks: with 10 rows, y 7 to 9.
         if ( y >= instance.num_cells_y - 3)
-            locked = false;
+            allowed = false;
 
-		return locked;
+		return allowed;
     }
 
 }

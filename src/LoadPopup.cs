@@ -108,7 +108,7 @@ public class LoadPopup : SimplePopup
             GameObject go_line = Instantiate(Resources.Load("Prefabs/single_save_line", typeof(GameObject))) as GameObject;
             go_line.transform.parent = this._cnt.transform;
             go_line.transform.localScale = Vector3.one;
-            curr_h = go_line.transform.transform.GetComponent<RectTransform>().sizeDelta.y;
+            curr_h = go_line.transform.GetComponent<RectTransform>().sizeDelta.y;
             go_line.transform.localPosition = new Vector3(0, -curr_h * i, 0);
 
             RectTransform rt = go_line.GetComponent<RectTransform>();

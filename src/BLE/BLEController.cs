@@ -79,44 +79,32 @@ namespace BLE
 
         public static bool SearchDevicesDidFinish()
         {
-            bool ret = false;
-            ret = AndroidCall<bool>("_SearchDevicesDidFinish");
-            return ret;
+            return AndroidCall<bool>("_SearchDevicesDidFinish");
         }
 
         public static bool IsDeviceConnected(string peripheralID)
         {
-            bool ret = false;
-            ret = AndroidCall<bool>("_IsDeviceConnected", peripheralID);
-            return ret;
+            return AndroidCall<bool>("_IsDeviceConnected", peripheralID);
         }
 
         public static string GetListOfDevices()
         {
-            string ret = string.Empty;
-            ret = AndroidCall<string>("_GetListOfDevices");
-            return ret;
+            return AndroidCall<string>("_GetListOfDevices");
         }
 
         public static string GetListOfServices(string peripheralID)
         {
-            string ret = string.Empty;
-            ret = AndroidCall<string>("_GetListServices", peripheralID);
-            return ret;
+            return AndroidCall<string>("_GetListServices", peripheralID);
         }
 
         public static bool ConnectPeripheralAtIndex(int peripheralIndex)
         {
-            bool ret = false;
-            ret = AndroidCall<bool>("_ConnectPeripheralAtIndex", peripheralIndex);
-            return ret;
+            return AndroidCall<bool>("_ConnectPeripheralAtIndex", peripheralIndex);
         }
 
         public static bool ConnectPeripheral(string peripheralID)
         {
-            bool ret = false;
-            ret = AndroidCall<bool>("_ConnectPeripheral", peripheralID);
-            return ret;
+            return AndroidCall<bool>("_ConnectPeripheral", peripheralID);
         }
 
         public static void DisconnectPeripheral(string peripheralID)

@@ -58,9 +58,9 @@ namespace BLE{
 		{
 			string[] temp = message.Split('~');
 			string peripheralID = temp[0];
-			string superInnerMessage = temp [1];
+			string status = temp [1];
 
-			if (superInnerMessage == "Success")
+			if (status == "Success")
 			{
 				if (OnBleDidConnectEvent != null)
 				{
@@ -94,9 +94,9 @@ namespace BLE{
 		{
 			string[] temp = message.Split('~');
 			string peripheralID = temp[0];
-			string superMessage = temp [1];
+			string status = temp [1];
 			
-			if (superMessage == "Success")
+			if (status == "Success")
 			{
 				if (OnBleDidDisconnectEvent != null)
 				{
@@ -162,10 +162,9 @@ namespace BLE{
 			if (OnBleDidReceiveACKSubscriptionEvent != null)
 			{
 				string[] temp = message.Split('~');
-				string superMessage = temp [0];
-				string innerMessage = temp [1];
+				string characteristicUuid = temp [1];
 				
-				OnBleDidReceiveACKSubscriptionEvent(innerMessage);
+				OnBleDidReceiveACKSubscriptionEvent(characteristicUuid);
 			}
 		}
 
@@ -176,13 +175,12 @@ namespace BLE{
 		private void OnBleDidReceiveData(string message)
 		{
 			string[] temp = message.Split('~');
-			string superMessage = temp[0];
-			string innerMessage = temp [1];
-			byte[] innerMessageSuperBytes = Convert.FromBase64String (temp [2]);
+			string characteristicUuid = temp [1];
+			byte[] data = Convert.FromBase64String (temp [2]);
 
 			if (OnBleDidReceiveDataEvent != null)
 			{
-				OnBleDidReceiveDataEvent(innerMessage, innerMessageSuperBytes);
+				OnBleDidReceiveDataEvent(characteristicUuid, data);
 			}
 		}
 		#endregion
