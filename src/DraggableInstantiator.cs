@@ -24,14 +24,14 @@ public class DraggableInstantiator : MonoBehaviour, IBeginDragHandler, IDragHand
         // Walks up the parents until one has a ScrollRect; if none is found, tmpRoot becomes null
         // and the next GetComponent call throws.
         Transform tmpRoot = transform.parent;
-        ScrollRect t = null;
+        ScrollRect scroll = null;
         do {
-            t = tmpRoot.GetComponent<ScrollRect>();
+            scroll = tmpRoot.GetComponent<ScrollRect>();
             tmpRoot = tmpRoot.parent;
         }
-        while (t == null);
+        while (scroll == null);
 
-        scrollRect = t.gameObject;
+        scrollRect = scroll.gameObject;
 
     }
 
@@ -93,9 +93,9 @@ public class DraggableInstantiator : MonoBehaviour, IBeginDragHandler, IDragHand
         clone.transform.localScale = new Vector3(0.4f, 0.4f, 1);
         clone.name = "tmp";
 
-        var thisClone = clone.GetComponent<GraphicBlock>();
-        if (thisClone != null){
-            thisClone.SetId(id);
+        var graphicBlock = clone.GetComponent<GraphicBlock>();
+        if (graphicBlock != null){
+            graphicBlock.SetId(id);
         }
         return clone;
     }

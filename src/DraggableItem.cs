@@ -82,8 +82,7 @@ public class DraggableItem : MonoBehaviour, IDragHandler, IEndDragHandler, IBegi
 			return;
 
 		// Follows Input.mousePosition rather than eventData.position.
-		Vector3 pos = Input.mousePosition;
-		transform.position = pos;
+		transform.position = Input.mousePosition;
 	}
 
 	public virtual void EndDrag(PointerEventData eventData) {

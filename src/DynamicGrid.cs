@@ -41,15 +41,15 @@ public class DynamicGrid : MonoBehaviour
 		Vector2 csize = glg.cellSize;
 		Vector2 spc = glg.spacing;
 		// Cells plus the gaps between them: 10 cells of 50 with spacing 5 give 10*50 + 9*5 = 545.
-		Vector2 npos = new Vector2( (csize.x * _grid_dimension.x) + (spc.x * (_grid_dimension.x-1)), (csize.y * _grid_dimension.y) + (spc.y * (_grid_dimension.y-1)));
-		transform.GetComponent<RectTransform>().sizeDelta = npos;
-		transform.parent.GetComponent<RectTransform>().sizeDelta = npos;
+		Vector2 grid_size = new Vector2( (csize.x * _grid_dimension.x) + (spc.x * (_grid_dimension.x-1)), (csize.y * _grid_dimension.y) + (spc.y * (_grid_dimension.y-1)));
+		transform.GetComponent<RectTransform>().sizeDelta = grid_size;
+		transform.parent.GetComponent<RectTransform>().sizeDelta = grid_size;
 
-		int tm = transform.childCount;
+		int child_count = transform.childCount;
 		
 		// Destroy is deferred to frame end, so old children still count this frame; new slots are
 		// parented after them.
-		for (int i = tm-1; i >= 0; i--)
+		for (int i = child_count-1; i >= 0; i--)
 		{
 			Destroy(transform.GetChild(i).gameObject);
 		}
@@ -148,12 +148,12 @@ public class DynamicGrid : MonoBehaviour
 	/// </summary>
 	public static Vector2 GetPositionSlot(Vector2 v2) 
 	{
-		Vector2 dummy = -Vector2.one;
+		Vector2 not_found = -Vector2.one;
 
 		GridSlot gs = SearchSlot(v2);
 		
 		if (gs == null)
-			return dummy;
+			return not_found;
 
 		return new Vector2(gs.transform.position.x, gs.transform.position.y);
 	}

@@ -41,8 +41,7 @@ public class FaqManager : MonoBehaviour
             Debug.Log("arr_popups not found");
             // Fallback key used when no screen key applies, including when PlayerRobot has no
             // current instance.
-            string k = "main_menu#build";
-            arr_popups = (JSONArray)root_faqs[k];
+            arr_popups = (JSONArray)root_faqs["main_menu#build"];
         }
         // Expects at least one page, since element 0 is read for this log.
         Debug.Log(":: "+arr_popups.Count +" "+(string) arr_popups[0]["title"]);
@@ -117,7 +116,6 @@ public class FaqManager : MonoBehaviour
 
     void CloneJsonArray(JSONArray ar, List<int> n_deletes)
     {
-        ar_pages = null;
         ar_pages = new JSONArray();
         for (int i = 0; i < ar.Count; i++)
         {
@@ -131,8 +129,7 @@ public class FaqManager : MonoBehaviour
             }
             if (si)
                 continue;
-            JSONNode node = ar[i];
-            ar_pages.Add(node);
+            ar_pages.Add(ar[i]);
         }
     }
 

@@ -37,8 +37,7 @@ public class FaqPopup : SimplePopup
         _btn_left.SetActive(_actual_page != 0);
         JSONNode node = _ar_pages[_actual_page];
 
-        string title = Localization.getTranslation((string)node["title"], '$');
-        _txt_title.text = title;
+        _txt_title.text = Localization.getTranslation((string)node["title"], '$');
 
         string img = (string)node["image"];
         // A name of two or more characters counts as an image; then the body text moves into the
@@ -46,9 +45,9 @@ public class FaqPopup : SimplePopup
         _txt_image_body.gameObject.SetActive((img != null && img.Length > 1));
         _txt_body.gameObject.SetActive(!(img != null && img.Length > 1));
 
-        string decr = Localization.getTranslation((string)node["description"], '$');
-        _txt_body.text = decr;
-        _txt_image_body.text = decr;
+        string description = Localization.getTranslation((string)node["description"], '$');
+        _txt_body.text = description;
+        _txt_image_body.text = description;
         
         foreach (Transform trn in _go_to_add.transform)
         {

@@ -79,7 +79,6 @@ public class GBActionBlock : GraphicBlock
             return;
 
         string str_type = strs[0];
-        string str_value_action = strs[1];
 
         // The full string, not only the type, is passed on because the option buttons are matched
         // against the whole choice.

@@ -139,8 +139,7 @@ public class GBConditionBlock : GraphicBlock
 
         // Parsing uses the current culture. On failure the timer becomes 0, the block is not
         // placed and its buttons stay disabled.
-        bool success = float.TryParse(str_edit, out _f_timer);
-        if (success == false)
+        if (!float.TryParse(str_edit, out _f_timer))
         {
             _f_timer = 0;
             return;

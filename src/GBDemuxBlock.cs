@@ -72,8 +72,7 @@ public class GBDemuxBlock : GraphicBlock
         if(str_type == "nexit") //number of exit
         {
             // int.Parse throws if the text after "nexit_" is not a whole number.
-            int n_exit = int.Parse(str_value);
-            this.SetNumberExit(n_exit);
+            this.SetNumberExit(int.Parse(str_value));
 
             this.SetState(StateGraphicBlock.PLACED);
             ActivateButton(true);
@@ -95,8 +94,7 @@ public class GBDemuxBlock : GraphicBlock
             return;
         }
 
-        string str = n.ToString();
-        this._txt_input.text = str;
+        this._txt_input.text = n.ToString();
 
         this.ActivateExit(n);
     }
@@ -218,8 +216,7 @@ public class GBDemuxBlock : GraphicBlock
         // The block is placed with the saved count, without opening its tooltip. The value at
         // index 0 must be an int, or the cast throws.
         this.SetState(StateGraphicBlock.PLACED);
-        int n_input = (int) vars[0];
-        this.SetNumberExit(n_input);
+        this.SetNumberExit((int) vars[0]);
         ActivateButton(true);
     }
 }

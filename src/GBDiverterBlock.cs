@@ -73,9 +73,7 @@ public class GBDiverterBlock : GraphicBlock
 
         // A failed parse leaves the counter at zero and the block unplaced, so the user can retype
         // without the block being marked placed.
-        bool res = int.TryParse(str_edit, out _n_cicli_counter);
-
-        if (!res)
+        if (!int.TryParse(str_edit, out _n_cicli_counter))
         {
             _n_cicli_counter = 0;
             return;
@@ -139,13 +137,13 @@ public class GBDiverterBlock : GraphicBlock
 
         // Keys look like "controllerdiv_ir" or "nexit_3"; the part before the first underscore
         // picks the branch, the second part is the value.
-        string[] ll = str_condition.Split('_');
-        if (ll.Length < 2)
+        string[] strs = str_condition.Split('_');
+        if (strs.Length < 2)
         {
             return;
         }
-        string key = ll[0];
-        string value = ll[1];
+        string key = strs[0];
+        string value = strs[1];
 
         Debug.Log("str " + str_condition);
         //se click sui controller
@@ -219,10 +217,10 @@ public class GBDiverterBlock : GraphicBlock
     void UpdateGraphicCondition(string str_value_condition)
     {
         //str_value_condition   :: controllerdiv_ir
-        string name = "cmd_" + str_value_condition;
+        string str_type = "cmd_" + str_value_condition;
         foreach (GameObject gobj in _gobjs_controller)
         {
-            gobj.SetActive(name == gobj.name);
+            gobj.SetActive(str_type == gobj.name);
         }
 
         bool active_gobj = _selected_controller == GB_ConditionType.IR1 || _selected_controller == GB_ConditionType.IR2 || _selected_controller == GB_ConditionType.PRESSION;
@@ -499,21 +497,21 @@ public class GBDiverterBlock : GraphicBlock
     {
         if (_selected_controller == GB_ConditionType.RANDOM)
         {
-            object[] TAL = new object[2];
-            TAL[0] = _selected_controller;
-            TAL[1] = _n_exit_random;
-            return TAL;
+            object[] to_return = new object[2];
+            to_return[0] = _selected_controller;
+            to_return[1] = _n_exit_random;
+            return to_return;
         }
         
-        object[] obj = _logic_block_active.GetParamsForGraphicBlock();
-        object[] TA = new object[obj.Length + 1];
-        TA[0] = _selected_controller;
-        for (int i = 0; i < obj.Length; i++)
+        object[] vars = _logic_block_active.GetParamsForGraphicBlock();
+        object[] vars_final = new object[vars.Length + 1];
+        vars_final[0] = _selected_controller;
+        for (int i = 0; i < vars.Length; i++)
         {
-            TA[i + 1] = obj[i];
+            vars_final[i + 1] = vars[i];
         }
         
-        return TA;
+        return vars_final;
     }
 
     public override void LoadGraphicBlock(object[] vars)

@@ -116,7 +116,6 @@ public class GBSetConditionBlock : GraphicBlock
 
     public void MoveInHierarchy(int delta = 0)
     {
-        int actual_index = transform.GetSiblingIndex();
         // Moves the icon to the last sibling so it draws above the condition children just added.
         _rt_icon.transform.SetSiblingIndex(transform.childCount);
     }
@@ -127,11 +126,9 @@ public class GBSetConditionBlock : GraphicBlock
     {
         _first_config_step = _parameters.Count;
         _actual_state = StateGraphicBlock.PLACED;
-        object[] gb1 = (object[])vars[0];
-        InstantiateConditionBlock(0, gb1);
+        InstantiateConditionBlock(0, (object[])vars[0]);
 
-        object[] gb2 = (object[])vars[1];
-        InstantiateConditionBlock(1, gb2);
+        InstantiateConditionBlock(1, (object[])vars[1]);
     }
 
     /// <summary>

@@ -44,9 +44,7 @@ public class GBSoundBlock : GBActionBlock
         _first_config_step = _parameters.Count;
         _actual_state = StateGraphicBlock.PLACED;
 
-        int id = (int)vars[0];
-        
-        SetId(id);
+        SetId((int)vars[0]);
 
         bool if_loop = (bool)vars[1];
 

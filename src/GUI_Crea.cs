@@ -100,7 +100,6 @@ public class GUI_Crea : MonoBehaviour
         PlayerRobot.SetSelectdRobotByBuild(ROBOT);
 
         string str_build_name = PlayerRobot.GetBuildDescription(ROBOT, PlayerRobot.selected_robot);
-        RobotDescription rd = PlayerRobot.selected_robot_decription;
 
         GUI_Main_Base.sSetTitle(Localization.getTranslation("$001$CREA", '$') + " - " + Localization.getTranslation(str_build_name, '$'));
         GUI_TabManager.ResetTab();
