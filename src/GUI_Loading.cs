@@ -33,10 +33,10 @@ public class GUI_Loading : MonoBehaviour {
 			Destroy(this.gameObject);
 		}
 
-		bool cc = WelnotoRobotBLE.singleton().isConnectionReady();
+		bool ready = WelnotoRobotBLE.singleton().isConnectionReady();
 		// Icons are only touched when the connection state flips, not every frame.
-		if(cc != connection) BLEActive(cc);
-		connection = cc;
+		if(ready != connection) BLEActive(ready);
+		connection = ready;
 	}
 
 	void BLEActive(bool active){		

@@ -66,12 +66,12 @@ public class GUI_Main_Base : MonoBehaviour {
 
 		// Sprite index is the enum value, so _sprites_title must have a slot for every STATUS_GAME
 		// value; an empty slot falls back to the MAIN_PANEL sprite.
-		Sprite last_robot = s_current._sprites_title[(int)PlayerRobot.last_active_status_game];
-		if(last_robot == null)last_robot = s_current._sprites_title[(int)PlayerRobot.last_active_main_panel];
+		Sprite title_sprite = s_current._sprites_title[(int)PlayerRobot.last_active_status_game];
+		if(title_sprite == null)title_sprite = s_current._sprites_title[(int)PlayerRobot.last_active_main_panel];
 		// With both slots empty the previous title image stays.
-		if(last_robot == null)return;
+		if(title_sprite == null)return;
 
-		s_current._img_title.sprite = last_robot;
+		s_current._img_title.sprite = title_sprite;
 		s_current._img_title.SetNativeSize();
 	}	
 

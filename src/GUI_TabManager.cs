@@ -88,18 +88,18 @@ public class GUI_TabManager : MonoBehaviour {
     /// </summary>
     public static float GetY()
     {
-		float yy = s_current._canvas.scaleFactor;
+		float scale = s_current._canvas.scaleFactor;
         RectTransform rt = s_current.transform.GetComponent<RectTransform>();
         Vector3 pos = s_current.transform.position;
 
         float h = rt.sizeDelta.y * rt.lossyScale.y;
 
-        Debug.Log(" G ----> " + rt.sizeDelta.y * yy);
+        Debug.Log(" G ----> " + rt.sizeDelta.y * scale);
 
-        float wP = pos.y - (h * rt.pivot.y) * yy;
+        float wP = pos.y - (h * rt.pivot.y) * scale;
         Debug.Log(" G2 ----> " + wP);
 
-        return rt.sizeDelta.y * yy;
+        return rt.sizeDelta.y * scale;
     }
 
 	/// <summary>
@@ -109,14 +109,14 @@ public class GUI_TabManager : MonoBehaviour {
 	public static bool ValidatePosition(Transform t_block)
     { 
 
-		float yy = s_current._canvasGrid.scaleFactor;
+		float scale = s_current._canvasGrid.scaleFactor;
 
         RectTransform rt = t_block.GetComponent<RectTransform>();
         Vector3 pos = t_block.position;
 
         float h = rt.sizeDelta.y * rt.lossyScale.y;
 
-		float wP = pos.y - (h * rt.pivot.y) * yy;
+		float wP = pos.y - (h * rt.pivot.y) * scale;
 
         Debug.Log(" :: B2 ----> " + wP);
         Debug.Log(" :: B3 ----> " + GetY());
@@ -171,15 +171,15 @@ public class GUI_TabManager : MonoBehaviour {
         SingleTab s_t = this.getSingleTabById("pink");
 
         Transform t_loc = s_t._cnt.transform.Find("loc_" + n_pos);
-        GameObject motor = Instantiate(Resources.Load("Prefabs/SoundButton", typeof(GameObject))) as GameObject;
-        motor.name = "sound";
+        GameObject sound_button = Instantiate(Resources.Load("Prefabs/SoundButton", typeof(GameObject))) as GameObject;
+        sound_button.name = "sound";
 
-        motor.transform.parent = t_loc;
-        motor.transform.localScale = Vector3.one;
-        motor.transform.localPosition = Vector3.zero;
+        sound_button.transform.parent = t_loc;
+        sound_button.transform.localScale = Vector3.one;
+        sound_button.transform.localPosition = Vector3.zero;
 
         // DRAGGABLE
-        DraggableInstantiator drg_i = motor.transform.GetComponent<DraggableInstantiator>();
+        DraggableInstantiator drg_i = sound_button.transform.GetComponent<DraggableInstantiator>();
         drg_i.setButton(ss.id, _grid);
     }
 

@@ -232,17 +232,17 @@ public class GUI_main_menu : MonoBehaviour {
 		
 		Action<RESPONSE_POPUP> response = ResponseSelectBuild;
 		String message = "$437$SELEZIONA IL ROBOT";
-		bool n = true;
+		bool robot_name = true;
 		if (PlayerRobot.last_active_main_panel == MAIN_PANEL.LEARN) {
 			message = "$039$SELEZIONA L'ATTIVITà";
 			message = message.ToUpper();
 			response = ResponseSelectActivity;
-			n = false;
+			robot_name = false;
 		}
 
 		// Both popup buttons come from _learns, even when the choice is a build or make entry.
-		GameObject go1 = GetLearnButton(0, n);
-		GameObject go2 = GetLearnButton(1, n);
+		GameObject go1 = GetLearnButton(0, robot_name);
+		GameObject go2 = GetLearnButton(1, robot_name);
 		
 		// These panels override the default build response after the buttons are made.
 		if(PlayerRobot.last_active_main_panel == MAIN_PANEL.MAKE) response = ResponseSelectMake;

@@ -109,10 +109,10 @@ public class GUI_remote_controller : MonoBehaviour {
 
 		if(rd._ir_0){
 			// The sensor light is on only when the IR check returns exactly 1.
-			_sensor_ir0.transform.Find("light").gameObject.SetActive(RobotControllerBLE.CheckVisibilityIR(0) == 1 ? true : false);
+			_sensor_ir0.transform.Find("light").gameObject.SetActive(RobotControllerBLE.CheckVisibilityIR(0) == 1);
 		}
 		if(rd._ir_1){
-			_sensor_ir1.transform.Find("light").gameObject.SetActive(RobotControllerBLE.CheckVisibilityIR(1) == 1 ? true : false);
+			_sensor_ir1.transform.Find("light").gameObject.SetActive(RobotControllerBLE.CheckVisibilityIR(1) == 1);
 		}
 	
 		if(rd._pression){
@@ -127,9 +127,9 @@ public class GUI_remote_controller : MonoBehaviour {
 	public void ButtonMove(string direction){
 		string[] splitted = direction.Split(',');
 		// direction is "x,y" in integers; the PREDA variant drives with both axes reversed.
-		Vector2 ddd = new Vector2(int.Parse(splitted[0]), int.Parse(splitted[1]));
-		if(ROBOT == "PREDA")ddd *= -1F;
-		_actual_state_move = _actual_state_move + ddd;		
+		Vector2 step = new Vector2(int.Parse(splitted[0]), int.Parse(splitted[1]));
+		if(ROBOT == "PREDA")step *= -1F;
+		_actual_state_move = _actual_state_move + step;		
 		// Presses add up and are clamped per axis, e.g. up (0,1) plus right (1,0) gives (1,1),
 		// UP_RIGHT.
 		_actual_state_move = ClampDirection(_actual_state_move);
@@ -145,8 +145,7 @@ public class GUI_remote_controller : MonoBehaviour {
 	public void SingleMotorBack(int id){ PlaySingleMotor(id, -1); }
 	public void SingleMotorStop(int id){ PlaySingleMotor(id, 0); }
 	void PlaySingleMotor(int id, int command){	
-		float s = command * 1F;
-        RobotControllerBLE.RealtimeMotorCommand(id, s);
+        RobotControllerBLE.RealtimeMotorCommand(id, command);
 	}
 
 	void SendMove(){

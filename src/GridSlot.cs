@@ -37,10 +37,10 @@ public class GridSlot : MonoBehaviour,IDropHandler{
     public void OnDrop(PointerEventData eventData){
     }
 
-    public void  setColorDebug(Color cc, string str = ""){
+    public void  setColorDebug(Color color, string str = ""){
         // Requires an Image on the same object.
         var image = this.gameObject.GetComponent<UnityEngine.UI.Image>();
-        image.color = cc;
+        image.color = color;
         if (_text_debug != null)
         {
             _text_debug.text = str;

@@ -130,22 +130,22 @@ public class LinesBuilder : MonoBehaviour {
         Vector2 pos;
         // Grid coordinates become local positions centred on the grid, with y flipped so it grows
         // downwards. Example: with cell_size 50 and sizeX 400, x = 3 gives 10 * 3 - 200 = -170.
-        pos.x = BlockGrid.instance.cell_size / 5 * path[0].x - BlockGrid.instance.sizeX * 0.5f;
-        pos.y = BlockGrid.instance.cell_size / 5 * path[0].y * -1 + BlockGrid.instance.sizeY * 0.5f;
+        pos.x = BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * path[0].x - BlockGrid.instance.sizeX * 0.5f;
+        pos.y = BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * path[0].y * -1 + BlockGrid.instance.sizeY * 0.5f;
         var lastParent = GenerateQuad(pos, linesParent.transform);
         var quad = lastParent.GetComponent<CustomRawImage>();
         quad.SetLength(0, 1);
         quad.angolo = false;
 
-        // fixedSlot is the vector index that changes along the current run: 0 means x changes
+        // movingAxis is the vector index that changes along the current run: 0 means x changes
         // (horizontal), 1 means y changes (vertical).
-        int fixedSlot = 0;
+        int movingAxis = 0;
 
         count = 0;
 
         //initial segment of the line and direction
         if (path[0].x == path[1].x) {
-            fixedSlot = 1;
+            movingAxis = 1;
             quad.material = verticalLineMat;
             // Direction codes: 0 right, 1 left, 2 down in grid y, 3 up in grid y.
             quad.direction = path[0].y < path[1].y ? 2 : 3;
@@ -159,7 +159,7 @@ public class LinesBuilder : MonoBehaviour {
         for (int i = 0; i < (path.Count - 1); i++) {
             var angle = false;
             // A turn is found when the coordinate that should stay fixed on this run changes.
-            if (path[i + 1][(fixedSlot + 1) % 2] != path[i][(fixedSlot + 1) % 2]) {
+            if (path[i + 1][(movingAxis + 1) % 2] != path[i][(movingAxis + 1) % 2]) {
                 angle = true;
             }
 
@@ -167,35 +167,35 @@ public class LinesBuilder : MonoBehaviour {
                 var dim = lastParent.GetComponent<RectTransform>().sizeDelta;
                 // Takes one sub-cell off the straight quad so the corner quad can occupy that
                 // cell.
-                dim[fixedSlot] -= BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE;
+                dim[movingAxis] -= BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE;
                 // Above 1 the straight part keeps real length and a separate corner quad is added;
                 // otherwise the current quad itself is reused as the corner.
-                if (dim[fixedSlot] > 1f) {
+                if (dim[movingAxis] > 1f) {
                     lastParent.GetComponent<RectTransform>().sizeDelta = dim;
 
                     // A run going left or up has its quad anchored on the far side, so shrinking
                     // it also has to move it back by one sub-cell.
-                    if (Mathf.Sign(path[i][fixedSlot] - path[i - 1][fixedSlot]) == -1) { // muovendo verso il basso o la sinistra il riquadro era inizializzato nel posto sbagliato
+                    if (Mathf.Sign(path[i][movingAxis] - path[i - 1][movingAxis]) == -1) { // muovendo verso il basso o la sinistra il riquadro era inizializzato nel posto sbagliato
                         var v = lastParent.transform.localPosition;
-                        v[fixedSlot] += BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * (fixedSlot == 0 ? 1 : -1);
+                        v[movingAxis] += BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * (movingAxis == 0 ? 1 : -1);
                         lastParent.transform.localPosition = v;
                     }
 
                     quad.Decrement();
-                    pos.x = BlockGrid.instance.cell_size / 5 * path[i].x - BlockGrid.instance.sizeX * 0.5f;
-                    pos.y = BlockGrid.instance.cell_size / 5 * path[i].y * -1 + BlockGrid.instance.sizeY * 0.5f;
+                    pos.x = BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * path[i].x - BlockGrid.instance.sizeX * 0.5f;
+                    pos.y = BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * path[i].y * -1 + BlockGrid.instance.sizeY * 0.5f;
                     lastParent = GenerateQuad(pos, linesParent.transform);
                     quad = lastParent.GetComponent<CustomRawImage>();
 
                     quad.SetLength(length - 1, length);
                     quad.angolo = true;
                     // For a corner quad, direction holds the axis of the run that follows.
-                    quad.direction = (fixedSlot + 1) % 2;
+                    quad.direction = (movingAxis + 1) % 2;
 
                     MarkCell(path[i]);
 
                     // assigment of curved lines
-                    if (fixedSlot == 1) {
+                    if (movingAxis == 1) {
                         if (path[i - 1].y > path[i].y) {
                             if (path[i + 1].x > path[i].x) {
                                 quad.material = curvedLineMat2;
@@ -237,9 +237,9 @@ public class LinesBuilder : MonoBehaviour {
                     //se troppo corto riquadro a U o cubetto
                     MarkCell(path[i]);
                     quad.angolo = true;
-                    quad.direction = (fixedSlot + 1) % 2;
+                    quad.direction = (movingAxis + 1) % 2;
 
-                    if (fixedSlot == 1) {
+                    if (movingAxis == 1) {
                         if (path[i - 1].y > path[i].y) {
                             if (path[i + 1].x > path[i].x) {
                                 lastParent.GetComponent<RawImage>().material = curvedLineMat2;
@@ -278,25 +278,25 @@ public class LinesBuilder : MonoBehaviour {
                 }
 
                 // After a turn the moving axis switches.
-                fixedSlot = (fixedSlot + 1) % 2;
+                movingAxis = (movingAxis + 1) % 2;
 
                 // Always true inside the loop, since i never passes path.Count - 2.
                 if (i < path.Count - 1) {
-                    pos.x = BlockGrid.instance.cell_size / 5 * path[i + 1].x - BlockGrid.instance.sizeX * 0.5f;
-                    pos.y = BlockGrid.instance.cell_size / 5 * path[i + 1].y * -1 + BlockGrid.instance.sizeY * 0.5f;
+                    pos.x = BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * path[i + 1].x - BlockGrid.instance.sizeX * 0.5f;
+                    pos.y = BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * path[i + 1].y * -1 + BlockGrid.instance.sizeY * 0.5f;
                     //next quad
                     lastParent = GenerateQuad(pos, linesParent.transform);
                     quad = lastParent.GetComponent<CustomRawImage>();
                     // Each new straight quad starts at path[i + 1] and will grow along the new
                     // axis.
-                    if (fixedSlot == 0) {
+                    if (movingAxis == 0) {
                         quad.material = horizontalLineMat;
                     }
                     else {
                         quad.material = verticalLineMat;
                     }
                     quad.angolo = false;
-                    if (fixedSlot == 0) {
+                    if (movingAxis == 0) {
                         quad.direction = path[i].x < path[i + 1].x ? 0 : 1;
                     }
                     else {
@@ -309,7 +309,7 @@ public class LinesBuilder : MonoBehaviour {
             else {
                 var dim = lastParent.GetComponent<RectTransform>().sizeDelta;
                 // Straight step: the current quad grows by one sub-cell along its axis.
-                dim[fixedSlot] += BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE;
+                dim[movingAxis] += BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE;
                 lastParent.GetComponent<RectTransform>().sizeDelta = dim;
                 // Cells are blocked from the third straight step onward; the counter restarts only
                 // at the start and at each turn, so the two cells after them stay walkable.
@@ -320,9 +320,9 @@ public class LinesBuilder : MonoBehaviour {
                 // A run going left or up grows towards negative coordinates, so the quad is moved
                 // to keep its far edge at the newest cell. The y sign is flipped because grid y
                 // points down.
-                if (Mathf.Sign(path[i + 1][fixedSlot] - path[i][fixedSlot]) == -1) {// muovendo verso il basso o la sinistra il riquadro era inizializzato nel posto sbagliato
+                if (Mathf.Sign(path[i + 1][movingAxis] - path[i][movingAxis]) == -1) {// muovendo verso il basso o la sinistra il riquadro era inizializzato nel posto sbagliato
                     var v = lastParent.transform.localPosition;
-                    v[fixedSlot] -= BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * (fixedSlot == 0 ? 1 : -1);
+                    v[movingAxis] -= BlockGrid.instance.cell_size / BlockGrid.SUB_GRID_SIZE * (movingAxis == 0 ? 1 : -1);
                     lastParent.transform.localPosition = v;
                 }
                 ++length;

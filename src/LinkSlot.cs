@@ -109,7 +109,7 @@ public class LinkSlot : MonoBehaviour {
         // shift.
         Vector2 pivotCompensation = new Vector2((rt.pivot.x - 0.5f) * width, (rt.pivot.y -0.5f) * height); 
 
-        rt.anchoredPosition = positionRI + new Vector2(pivotCompensation.x, pivotCompensation.y);
+        rt.anchoredPosition = positionRI + pivotCompensation;
 
         rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, sizeRI.x + width);
         rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, sizeRI.y + height);

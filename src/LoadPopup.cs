@@ -100,7 +100,7 @@ public class LoadPopup : SimplePopup
         float curr_h = 116;
         float this_h = _info_save_files.Length * curr_h;
         Vector2 v2 = new Vector2(_rt_content.sizeDelta.x, this_h);
-        _cnt.transform.GetComponent<RectTransform>().transform.localPosition = Vector3.zero;
+        _cnt.transform.localPosition = Vector3.zero;
         _cnt.transform.GetComponent<RectTransform>().sizeDelta = v2;
 
         for (int i = 0; i < _info_save_files.Length; ++i)
@@ -118,7 +118,7 @@ public class LoadPopup : SimplePopup
             // to -232.
             Vector2 v = new Vector2(0, -curr_h * i - curr_h);
             rt.offsetMin = v;
-            v = new Vector3(0, v.y + curr_h);
+            v = new Vector2(0, v.y + curr_h);
             rt.offsetMax = v;
 
             go_line.transform.GetComponent<SaveLine>().SetupLine(_info_save_files[i].Name, i,this.SelectLine,this.DeleteFile);
@@ -143,18 +143,17 @@ public class LoadPopup : SimplePopup
 
     void DeleteFile(int n_line)
     {
-        FileInfo f_t_d = _info_save_files[n_line];
+        FileInfo file_to_delete = _info_save_files[n_line];
 
-        var n_f = f_t_d.FullName;
-        if (!File.Exists(n_f))
+        if (!File.Exists(file_to_delete.FullName))
         {
-            Debug.Log("no " + f_t_d.FullName + " file exists");
+            Debug.Log("no " + file_to_delete.FullName + " file exists");
             return;
         }
         // Stored so ResponsePopUpCancel knows which file to delete once the user confirms.
-        this._file_info_selected = f_t_d;
+        this._file_info_selected = file_to_delete;
 
-        SystemPopup.OpenQuestionPopUp("$091$Salve il file", Localization.getTranslation("$092$Sei sicuro di voler cancellare il file ", '$').Replace("###", f_t_d.Name), this.ResponsePopUpCancel);
+        SystemPopup.OpenQuestionPopUp("$091$Salve il file", Localization.getTranslation("$092$Sei sicuro di voler cancellare il file ", '$').Replace("###", file_to_delete.Name), this.ResponsePopUpCancel);
     }
 
     public void ResponsePopUpCancel(RESPONSE_POPUP rp)
@@ -177,16 +176,16 @@ public class LoadPopup : SimplePopup
         // An empty name does nothing; the path is built from the typed name, not from the selected
         // FileInfo.
         if (nf == null || nf.Length <= 0) return;
-        string file_r_n = path + nf + ".lab";
+        string file_path = path + nf + ".lab";
 
-        SchemeSerializer.DeserializePrjFromDisk(file_r_n, true);
-        object[] list_o = SchemeSerializer.ExtraData();
+        SchemeSerializer.DeserializePrjFromDisk(file_path, true);
+        object[] extra_data = SchemeSerializer.ExtraData();
         // Element 0 of the extra data is the robot id, matching what SaveFile writes.
-        string s_s_I = (string)list_o[0];
+        string robot_id = (string)extra_data[0];
 
-        if (s_s_I != GUI_Crea.ROBOT)
+        if (robot_id != GUI_Crea.ROBOT)
         {
-            GUI_Crea.SetNew_ROBOT(s_s_I);
+            GUI_Crea.SetNew_ROBOT(robot_id);
         }
         this.SimpleClose();
     }

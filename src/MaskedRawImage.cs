@@ -8,8 +8,7 @@ public class MaskedRawImage : RawImage, IMaskedImages
 	/// </summary>
 	public override Material GetModifiedMaterial(Material baseMaterial)
 	{
-		Material material = base.GetModifiedMaterial(baseMaterial);
-		return material;
+		return base.GetModifiedMaterial(baseMaterial);
 	}
 
 	public Material GetModifiedMaterialByMask()
