@@ -162,9 +162,9 @@ namespace BLE{
 			if (OnBleDidReceiveACKSubscriptionEvent != null)
 			{
 				string[] temp = message.Split('~');
-				string characteristicUuid = temp [1];
+				string uuidCharacteristic = temp [1];
 				
-				OnBleDidReceiveACKSubscriptionEvent(characteristicUuid);
+				OnBleDidReceiveACKSubscriptionEvent(uuidCharacteristic);
 			}
 		}
 
@@ -175,12 +175,12 @@ namespace BLE{
 		private void OnBleDidReceiveData(string message)
 		{
 			string[] temp = message.Split('~');
-			string characteristicUuid = temp [1];
+			string uuidCharacteristic = temp [1];
 			byte[] data = Convert.FromBase64String (temp [2]);
 
 			if (OnBleDidReceiveDataEvent != null)
 			{
-				OnBleDidReceiveDataEvent(characteristicUuid, data);
+				OnBleDidReceiveDataEvent(uuidCharacteristic, data);
 			}
 		}
 		#endregion
